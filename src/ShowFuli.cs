@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class ShowFuli : MonoBehaviour
+{
+    public Sprite goldSp;
+    public GameObject CZJM;
+    public Transform dialog;
+    /// <summary>
+    /// Creates the events panel, hands it this ShowFuli for the recharge-screen jump, and puts it
+    /// first under dialog so later siblings draw over it.
+    /// </summary>
+    public void showFuliPanel ()
+	{
+		//加载loading动画
+		AppGlobal.UM.loding.showLoding ();
+		GameObject panlePrefab = AssetManager.instance.LoadAsset ("huodong","huodongPanel");
+		if (panlePrefab != null) {
+			GameObject go = GameObject.Instantiate (panlePrefab);
+			HuoDongCtrl hdCtrl = go.GetComponent<HuoDongCtrl> ();
+			hdCtrl.showFuli = this;
+            go.transform.SetParent(dialog, false);
+            go.transform.SetAsFirstSibling();
+        }
+	}
+}
