@@ -164,7 +164,7 @@ public class MonsterSelect : MonoBehaviour
 
     public void addMonsterItem(Monsters m, bool isFirst = false)
     {
-        Button button = Instantiate(monsterItem).GetComponent<Button>();
+        Button button = Instantiate(this.monsterItem).GetComponent<Button>();
         // The id is copied into a local so each button's listener keeps its own creature, not
         // whatever m refers to later.
         string tempM = m.userMoId;

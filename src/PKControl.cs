@@ -441,7 +441,7 @@ public class PKControl : MonoBehaviour
         jlSKIndex = 0;
         setPkLoad(false);
         // Descent skills play before round 1; goJianglin calls animOver when they are done.
-        if (jd.Contains("jianglin"))//是否存在降临技能
+        if (((IDictionary) jd).Contains("jianglin"))//是否存在降临技能
         {
             yield return new WaitForSeconds(0.8f);
             jianglinData = jd["jianglin"];
@@ -709,7 +709,7 @@ public class PKControl : MonoBehaviour
     public void zhongdu(JsonData jd)
     {
         //中毒
-        if (jd.Contains("du"))
+        if (((IDictionary) jd).Contains("du"))
         {
             // Each poison hit is delayed 0.2 s more than the one before so the numbers do not
             // overlap.

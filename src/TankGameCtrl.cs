@@ -3,24 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using DG.Tweening;
-using Common;
-
-//游戏状态
-public enum GameStates
-{
-    /// <summary>
-    ///  暂停
-    /// </summary>
-    Pause,
-    /// <summary>
-    /// 运行
-    /// </summary>
-    Run,
-    /// <summary>
-    /// 停止
-    /// </summary>
-    Stop,
-}
 
 //跟踪状态
 public enum TargetMoveState
