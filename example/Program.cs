@@ -2,6 +2,7 @@
 // in real time until the game quits or the time limit (seconds, first argument; 60 by default) passes.
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -12,5 +13,10 @@ public static class Program
         Scenes.register();
         SceneManager.LoadScene("loading");
         Engine.runRealTime(seconds);
+        // nothing is drawn: the texts on screen go to the log instead
+        Debug.Log("On screen:");
+        foreach (GameObject go in Engine.sceneObjects())
+            foreach (Text t in go.GetComponents<Text>())
+                if (go.activeInHierarchy && t.text != "") Debug.Log("  " + Engine.pathOf(go) + ": " + t.text.Replace("\n", " / "));
     }
 }

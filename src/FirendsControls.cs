@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -40,8 +39,6 @@ public class FirendsControls : MonoBehaviour
     public CharItem sysMsgItem;
     //当前聊天标题
     public Text titleTxt;
-    //输入框
-    public InputField msgInput;
 
     //好友条目和昵称
     Dictionary<string, CharItem> firendViews = new Dictionary<string, CharItem>();
@@ -168,7 +165,7 @@ public class FirendsControls : MonoBehaviour
     }
 
     /// <summary>
-    /// 显示一条系统消息,带物品(wpInfo)的可以点击领取
+    /// 显示一条系统消息
     /// </summary>
     public void addSysMesg(int index, string msg, string createTime, string wpInfo, string id)
     {
@@ -176,13 +173,7 @@ public class FirendsControls : MonoBehaviour
         item.nickName.text = "系统:";
         item.content.text = msg;
         item.level.text = createTime;
-        bool hasWp = wpInfo != null && wpInfo != string.Empty && wpInfo != "0";
-        item.btn.gameObject.SetActive(hasWp);
-        if (hasWp)
-        {
-            string msgId = id;
-            item.btn.onClick.AddListener(() => { getMsgWp(msgId, item); });
-        }
+        item.btn.gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -218,174 +209,5 @@ public class FirendsControls : MonoBehaviour
             Destroy(go);
         }
         msgLines.Clear();
-    }
-
-    //给当前好友发消息
-    public void sendFirendMsg()
-    {
-        if (currentFid == "-1")
-        {
-            UM.messageRect.showMessage("请先选择好友");
-            return;
-        }
-        string content = msgInput.text.Trim();
-        if (content.Length < 1)
-        {
-            UM.messageRect.showMessage("请输入聊天内容");
-            return;
-        }
-        string checkStr = JhUtils.checkZString(content);
-        if (checkStr != null)
-        {
-            UM.messageRect.showMessage(checkStr);
-            return;
-        }
-        msgInput.text = string.Empty;
-        string fuid = currentFid;
-        HtppUtil hu = new HtppUtil();
-        WWWForm frm = new WWWForm();
-        frm.AddField("fuid", JHCodeUtil.Encrypt(fuid, AppGlobal.MMKey));
-        frm.AddField("content", JHCodeUtil.Encrypt(content, AppGlobal.MMKey));
-        hu.resultHandler += (www, jd) => { sendFirendMsg_resultHandler(www, jd, fuid, content); };
-        hu.post(AppGlobal.SERVER_IP + ServerAction.sendFirendMsg, frm);
-    }
-
-    void sendFirendMsg_resultHandler(WWW www, JsonData jd, string fuid, string content)
-    {
-        if (!checkResult(www, jd))
-        {
-            return;
-        }
-        //发出的消息也存到已读消息里
-        JsonData m = new JsonData();
-        m["uid"] = AppGlobal.USER_ID;
-        m["content"] = content;
-        m["headGid"] = UM.HeadId;
-        m["createTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-        if (!oldMsg.ContainsKey(fuid))
-        {
-            oldMsg.Add(fuid, new List<JsonData>());
-        }
-        oldMsg[fuid].Add(m);
-        if (currentFid == fuid)
-        {
-            addMeg(AppGlobal.USER_ID, UM.nickName.text, content, UM.HeadId, m["createTime"].ToString());
-        }
-    }
-
-    //删除当前好友
-    public void deFirend()
-    {
-        if (currentFid == "-1" || !UserInfoJH.friends.ContainsKey(currentFid))
-        {
-            UM.messageRect.showMessage("请先选择好友");
-            return;
-        }
-        UM.dialogisOK.openDialog("确定删除好友【" + currentNickName + "】?", "删除", "取消", goDeFirend);
-    }
-
-    void goDeFirend()
-    {
-        string fuid = currentFid;
-        UM.loding.showLoding();
-        HtppUtil hu = new HtppUtil();
-        WWWForm frm = new WWWForm();
-        frm.AddField("fuid", JHCodeUtil.Encrypt(fuid, AppGlobal.MMKey));
-        hu.resultHandler += (www, jd) => { deFirend_resultHandler(www, jd, fuid); };
-        hu.post(AppGlobal.SERVER_IP + ServerAction.deFirend, frm);
-    }
-
-    void deFirend_resultHandler(WWW www, JsonData jd, string fuid)
-    {
-        UM.loding.closeLoding();
-        if (!checkResult(www, jd))
-        {
-            return;
-        }
-        UserInfoJH.friends.Remove(fuid);
-        if (firendViews.ContainsKey(fuid))
-        {
-            Destroy(firendViews[fuid].gameObject);
-            firendViews.Remove(fuid);
-        }
-        hasMsgListGms.Remove(fuid);
-        firendNames.Remove(fuid);
-        oldMsg.Remove(fuid);
-        openSysMsg();
-        showMsg(jd);
-    }
-
-    //领取系统消息里的物品
-    void getMsgWp(string id, CharItem item)
-    {
-        UM.loding.showLoding();
-        HtppUtil hu = new HtppUtil();
-        WWWForm frm = new WWWForm();
-        frm.AddField("id", JHCodeUtil.Encrypt(id, AppGlobal.MMKey));
-        hu.resultHandler += (www, jd) => { getMsgWp_resultHandler(www, jd, id, item); };
-        hu.post(AppGlobal.SERVER_IP + ServerAction.getMsgWp, frm);
-    }
-
-    void getMsgWp_resultHandler(WWW www, JsonData jd, string id, CharItem item)
-    {
-        UM.loding.closeLoding();
-        if (!checkResult(www, jd))
-        {
-            return;
-        }
-        //已领取的不再显示领取按钮
-        if (HGM != null)
-        {
-            foreach (string[] m in HGM.sysMessages)
-            {
-                if (m[3] == id)
-                {
-                    m[2] = string.Empty;
-                }
-            }
-        }
-        if (item != null)
-        {
-            item.btn.gameObject.SetActive(false);
-        }
-        JsonData wps = JHJsonUtils.optionJson(jd, "wps");
-        if (wps != null)
-        {
-            UM.wuPinJLDig.showWuPin(wps);
-        }
-        else
-        {
-            showMsg(jd);
-        }
-    }
-
-    //检查返回,失败时提示
-    bool checkResult(WWW www, JsonData jd)
-    {
-        if (www.error != null)
-        {
-            UM.messageRect.showMessage("服务器连接失败,请检查网络");
-            return false;
-        }
-        if (jd == null)
-        {
-            Debug.Log("json空的");
-            return false;
-        }
-        if (jd["state"].ToString() != "1")
-        {
-            showMsg(jd);
-            return false;
-        }
-        return true;
-    }
-
-    void showMsg(JsonData jd)
-    {
-        string msg = JHJsonUtils.optionString(jd, "msg");
-        if (msg != null)
-        {
-            UM.messageRect.showMessage(msg);
-        }
     }
 }

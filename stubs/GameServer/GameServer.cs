@@ -46,9 +46,9 @@ namespace GameServerStub
         public readonly string dataDir;
         /// <summary>Where each request line is logged; null logs nothing.</summary>
         public TextWriter log;
-        /// <summary>Every request received, in order (lock it while reading from another thread).</summary>
+        /// <summary>Every request answered, in order (lock it while reading from another thread).</summary>
         public readonly List<ReceivedRequest> requests = new List<ReceivedRequest>();
-        /// <summary>The sample answers by "Controller/action": answers.json, then any other answers*.json in dataDir.</summary>
+        /// <summary>The sample answers by "Controller/action": answers.json in dataDir.</summary>
         public readonly Dictionary<string, JsonObject> answers = new Dictionary<string, JsonObject>();
         public readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
@@ -71,14 +71,10 @@ namespace GameServerStub
 
         void loadAnswers()
         {
-            var files = Directory.GetFiles(dataDir, "answers*.json").OrderBy(f => Path.GetFileName(f) == "answers.json" ? "" : f);
-            foreach (string file in files)
-            {
-                var all = (JsonObject)JsonNode.Parse(File.ReadAllText(file), null, new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip });
-                foreach (var kv in all)
-                    if (!kv.Key.StartsWith("_") && kv.Value is JsonObject o)
-                        answers[kv.Key] = o;
-            }
+            var all = (JsonObject)JsonNode.Parse(File.ReadAllText(Path.Combine(dataDir, "answers.json")));
+            foreach (var kv in all)
+                if (kv.Value is JsonObject o)
+                    answers[kv.Key] = o;
         }
 
         /// <summary>Replaces (or adds) the answer for an action, e.g. setAnswer("FuLi/getWishInfo", "{\"state\":\"2\"}").</summary>
@@ -198,7 +194,6 @@ namespace GameServerStub
                     var q = ctx.Request.QueryString;
                     foreach (string key in q.AllKeys) if (key != null) req.form[key] = q[key];
                 }
-                lock (requests) requests.Add(req);
                 if (req.method == "GET") answerGet(ctx, path, req);
                 else if (req.method == "POST" && path.StartsWith(Prefix)) answerAction(ctx, req);
                 else send(ctx, req, 404, "text/plain", "not found: " + path);
@@ -217,6 +212,7 @@ namespace GameServerStub
         void sendBytes(HttpListenerContext ctx, ReceivedRequest req, int status, string type, byte[] data)
         {
             req.status = status;
+            lock (requests) requests.Add(req); // recorded complete, before the client has its answer
             var w = log;
             if (w != null)
             {

@@ -151,6 +151,7 @@ namespace UnityEngine
             if (go != null) kept.Add(go.transform.root.gameObject);
         }
 
+        public static IEnumerable<GameObject> sceneObjects() { return allObjects(); }
         internal static IEnumerable<GameObject> allObjects()
         {
             foreach (GameObject r in roots.ToArray())
@@ -162,7 +163,7 @@ namespace UnityEngine
             foreach (Transform c in go.transform.children.ToArray())
                 foreach (GameObject g in subtree(c.gameObject)) yield return g;
         }
-        internal static string pathOf(GameObject go)
+        public static string pathOf(GameObject go)
         {
             return go.transform.parent == null ? go.name : pathOf(go.transform.parent.gameObject) + "/" + go.name;
         }
@@ -408,7 +409,7 @@ namespace UnityEngine
                 {
                     if (f.Name == "children" || f.Name == "parentTf") continue;
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Engine).Assembly;
-                    if (!serialized || f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (!serialized || f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly) continue;
                     object v = f.GetValue(from);
                     f.SetValue(to, remap(v, f.FieldType, map));
                 }
@@ -442,7 +443,7 @@ namespace UnityEngine
 
         static bool inspectorVisible(FieldInfo f)
         {
-            if (f.IsStatic || f.IsInitOnly || f.IsNotSerialized || f.IsDefined(typeof(HideInInspector))) return false;
+            if (f.IsStatic || f.IsInitOnly || f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsDefined(typeof(HideInInspector))) return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField));
         }
 
@@ -490,7 +491,9 @@ namespace UnityEngine
                     foreach (GameObject go in allObjects())
                         foreach (Component c in go.components)
                             if (t.IsInstanceOfType(c)) return c;
+                // a game component waits inactive to be opened; a part of the engine's (a Text, a Button) shows with its owner
                 GameObject holder = inactiveChild(owner, name);
+                if (t.Assembly == typeof(Engine).Assembly) holder.active = true;
                 return holder.GetComponent(t);
             }
             return Resources.blank(t, name);
