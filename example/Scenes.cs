@@ -41,6 +41,9 @@ public static class Scenes
         GameObject form = make("login", stage.transform, false);
         Login login = form.AddComponent<Login>();
         Register reg = make("register", stage.transform, false).AddComponent<Register>();
+        // a new player: the story and first fight, then the role choice
+        FirstAnimOne story = make("firstAnim", stage.transform, false).AddComponent<FirstAnimOne>();
+        FirstLogin role = make("selectRole", stage.transform, false).AddComponent<FirstLogin>();
         li.serverRect = ss;
         li.GG = gg;
         ss.loginGm = form;
@@ -48,15 +51,19 @@ public static class Scenes
         reg.loginGm = form;
         reg.RegGm = reg.gameObject;
         reg.LI = li;
+        login.firstSelectRole = story.gameObject;
+        story.selectRoleGm = role.gameObject;
+        role.loginGm = stage;
 
         // the main window, opened after login
         GameObject window = make("scenceWindow", null, false);
         InitScenceWindowMain main = window.AddComponent<InitScenceWindowMain>();
         HttpGetMsg hgm = window.AddComponent<HttpGetMsg>();
-        SignSystem sign = window.AddComponent<SignSystem>();
+        SignSystem sign = make("sign", window.transform, false).AddComponent<SignSystem>();
         main.hgm = hgm;
         main.signSystem = sign;
         login.scenceWindow = window;
+        role.scenceWindow = window;
         login.signSystem = sign;
         stage.SetActive(true);
     }

@@ -81,6 +81,8 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static string pendingScene;
+        // the components of a scene being built, filled and woken once it is whole
+        static List<Component> building;
         static AsyncOperation pendingOp;
         internal static string activeScene = "";
 
@@ -183,7 +185,14 @@ namespace UnityEngine
             foreach (GameObject go in roots.ToArray()) if (!kept.Contains(go)) destroyNow(go);
             activeScene = name;
             Debug.Log("Loaded scene " + name);
+            // as a scene file loads: every object and reference first, then placeholders, then Awake
+            building = new List<Component>();
             sceneBuilders[name]();
+            List<Component> built = building;
+            building = null;
+            foreach (Component c in built) fill(c);
+            foreach (Component c in built)
+                if (c is MonoBehaviour mb && !mb.awoken && !mb.destroyed && mb.go.activeInHierarchy) wake(mb);
             if (op != null) { op.progress = 1; op.isDone = true; }
         }
 
@@ -239,14 +248,14 @@ namespace UnityEngine
 
         internal static void enable(Behaviour b)
         {
-            if (b.go.asset) return;
+            if (b.go.asset || building != null) return;
             if (b is MonoBehaviour mb && !mb.awoken) { mb.awoken = true; send(mb, "Awake"); }
             if (b.isActiveAndEnabled) send(b, "OnEnable");
         }
 
         internal static void disable(Behaviour b)
         {
-            if (b.go.asset) return;
+            if (b.go.asset || building != null) return;
             send(b, "OnDisable");
             // deactivating the object stops its coroutines
             if (b is MonoBehaviour mb && !b.go.activeInHierarchy) mb.StopAllCoroutines();
@@ -259,6 +268,7 @@ namespace UnityEngine
             go.components.Add(c);
             foreach (RequireComponent rc in t.GetCustomAttributes<RequireComponent>(true))
                 if (go.GetComponent(rc.type) == null) addComponent(go, rc.type);
+            if (building != null && !go.asset) { building.Add(c); return c; }
             fill(c);
             // Awake waits until the object is first active, as in Unity
             if (c is MonoBehaviour mb && !go.asset && go.activeInHierarchy) wake(mb);
@@ -459,14 +469,14 @@ namespace UnityEngine
                     object v = f.GetValue(c);
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
-                        if ((Object)v == null) f.SetValue(c, placeholderFor(ft, f.Name, c));
+                        if ((Object)v == null) f.SetValue(c, placeholderFor(ft, f.Name, c, true));
                     }
                     else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         Array a = (Array)v;
                         if (a == null || a.Length == 0) a = Array.CreateInstance(ft.GetElementType(), 10);
                         for (int i = 0; i < a.Length; i++)
-                            if ((Object)a.GetValue(i) == null) a.SetValue(placeholderFor(ft.GetElementType(), f.Name + i, c), i);
+                            if ((Object)a.GetValue(i) == null) a.SetValue(placeholderFor(ft.GetElementType(), f.Name + i, c, false), i);
                         f.SetValue(c, a);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
@@ -474,20 +484,20 @@ namespace UnityEngine
                         Type et = ft.GetGenericArguments()[0];
                         IList l = (IList)v ?? (IList)Activator.CreateInstance(ft);
                         if (l.Count == 0) for (int i = 0; i < 10; i++) l.Add(null);
-                        for (int i = 0; i < l.Count; i++) if ((Object)l[i] == null) l[i] = placeholderFor(et, f.Name + i, c);
+                        for (int i = 0; i < l.Count; i++) if ((Object)l[i] == null) l[i] = placeholderFor(et, f.Name + i, c, false);
                         f.SetValue(c, l);
                     }
                 }
         }
 
-        static Object placeholderFor(Type t, string name, Component owner)
+        static Object placeholderFor(Type t, string name, Component owner, bool shared)
         {
             if (t == typeof(GameObject)) return inactiveChild(owner, name);
             if (typeof(Component).IsAssignableFrom(t))
             {
                 if (t.IsAbstract) return null;
-                // the scene's own object of a game type is shared: every UM is the one UIUtilManager
-                if (t.Assembly != typeof(Engine).Assembly && !owner.go.asset)
+                // the scene's own object of a game type is shared (every UM is the one UIUtilManager); slots of a list are not
+                if (shared && t.Assembly != typeof(Engine).Assembly && !owner.go.asset)
                     foreach (GameObject go in allObjects())
                         foreach (Component c in go.components)
                             if (t.IsInstanceOfType(c)) return c;
