@@ -45,7 +45,7 @@ namespace UnityEngine
             if (endOfFrame) return false;
             if (waitFor == null) return Engine.frameCount > startFrame;
             if (waitFor is WaitForSeconds) return Time.time >= resumeAt;
-            if (waitFor is WWW w) return Engine.awaitRequest(w);
+            if (waitFor is WWW w) return w.isDone;
             if (waitFor is AsyncOperation op) return op.isDone;
             if (waitFor is Coroutine c) return c.done;
             return true;
@@ -119,6 +119,7 @@ namespace UnityEngine
             runCoroutines(live, true);
             runDestroys();
             if (pendingScene != null) loadNow();
+            awaitRequests();
         }
 
         public static void frames(int n) { for (int i = 0; i < n && !quit; i++) frame(); }
@@ -297,11 +298,13 @@ namespace UnityEngine
                     if (!c.done && !b.destroyed && c.ready(endOfFrame)) c.step();
         }
 
-        // a request is awaited for up to ten seconds in back-to-back frames, so tests count frames, not seconds
-        internal static bool awaitRequest(WWW w)
+        // requests sent in a frame are awaited (up to ten seconds each) at its end when frames run
+        // back to back, so tests count frames, not seconds
+        internal static readonly List<WWW> requests = new List<WWW>();
+        static void awaitRequests()
         {
-            if (!realTime && !w.isDone) w.wait(10000);
-            return w.isDone;
+            foreach (WWW w in requests.ToArray()) if (!realTime) w.wait(10000);
+            requests.RemoveAll(w => w.isDone);
         }
 
         internal static void invoke(MonoBehaviour b, string method, float delay, float repeat)

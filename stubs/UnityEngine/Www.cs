@@ -52,6 +52,7 @@ namespace UnityEngine
                     else if (h.Value != "") req.Headers.TryAddWithoutValidation(h.Key, h.Value);
                 }
             task = send(req);
+            Engine.requests.Add(this);
         }
 
         async Task send(HttpRequestMessage req)
