@@ -66,5 +66,11 @@ public static class Scenes
         role.scenceWindow = window;
         login.signSystem = sign;
         stage.SetActive(true);
+
+        // the fight replay runs on an object that is always there
+        GameObject pk = make("pk", null, false);
+        pk.AddComponent<PKControl>();
+        pk.AddComponent<MoveControl>();
+        pk.SetActive(true);
     }
 }

@@ -104,7 +104,11 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
+        public T GetComponentInChildren<T>()
+        {
+            T found = GetComponentsInChildren<T>(true).FirstOrDefault(c => !(c is Component x) || x.gameObject.activeInHierarchy || placeholder);
+            return found != null || !placeholder ? found : GetComponent<T>();
+        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {

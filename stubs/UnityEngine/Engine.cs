@@ -482,11 +482,12 @@ namespace UnityEngine
                             if ((Object)a.GetValue(i) == null) a.SetValue(placeholderFor(ft.GetElementType(), f.Name + i, c, false), i);
                         f.SetValue(c, a);
                     }
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
+                    // a list that the code makes itself (new List<>() beside it) is the code's to fill
+                    else if (v == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
                     {
                         Type et = ft.GetGenericArguments()[0];
-                        IList l = (IList)v ?? (IList)Activator.CreateInstance(ft);
-                        if (l.Count == 0) for (int i = 0; i < 10; i++) l.Add(null);
+                        IList l = (IList)Activator.CreateInstance(ft);
+                        for (int i = 0; i < 10; i++) l.Add(null);
                         for (int i = 0; i < l.Count; i++) if ((Object)l[i] == null) l[i] = placeholderFor(et, f.Name + i, c, false);
                         f.SetValue(c, l);
                     }

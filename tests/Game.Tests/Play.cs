@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using LitJson;
 using GameServerStub;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -53,6 +55,8 @@ public static class Play
     // the game started anew: the loading scene
     public static void boot()
     {
+        foreach (var a in changed) server.setAnswer(a.Key, a.Value);
+        changed.Clear();
         Engine.reset();
         AppGlobal.USER_ID = "0";
         AppGlobal.COOKIE = "";
@@ -79,6 +83,24 @@ public static class Play
         Assert.True(Engine.runUntil(() => AppGlobal.USER_ID != "0", 100));
         Engine.frames(2);
         return name;
+    }
+
+    static readonly Dictionary<string, string> changed = new Dictionary<string, string>();
+
+    // the server's sample answer for an action
+    public static JsonData answer(string action) { return JsonMapper.ToObject(server.answers[action].ToJsonString()); }
+
+    // the server answers an action otherwise until the next test starts
+    public static void setAnswer(string action, string json)
+    {
+        if (!changed.ContainsKey(action)) changed[action] = server.answers[action].ToJsonString();
+        server.setAnswer(action, json);
+    }
+
+    // runs frames until the fight replay shows its result
+    public static bool awaitFightEnd(int frames = 3000)
+    {
+        return Engine.runUntil(() => AppGlobal.UM.PC.PkResultDialog.activeSelf, frames);
     }
 
     // the component of type T in the scene, active or not
