@@ -423,6 +423,8 @@ namespace UnityEngine
                     if (f.Name == "children" || f.Name == "parentTf") continue;
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Engine).Assembly;
                     if (!serialized || f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly) continue;
+                    // as in Unity, listeners added in code are not copied: the copy keeps its own event
+                    if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(f.FieldType)) continue;
                     object v = f.GetValue(from);
                     f.SetValue(to, remap(v, f.FieldType, map));
                 }
