@@ -131,6 +131,7 @@ public class Backpacks : MonoBehaviour
 		if (currentWpId == "9") {
 			gameObject.SetActive (false);
 			UM.setActiveForAnim (gaiMingGm, true, 0, true);
+			return;
 		}
 		if (currentWpId == "19") {
 			UM.setActiveForAnim (daomuGM, true, 0, true);
