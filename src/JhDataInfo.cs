@@ -35,7 +35,7 @@ public class JhDataInfo
     //取得下一vip等级所剩金额
     public static int getNextVipNum(int  vipLv, int rmb)
     {
-        if (vipLv > UserInfoJH.vipLvInfos.Count-1)
+        if (vipLv + 1 > UserInfoJH.vipLvInfos.Count-1)
         {
             return 0;
         }
