@@ -18,6 +18,7 @@ public class JhSetting : MonoBehaviour {
     public InputField cdInputTxt;
     void Awake()
     {
+        init();
     }
     //初始化
     public void init()
