@@ -108,12 +108,16 @@ public class EconomyTests
         Assert.Equal("701", Play.server.requestsFor("Shop/gouMaiMons").Last().values["userMid"]);
         Assert.Equal("50", AppGlobal.UM.zuanShi.text);
         Assert.False(smi.mInfo.activeSelf);
-        // a short page: the next page is the first again
-        int pages = Play.server.requestsFor("Shop/getShopMonList").Count;
+        // after a short page the next is the first again; after a full one, the second
+        JsonData list = Play.answer("Shop/getShopMonList");
+        for (int i = 0; i < 18; i++) list["data"].Add(list["data"][0]);
+        Play.setAnswer("Shop/getShopMonList", list.ToJson());
+        sm.nextPage();
+        Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 20, 100));
+        Assert.Equal("0", Play.server.requestsFor("Shop/getShopMonList").Last().values["page"]);
         sm.nextPage();
         Engine.frame();
-        Assert.Equal("0", Play.server.requestsFor("Shop/getShopMonList").Last().values["page"]);
-        Assert.Equal(pages + 1, Play.server.requestsFor("Shop/getShopMonList").Count);
+        Assert.Equal("1", Play.server.requestsFor("Shop/getShopMonList").Last().values["page"]);
     }
 
     [Fact]
@@ -273,7 +277,7 @@ public class EconomyTests
         Assert.Equal("20002", sent.values["uwpId"]);
         Assert.Equal("2", sent.values["pm1"]);
         Assert.Equal("220", UserInfoJH.ShuLianDus["juyan"].ToString());
-        Assert.False(UserInfoJH.userWupinList.ContainsKey("20002"));
+        Assert.Equal(4, UserInfoJH.userWupinList["20002"].count);
     }
 
     [Fact]
