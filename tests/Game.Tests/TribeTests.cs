@@ -36,7 +36,9 @@ public class TribeTests
         poll["userInfo"]["blId"] = "3601";
         Play.setAnswer("Chat/getFirendMessage", poll.ToJson());
         Assert.True(Engine.runUntil(() => AppGlobal.UM.blId == "3601", 400));
-        InBuLuo ib = openTribe().inbuluo.transform.Find("main").GetComponent<InBuLuo>();
+        BuLuo bl = openTribe();
+        Assert.False(bl.notBuluo.activeSelf);
+        InBuLuo ib = bl.inbuluo.transform.Find("main").GetComponent<InBuLuo>();
         Assert.True(ib.gameObject.activeInHierarchy);
         return ib;
     }
