@@ -367,9 +367,9 @@ public class HuoDongCtrl : MonoBehaviour
 		leftTopGoldNum.text = AppGlobal.UM.jinBi.text;
 		JsonData data = jd ["data"];
 
-		// Starts at 1 because rows map to fields "w1", "w2"… and to children Item1, Item2…; the
-		// count bound uses the size of data.
-		for (int i = 1; i < data.Count; i++) {
+		// Starts at 1 because rows map to fields "w1", "w2"… and to children Item1, Item2…, up to
+		// the size of data.
+		for (int i = 1; i <= data.Count; i++) {
 			// Per-iteration copy so each button sends its own row index.
 			int index = i;
 			string wupinStr = data ["w" + i].ToString ();
