@@ -8,11 +8,12 @@ using Xunit;
 public class SocialTests
 {
     // a component as the scene would hold it, opened
-    static T open<T>(string name) where T : Component
+    static T open<T>(string name, System.Action<T> join = null) where T : Component
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
         T c = go.AddComponent<T>();
+        if (join != null) join(c);
         go.SetActive(true);
         return c;
     }
@@ -122,5 +123,112 @@ public class SocialTests
         Assert.Equal("已经售完", text(ui, "Item2/diamondNum").text);
         Assert.Equal("4900", text(ui, "Gold/Button/Text").text);
         Assert.Equal("100", AppGlobal.UM.zuanShi.text);
+    }
+
+    [Fact]
+    public void dailyActivitySumsPointsOpensChestsAndGoesToATask()
+    {
+        Play.login();
+        HuoYue hy = open<HuoYue>("huoYue");
+        Engine.frames(2);
+        Assert.Equal("今日活跃:20", hy.titleTxt.text);
+        Assert.Equal(hy.opendedImgs[0], hy.baoXiangs[0].image.overrideSprite);
+        // unfinished tasks first, the last unfinished on top
+        Assert.Equal("击败异域使者1次", text(hy.itemParent.GetChild(0), "title").text);
+        Assert.Equal("2/5", text(hy.itemParent.GetChild(2), "jindu").text);
+        Assert.Equal("已完成", hy.itemParent.GetChild(3).FindChild("bt").GetChild(0).GetComponent<Text>().text);
+        string chest = Play.answer("Option2/getHuoYueBaoXiang").ToJson();
+        Play.setAnswer("Option2/getHuoYueBaoXiang", "{\"state\":\"0\",\"msg\":\"活跃度不足\"}");
+        hy.getHuoYueJl();
+        Assert.Equal("活跃度不足", Play.awaitMessage("活跃度不足"));
+        Play.setAnswer("Option2/getHuoYueBaoXiang", chest);
+        hy.getHuoYueJl();
+        Engine.frames(2);
+        Assert.Equal(hy.opendedImgs[1], hy.baoXiangs[1].image.overrideSprite);
+        Assert.Equal(1, UserInfoJH.userWupinList["10061"].count);
+        hy.itemParent.GetChild(0).FindChild("bt").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("每个整点会在随机地图刷新异域使者,击败他们即可获得奖励！", Play.message());
+        hy.itemParent.GetChild(2).FindChild("bt").GetComponent<Button>().onClick.Invoke();
+        Assert.False(hy.gameObject.activeSelf);
+        Assert.True(hy.daTiGm.activeSelf);
+    }
+
+    [Fact]
+    public void achievementsListClaimableFirstAndAClaimAddsTheItem()
+    {
+        Play.login();
+        ChengJiu cj = open<ChengJiu>("chengJiu");
+        Engine.frames(2);
+        Assert.Equal("总成就点：30", cj.cvalTxt.text);
+        Transform first = cj.itemParent.GetChild(0);
+        Assert.Equal("初来乍到", text(first, "name").text);
+        Assert.Equal("达成时间\n2017-01-01 10:00:00", text(first, "dc").text);
+        Assert.Equal("×5", first.FindChild("wp").GetComponentInChildren<Text>().text);
+        Assert.False(cj.itemParent.GetChild(1).FindChild("bt").gameObject.activeSelf);
+        Assert.Equal("", text(cj.itemParent.GetChild(2), "dc").text);
+        first.FindChild("bt").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("领取成功", Play.awaitMessage("领取成功"));
+        Assert.Equal("1", Play.server.requestsFor("UserInfo/lingQuChengJiu").Last().values["id"]);
+        Assert.Equal(10, UserInfoJH.userWupinList["10001"].count);
+        Assert.False(first.FindChild("bt").gameObject.activeSelf);
+        Assert.Equal(first, cj.itemParent.GetChild(2));
+        // claimed elsewhere meanwhile: the panel reopened, the claim refused
+        Play.setAnswer("UserInfo/lingQuChengJiu", "{\"state\":\"0\",\"msg\":\"已经领取过了\"}");
+        cj.gameObject.SetActive(false);
+        cj.gameObject.SetActive(true);
+        Engine.frames(2);
+        cj.itemParent.GetChild(0).FindChild("bt").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("已经领取过了", Play.awaitMessage("已经领取过了"));
+        Assert.Equal(10, UserInfoJH.userWupinList["10001"].count);
+    }
+
+    [Fact]
+    public void anAnswerCarryingNewAchievementsShowsThemOneByOne()
+    {
+        Play.login();
+        Play.setAnswer("UserInfo/changeHead", "{\"msg\":\"ok\",\"chengJiuJh\":[{\"name\":\"换装\",\"addCj\":\"5\",\"des\":\"换一次头像\"},{\"name\":\"新面孔\",\"addCj\":\"10\",\"des\":\"换两次头像\"}]}");
+        ChangeHead ch = open<ChangeHead>("head");
+        ch.headSelect("2");
+        ch.submit();
+        ChengJiuDg dg = AppGlobal.UM.chengJiuDg;
+        Assert.True(Engine.runUntil(() => dg.gameObject.activeSelf, 10));
+        Assert.True(AppGlobal.UM.newChengJiuImg.activeSelf);
+        Assert.Equal("换装", dg.nameTxt.text);
+        Assert.Equal("5", dg.cjValueTxt.text);
+        // two seconds shown, half a second hidden, then the next
+        Engine.frames(65);
+        Assert.False(dg.gameObject.activeSelf);
+        Engine.frames(20);
+        Assert.Equal("新面孔", dg.nameTxt.text);
+        Assert.True(dg.gameObject.activeSelf);
+        Engine.frames(80);
+        Assert.False(dg.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void talentsShowLevelBonusAndCostAndLevelUp()
+    {
+        Play.login();
+        TalentSystem ts = open<TalentSystem>("talent", t =>
+        {
+            ItemModel hp = new GameObject("hp").AddComponent<ItemModel>();
+            hp.itemFd = "shengming"; hp.itemName = "生命";
+            hp.transform.SetParent(t.itemParent, false);
+        });
+        Engine.frames(2);
+        ItemModel item = ts.itemParent.GetChild(0).GetComponent<ItemModel>();
+        Assert.Equal("Lv2", item.lvTxt.text);
+        Assert.Equal("生命+40", item.desTxt.text);
+        Assert.Equal("所需元宝:1503", item.expText.text);
+        ts.upLv(0);
+        Assert.Equal("提升成功", Play.awaitMessage("提升成功"));
+        Assert.Equal("0", Play.server.requestsFor("UserInfo/upTianFu").Last().values["index"]);
+        Assert.Equal("4000", AppGlobal.UM.jinBi.text);
+        Assert.Equal("生命+60", item.desTxt.text);
+        Assert.Equal("所需元宝:2009", item.expText.text);
+        Play.setAnswer("UserInfo/upTianFu", "{\"state\":\"0\",\"msg\":\"金币不足\"}");
+        ts.upLv(0);
+        Assert.Equal("金币不足", Play.awaitMessage("金币不足"));
+        Assert.Equal("Lv3", item.lvTxt.text);
     }
 }
