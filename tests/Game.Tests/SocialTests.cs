@@ -7,14 +7,20 @@ using Xunit;
 // Events, activity, achievements, talents, profile and social jobs against the server stand-in.
 public class SocialTests
 {
-    // a component as the scene would hold it, opened
-    static T open<T>(string name, System.Action<T> join = null) where T : Component
+    // a component as the scene would hold it, closed
+    static T closed<T>(string name) where T : Component
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
-        T c = go.AddComponent<T>();
+        return go.AddComponent<T>();
+    }
+
+    // opened, once the scene's references are joined
+    static T open<T>(string name, System.Action<T> join = null) where T : Component
+    {
+        T c = closed<T>(name);
         if (join != null) join(c);
-        go.SetActive(true);
+        c.gameObject.SetActive(true);
         return c;
     }
 
@@ -230,5 +236,63 @@ public class SocialTests
         ts.upLv(0);
         Assert.Equal("金币不足", Play.awaitMessage("金币不足"));
         Assert.Equal("Lv3", item.lvTxt.text);
+    }
+
+    [Fact]
+    public void theProfileShowsThePlayerAndTheirMastery()
+    {
+        Play.login();
+        UserScript us = open<UserScript>("user", u => { u.shulianParent.FindChild("longzu"); u.shulianParent.FindChild("juyan"); });
+        Assert.Equal("300/488", us.shulianduLits["longzu"].text);
+        Assert.Equal("Lv2", us.levelLits["longzu"].text);
+        Assert.Equal("120/188", us.shulianduLits["juyan"].text);
+        Assert.Equal(AppGlobal.UM.nickName.text, us.nickName.text);
+        Assert.Equal("5000", us.gold.text);
+        Assert.Equal("VIP1", us.vip.text);
+        Assert.Equal("1", us.headImg.sprite.name);
+    }
+
+    [Fact]
+    public void theAvatarIsPickedFromOwnCreaturesAndSaved()
+    {
+        Play.login();
+        ChangeHead ch = open<ChangeHead>("head");
+        Assert.Equal(2, ch.headList.childCount);
+        ch.submit();
+        Assert.Equal("请选择要更换的头像", Play.message());
+        ch.headList.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("2", ch.userHead.overrideSprite.name);
+        ch.submit();
+        Assert.Equal("更换头像成功", Play.awaitMessage("更换头像成功"));
+        Assert.Equal("502", Play.server.requestsFor("UserInfo/changeHead").Last().values["userMid"]);
+        Assert.Equal("2", AppGlobal.UM.HeadId);
+    }
+
+    [Fact]
+    public void renamingChecksTheNameThenSpendsTheCard()
+    {
+        Play.login();
+        GaiMing gm = open<GaiMing>("gaiMing", g => g.SM = closed<ShopManager>("shop"));
+        gm.newNickName.text = "阿";
+        gm.submit();
+        Assert.Equal("你的名字应该大于2个字符小于6位", Play.message());
+        gm.newNickName.text = "客服小王";
+        gm.submit();
+        Assert.Equal("操作失败,含有违禁字:客服", Play.message());
+        Assert.Empty(Play.server.requestsFor("UserInfo/updateNickName").Where(r => r.values["nickName"] == "客服小王"));
+        gm.newNickName.text = "岛主 ";
+        gm.submit();
+        Assert.Equal("改名成功", Play.awaitMessage("改名成功"));
+        Assert.Equal("岛主 ", Play.server.requestsFor("UserInfo/updateNickName").Last().values["nickName"]);
+        Assert.Equal("岛主", AppGlobal.UM.nickName.text);
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("10003"));
+        Assert.False(gm.gameObject.activeSelf);
+        // without a rename card the shop opens on its diamond page
+        Play.setAnswer("UserInfo/updateNickName", "{\"state\":\"3\",\"msg\":\"没有改名卡\"}");
+        gm.gameObject.SetActive(true);
+        gm.submit();
+        Assert.Equal("没有改名卡", Play.awaitMessage("没有改名卡"));
+        Assert.True(gm.SM.gameObject.activeSelf);
+        Assert.Equal("zuanshi", Play.server.requestsFor("Shop/getShopList").Last().values["type"]);
     }
 }
