@@ -295,4 +295,71 @@ public class SocialTests
         Assert.True(gm.SM.gameObject.activeSelf);
         Assert.Equal("zuanshi", Play.server.requestsFor("Shop/getShopList").Last().values["type"]);
     }
+
+    [Fact]
+    public void anotherPlayersCardOffersFriendshipUntilAdded()
+    {
+        Play.login();
+        SeeUserInfo sui = AppGlobal.UM.SUI;
+        string card = Play.answer("Chat/canUsInfo").ToJson();
+        Play.setAnswer("Chat/canUsInfo", "{\"state\":\"0\",\"msg\":\"玩家不存在\"}");
+        sui.showUsInfo("1");
+        Assert.Equal("玩家不存在", Play.awaitMessage("玩家不存在"));
+        Assert.False(sui.gameObject.activeSelf);
+        Play.setAnswer("Chat/canUsInfo", card);
+        sui.showUsInfo("9002");
+        Engine.frames(2);
+        Assert.Equal("9002", Play.server.requestsFor("Chat/canUsInfo").Last().values["suid"]);
+        Assert.Equal("岛民阿草", sui.nickNameTxt.text);
+        Assert.Equal("部落:天使部落(勇者)", sui.buluoTxt.text);
+        Assert.Equal("竞技场:36", sui.jinjichangTxt.text);
+        Assert.True(sui.addFBt.activeSelf);
+        sui.addFriend();
+        Assert.Equal("已添加好友", Play.awaitMessage("已添加好友"));
+        Assert.Equal("岛民阿草", Play.server.requestsFor("Chat/addFirend").Last().values["nickName"]);
+        Assert.Equal("岛民阿草", UserInfoJH.friends["9002"].nickName);
+        Assert.Equal("岛民阿草", sui.af.FC.hasMsgListGms["9002"].transform.parent.GetComponent<CharItem>().nickName.text);
+        // a friend's card offers no button
+        sui.showUsInfo("9002");
+        Engine.frames(2);
+        Assert.False(sui.addFBt.activeSelf);
+    }
+
+    [Fact]
+    public void theLeaderboardNeedsLevelTenAndShowsEachBoard()
+    {
+        Play.login();
+        OpenTools ot = open<OpenTools>("tools", o => o.paihangGm = closed<PaiHangBang>("paihang").gameObject);
+        AppGlobal.UM.level.text = "9";
+        ot.openPaiHang();
+        Assert.Equal("食物链达到10，才可以查看排行数据", Play.message());
+        Assert.False(ot.paihangGm.activeSelf);
+        AppGlobal.UM.level.text = "10";
+        ot.openPaiHang();
+        Engine.frames(2);
+        PaiHangBang ph = ot.paihangGm.GetComponent<PaiHangBang>();
+        Assert.Equal("食物链", ph.titleTxt.text);
+        Assert.Equal("shiwulian", Play.server.requestsFor("Option/getPaiHangData").Last().values["type"]);
+        Assert.Equal("岛民阿花", text(ph.itemParent.GetChild(0), "val2").text);
+        Assert.Equal("99.5", text(ph.itemParent.GetChild(0), "val3").text);
+        Assert.Equal(3, Enumerable.Range(0, 20).Count(i => ph.itemParent.GetChild(i).gameObject.activeSelf));
+        ph.init("buluo");
+        Engine.frames(2);
+        Assert.Equal("部落名", ph.t2.text);
+        Assert.Equal("99", text(ph.itemParent.GetChild(0), "val3").text);
+    }
+
+    [Fact]
+    public void rankedTiersClimbFiveDivisionsThenKingCountsOn()
+    {
+        Play.login();
+        Play.setAnswer("Option/getPaiHangData", "{\"data\":[{\"val1\":\"31\",\"val2\":\"a\",\"val3\":null},{\"val1\":\"29\",\"val2\":\"b\",\"val3\":null},{\"val1\":\"12\",\"val2\":\"c\",\"val3\":null},{\"val1\":\"0\",\"val2\":\"d\",\"val3\":null}]}");
+        PaiHangBang ph = open<PaiHangBang>("paihang");
+        ph.init("paiwei");
+        Engine.frames(2);
+        Assert.Equal("段位", ph.t1.text);
+        string[] tiers = Enumerable.Range(0, 4).Select(i => text(ph.itemParent.GetChild(i), "val1").text).ToArray();
+        Assert.Equal(new[] { "王者7", "王者5", "黄金3", "青铜1" }, tiers);
+        Assert.Equal("-", text(ph.itemParent.GetChild(0), "val3").text);
+    }
 }
