@@ -362,4 +362,81 @@ public class SocialTests
         Assert.Equal(new[] { "王者7", "王者5", "黄金3", "青铜1" }, tiers);
         Assert.Equal("-", text(ph.itemParent.GetChild(0), "val3").text);
     }
+
+    // the chat lines shown, by their text
+    static CharItem line(ChatGetMessage cm, string content)
+    {
+        return cm.content.GetComponentsInChildren<CharItem>(true).FirstOrDefault(c => c.content.text == content);
+    }
+
+    // the world chat window, its lines from the scene's own and others' templates
+    static ChatWindowControl chat()
+    {
+        return open<ChatWindowControl>("chat", c =>
+        {
+            c.CM = c.gameObject.AddComponent<ChatGetMessage>();
+            c.CM.chatItemMe = closed<CharItem>("me");
+            c.CM.chatItemOther = closed<CharItem>("other");
+            c.CM.SMI = open<SelectMonsterInfo>("monInfo", m => m.sksParent.GetChild(9));
+        });
+    }
+
+    [Fact]
+    public void worldChatPollsWhileOpenAndSendsFromLevelTen()
+    {
+        Play.login();
+        ChatWindowControl cw = chat();
+        ChatGetMessage cm = cw.CM;
+        Engine.frames(2);
+        CharItem hello = line(cm, "大家好");
+        Assert.Equal("other(Clone)", hello.name);
+        Assert.Equal("岛民阿花:", hello.nickName.text);
+        Assert.Equal("食物链:12", hello.level.text);
+        Assert.Equal("VIP2", line(cm, "有人一起打千层塔吗").vipTxt.text);
+        // the speaker's head opens their card
+        hello.head.GetComponent<Button>().onClick.Invoke();
+        Engine.frames(2);
+        Assert.Equal("9001", Play.server.requestsFor("Chat/canUsInfo").Last().values["suid"]);
+        AppGlobal.UM.level.text = "9";
+        cm.contxt.text = "你好";
+        cm.sendMessageJH();
+        Assert.Equal("食物链达到10级才可以发言噢！", Play.message());
+        AppGlobal.UM.level.text = "10";
+        cm.contxt.text = "  ";
+        cm.sendMessageJH();
+        Assert.Equal("请输入聊天内容", Play.message());
+        // the separator of shared creatures is blanked out
+        cm.contxt.text = "一起¤打塔";
+        cm.sendMessageJH();
+        Assert.Equal("", cm.contxt.text);
+        // the next poll, two seconds after the last reply, brings it back as the player's own
+        Assert.True(Engine.runUntil(() => line(cm, "一起 打塔") != null, 100));
+        Assert.Equal("me(Clone)", line(cm, "一起 打塔").name);
+        Assert.Equal(AppGlobal.UM.nickName.text + ":", line(cm, "一起 打塔").nickName.text);
+        cw.gameObject.SetActive(false);
+        Engine.frames(100);
+        int polls = Play.server.requestsFor("Chat/getMessage").Count;
+        Engine.frames(200);
+        Assert.Equal(polls, Play.server.requestsFor("Chat/getMessage").Count);
+    }
+
+    [Fact]
+    public void aSharedCreatureIsSentByIdAndItsLineOpensIt()
+    {
+        Play.login();
+        ChatWindowControl cw = chat();
+        ChatSelectMos sel = open<ChatSelectMos>("share", c => { c.CGM = cw.CM; c.skParent.GetChild(9); });
+        Assert.Equal(2, sel.moitemParent.childCount);
+        Assert.Equal("小火龙", sel.nameJh.text);
+        sel.moitemParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("种族:巨岩", sel.zhongzu.text);
+        sel.sendMsg();
+        Engine.frames(2);
+        Assert.False(sel.gameObject.activeSelf);
+        Assert.Equal("¤502", Play.server.requestsFor("Chat/sendMessage").Last().values["content"]);
+        Assert.True(Engine.runUntil(() => line(cw.CM, "<color=#2800FFFF></color>") != null, 100));
+        line(cw.CM, "<color=#2800FFFF></color>").btn.onClick.Invoke();
+        Engine.frames(2);
+        Assert.Equal("502", Play.server.requestsFor("Monster/getSingerMonsterInfo").Last().values["umid"]);
+    }
 }
