@@ -83,7 +83,7 @@ public class FirendsControls : MonoBehaviour
     }
 
     /// <summary>
-    /// 好友列表加一个条目,isFriend 为 false 是发来消息的陌生人
+    /// 好友列表加一个条目,isFriend 为 false 且不在好友数据里的是发来消息的陌生人
     /// </summary>
     public void addFirendView(string fuid, string nickName, string headGid, string level, string vipLevel, bool isFriend)
     {
@@ -103,7 +103,7 @@ public class FirendsControls : MonoBehaviour
             item.head.GetComponent<Button>().onClick.AddListener(() => { UM.SUI.showUsInfo(id); });
         }
         firendNames[fuid] = nickName;
-        item.nickName.text = isFriend ? nickName : nickName + "(陌生人)";
+        item.nickName.text = isFriend || UserInfoJH.friends.ContainsKey(fuid) ? nickName : nickName + "(陌生人)";
         item.level.text = "食物链:" + level;
         item.vipTxt.text = "VIP" + vipLevel;
         item.vipTxt.gameObject.SetActive(vipLevel != "0");

@@ -439,4 +439,58 @@ public class SocialTests
         Engine.frames(2);
         Assert.Equal("502", Play.server.requestsFor("Monster/getSingerMonsterInfo").Last().values["umid"]);
     }
+
+    // the main window after its first message poll, the next poll answering these lines
+    static HttpGetMsg polled(string msgs)
+    {
+        Play.login();
+        HttpGetMsg hgm = Play.find<HttpGetMsg>();
+        Assert.True(Engine.runUntil(() => hgm.sysMessages.Count > 0, 100));
+        JsonData next = Play.answer("Chat/getFirendMessage");
+        next["msgs"] = JsonMapper.ToObject(msgs);
+        Play.setAnswer("Chat/getFirendMessage", next.ToJson());
+        return hgm;
+    }
+
+    [Fact]
+    public void aFriendsLineShowsInTheirOpenChatWhileSystemLinesWaitBehindAMarker()
+    {
+        HttpGetMsg hgm = polled("[{\"id\":\"100\",\"jhType\":\"friend\",\"uid\":\"9001\",\"nickName\":\"岛民阿花\",\"content\":\"在吗\",\"headGid\":\"3\",\"level\":\"12\",\"vipLevel\":\"0\",\"createTime\":\"\"},"
+            + "{\"id\":\"101\",\"jhType\":\"sys\",\"isNotify\":\"0\",\"msg\":\"维护补偿\",\"waitTime\":\"0\",\"createTime\":\"\",\"wpInfo\":\"\"}]");
+        FirendsControls fc = hgm.FC;
+        fc.gameObject.SetActive(true);
+        CharItem friend = fc.hasMsgListGms["9001"].transform.parent.GetComponent<CharItem>();
+        Assert.Equal("岛民阿花", friend.nickName.text);
+        Assert.True(fc.hasMsgListGms["9001"].gameObject.activeSelf);
+        friend.btn.onClick.Invoke();
+        Engine.frame();
+        Assert.Equal("岛民阿花", fc.titleTxt.text);
+        Assert.False(fc.hasMsgListGms["9001"].gameObject.activeSelf);
+        Assert.False(hgm.msgNewList.ContainsKey("9001"));
+        System.Func<string[]> lines = () => fc.msgContent.GetComponentsInChildren<CharItem>(true).Select(c => c.content.text).ToArray();
+        Assert.Equal(new[] { "你好呀，一起玩吧" }, lines());
+        Assert.True(Engine.runUntil(() => lines().Length == 2, 400));
+        Assert.Equal("在吗", lines()[1]);
+        Assert.Equal("岛民阿花:", fc.msgContent.GetChild(1).GetComponent<CharItem>().nickName.text);
+        Assert.Equal(2, fc.oldMsg["9001"].Count);
+        Assert.True(fc.sysTishi.gameObject.activeSelf);
+        Assert.Equal("维护补偿", hgm.sysMessages.Last()[0]);
+    }
+
+    [Fact]
+    public void noticesScrollOneAfterAnotherThenTheTickerHides()
+    {
+        HttpGetMsg hgm = polled("[{\"id\":\"100\",\"jhType\":\"sys\",\"isNotify\":\"1\",\"msg\":\"甲\",\"waitTime\":\"0\",\"createTime\":\"\",\"wpInfo\":\"\"},"
+            + "{\"id\":\"101\",\"jhType\":\"sys\",\"isNotify\":\"1\",\"msg\":\"乙\",\"waitTime\":\"3\",\"createTime\":\"\",\"wpInfo\":\"\"}]");
+        JHnotify jf = hgm.JF;
+        Assert.True(Engine.runUntil(() => jf.notIfyTxt.text == "甲", 400));
+        // each shows ten seconds
+        Engine.frames(290);
+        Assert.Equal("甲", jf.notIfyTxt.text);
+        Engine.frames(20);
+        Assert.Equal("乙", jf.notIfyTxt.text);
+        Assert.True(jf.gameObject.activeSelf);
+        Engine.frames(310);
+        Assert.False(jf.gameObject.activeSelf);
+    }
 }
