@@ -77,10 +77,12 @@ public class SocialTests
         Engine.frames(2);
         Assert.Equal("90", AppGlobal.UM.zuanShi.text);
         Assert.Equal("领取愿望倒计时24时00分", text(ui, "OutTime").text);
+        // claimed, the view is asked again
+        int asked = Play.server.requestsFor("FuLi/getWishInfo").Count;
         ui.FindChild("GetWishButton").GetComponent<Button>().onClick.Invoke();
         Engine.frames(2);
         Assert.Equal("体力药水", AppGlobal.UM.wuPinJLDig.wpParent.GetChild(1).FindChild("name").GetComponent<Text>().text);
-        Assert.Equal(2, Play.server.requestsFor("FuLi/getWishInfo").Count);
+        Assert.Equal(asked + 1, Play.server.requestsFor("FuLi/getWishInfo").Count);
     }
 
     [Fact]
