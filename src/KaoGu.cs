@@ -169,6 +169,7 @@ public class KaoGu : MonoBehaviour
 
         HtppUtil hu = new HtppUtil();
         WWWForm wf = new WWWForm();
+        wf.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
         hu.resultHandler += new HtppUtil.ResultEvent(openDaoMuResult_resultHandler);
         hu.post(AppGlobal.SERVER_IP + ServerAction.DaoMuing, wf);
     }

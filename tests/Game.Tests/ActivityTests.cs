@@ -52,4 +52,161 @@ public class ActivityTests
         Assert.Equal("挑战次数:0", rs.gjCount.text);
         Assert.Equal("11000", AppGlobal.UM.jinBi.text);
     }
+
+    [Fact]
+    public void territoryListsTheSlotsOccupiesOneAfterAFightAndPaysTheReward()
+    {
+        Play.login();
+        // six slots in the scene
+        LingDi ld = open<LingDi>(l => l.parentTf.GetChild(5));
+        Assert.True(Engine.runUntil(() => ld.infoTxt.text != "", 10));
+        Assert.Equal("区域:1区\n今日剩余占领次数：3\n你还未占领领地", ld.infoTxt.text);
+        Assert.Equal("<9>领主乙", ld.parentTf.GetChild(2).GetComponentInChildren<Text>().text);
+        Assert.True(ld.parentTf.GetChild(2).GetChild(1).gameObject.activeSelf);
+        Assert.Equal("【点击占领】", ld.parentTf.GetChild(1).GetComponentInChildren<Text>().text);
+        ld.occupyLingDi(2);
+        Assert.True(Engine.runUntil(() => UserInfoJH.userWupinList.ContainsKey("80006"), 10));
+        Assert.Equal("2", Play.server.requestsFor("LingDi/occupyLingDi").Last().values["index"]);
+        Assert.Equal("元宝+200", AppGlobal.UM.PC.JL.jinbiTxt.text);
+        // the gold shows once the fight is closed, and the list is loaded again
+        Assert.Equal("5000", AppGlobal.UM.jinBi.text);
+        Assert.True(Play.awaitFightEnd());
+        int lists = Play.server.requestsFor("LingDi/getLingDiList").Count;
+        AppGlobal.UM.PC.ClosePk();
+        Assert.Equal("11400", AppGlobal.UM.jinBi.text);
+        Engine.frame();
+        Assert.Equal(lists + 1, Play.server.requestsFor("LingDi/getLingDiList").Count);
+        // the reward ends the occupation after a confirmation
+        ld.getRewardClick();
+        AppGlobal.UM.dialogisOK.okClick();
+        Assert.Equal("领取成功", Play.awaitMessage("领取成功"));
+        Assert.Equal("11600", AppGlobal.UM.jinBi.text);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("80007"));
+        // a refused slot: the message, and the list again
+        Play.setAnswer("LingDi/occupyLingDi", "{\"state\":\"0\",\"msg\":\"今日占领次数已用完\"}");
+        lists = Play.server.requestsFor("LingDi/getLingDiList").Count;
+        ld.occupyLingDi(4);
+        Assert.Equal("今日占领次数已用完", Play.awaitMessage("今日占领次数已用完"));
+        Assert.Equal(lists + 1, Play.server.requestsFor("LingDi/getLingDiList").Count);
+    }
+
+    [Fact]
+    public void theTeamDungeonJoinsARoomSendsACreatureFightsAndOpensTheFinalChest()
+    {
+        Play.login();
+        // five places in the room
+        TongLing tl = open<TongLing>(t => t.selectRoomParent.GetChild(4));
+        tl.selectRoom();
+        Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 2, 10));
+        Transform row = tl.seleltRoomParent.GetChild(1);
+        Assert.Equal("玩家丙的房间 困难 1/5", string.Join(" ", new[] { "name", "nandu", "coutn" }.Select(n => row.FindChild(n).GetComponent<Text>().text)));
+        row.GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("加入房间成功", Play.awaitMessage("加入房间成功"));
+        Assert.Equal("7002", Play.server.requestsFor("TongLing/inTLRoom").Last().values["roomId"]);
+        Assert.Equal("当前第1关(普通)", tl.roomTitle.text);
+        Assert.Equal("<7>玩家乙", tl.selectRoomParent.GetChild(1).FindChild("name").GetComponent<Text>().text);
+        Assert.Equal("空缺", tl.selectRoomParent.GetChild(2).FindChild("name").GetComponent<Text>().text);
+        // the creature for place 3: none picked, then the second one
+        tl.battle(3);
+        tl.battleEnter();
+        Assert.Equal("您还未选择出战生物！", Play.message());
+        Assert.Equal(2, tl.seleParent.childCount);
+        tl.seleParent.GetChild(1).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
+        tl.battleEnter();
+        Assert.Equal("出战成功", Play.awaitMessage("出战成功"));
+        var sent = Play.server.requestsFor("TongLing/tlBattle").Last().values;
+        Assert.Equal("3 7002 " + UserInfoJH.userMonsters.Values.ElementAt(1).userMoId, sent["p"] + " " + sent["roomId"] + " " + sent["mid"]);
+        // the last stage won: the reward, then the final chest
+        Play.setAnswer("TongLing/tlPk", Play.answer("TongLing/tlPk").ToJson().Replace("\"lv\":\"2\"", "\"lv\":\"4\""));
+        tl.gotlPk();
+        Assert.True(Engine.runUntil(() => UserInfoJH.userWupinList.ContainsKey("80008"), 10));
+        Assert.True(Play.awaitFightEnd());
+        AppGlobal.UM.PC.ClosePk();
+        Assert.Equal("您已经通关，领取终极宝箱后会自动退出副本！", tl.roomTitle.text);
+        Assert.True(tl.baoxiang.gameObject.activeSelf);
+        tl.openBaoXiang();
+        Assert.True(Engine.runUntil(() => UserInfoJH.userWupinList.ContainsKey("80009"), 10));
+        Assert.Equal("10", tl.baoxiang.overrideSprite.name);
+        tl.closeRoom();
+        Assert.Equal("已退出房间", Play.awaitMessage("已退出房间"));
+        Assert.False(tl.roomGm.activeSelf);
+    }
+
+    [Fact]
+    public void theTeamDungeonCreatesARoomReloadsItAndHandlesAFullRoomAndSpentRewards()
+    {
+        Play.login();
+        TongLing tl = open<TongLing>(t => t.selectRoomParent.GetChild(4));
+        tl.createTl(3);
+        Assert.True(Engine.runUntil(() => tl.roomGm.activeSelf && tl.roomTitle.text == "当前第1关(普通)", 10));
+        Assert.Equal("3", Play.server.requestsFor("TongLing/createTLRoom").Last().values["nandu"]);
+        Assert.False(tl.baoxiang.gameObject.activeSelf);
+        // a reload asks for the room that was made
+        Play.setAnswer("TongLing/tlReLoad", "{\"state\":\"1\",\"monArrs\":[{\"pkPostion\":\"5\",\"sourceMid\":\"2\",\"isBY\":\"1\",\"byColor\":\"1\",\"lv\":\"9\",\"nickName\":\"玩家丁\"}]}");
+        tl.reLoad();
+        Assert.True(Engine.runUntil(() => tl.selectRoomParent.GetChild(4).FindChild("name").GetComponent<Text>().text == "<9>玩家丁", 10));
+        Assert.Equal("7001", Play.server.requestsFor("TongLing/tlReLoad").Last().values["roomId"]);
+        Assert.Equal("空缺", tl.selectRoomParent.GetChild(0).FindChild("name").GetComponent<Text>().text);
+        // a full room: the message, and its fresh list replaces the rows
+        tl.selectRoom();
+        Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 2, 10));
+        Play.setAnswer("TongLing/inTLRoom", "{\"state\":\"2\",\"msg\":\"房间已满\",\"data\":[{\"id\":\"7003\",\"tgName\":\"玩家戊的房间\",\"nandu\":\"3\",\"ct\":\"4\"}]}");
+        tl.inRooming("7001");
+        Assert.Equal("房间已满", Play.awaitMessage("房间已满"));
+        Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 1, 2));
+        Assert.Equal("噩梦", tl.seleltRoomParent.GetChild(0).FindChild("nandu").GetComponent<Text>().text);
+        // a stage won with the day's rewards spent keeps the title and offers no chest
+        Play.setAnswer("TongLing/tlPk", Play.answer("TongLing/tlPk").ToJson().Replace("\"isJiangLi\":\"1\"", "\"isJiangLi\":\"0\""));
+        tl.roomTitle.text = "当前第1关(普通)";
+        tl.gotlPk();
+        Assert.True(Play.awaitFightEnd());
+        AppGlobal.UM.PC.ClosePk();
+        Assert.Equal("您今天奖励次数已满，无法再获得奖励！", Play.message());
+        Assert.Equal("当前第1关(普通)", tl.roomTitle.text);
+        Assert.False(AppGlobal.UM.baoXiang.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void theTreasureDigShowsTheGridDigsTheTileItWasGivenAndReloads()
+    {
+        Play.login();
+        KaoGu kg = open<KaoGu>();
+        Assert.True(Engine.runUntil(() => kg.isDaoMu, 100));
+        Assert.Equal(" × 3", kg.baoTuTxt.text);
+        Assert.Equal("幸运值:10", kg.xinYunTxt.text);
+        Assert.Equal(kg.notNullImg, kg.muImgs[1].overrideSprite);
+        Assert.Equal("11", kg.muImgs[2].overrideSprite.name);
+        Assert.Equal(kg.openEdImg, kg.muImgs[4].overrideSprite);
+        // a dug tile is skipped; the third one is sent as the player's pick
+        kg.openDaoMu(4);
+        kg.openDaoMu(2);
+        Assert.True(Engine.runUntil(() => kg.daomuMsgTxt.text == "挖到了宝物", 10));
+        Assert.Equal("3", Play.server.requestsFor("Option/DaoMuing").Single(r => r.values["reqId"] == AppGlobal.USER_ID).values["index"]);
+        Assert.Equal("幸运值:12", kg.xinYunTxt.text);
+        Assert.Equal(" × 2", kg.baoTuTxt.text);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("80010"));
+        Assert.True(AppGlobal.UM.pingBi.activeSelf);
+        Assert.True(Engine.runUntil(() => !AppGlobal.UM.pingBi.activeSelf, 100));
+        Assert.Equal("11", kg.muImgs[2].overrideSprite.name);
+        // gold instead of an item
+        Play.setAnswer("Option/DaoMuing", "{\"state\":\"1\",\"msg\":\"挖到了元宝\",\"xinYun\":\"13\",\"ct\":\"1\",\"userWpId\":\"80110\",\"needBaoTu\":\"1\",\"wpId\":\"0\",\"jinbi\":\"5300\"}");
+        kg.openDaoMu(0);
+        Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "5300", 10));
+        Assert.True(Engine.runUntil(() => !AppGlobal.UM.pingBi.activeSelf, 100));
+        Assert.Equal(kg.notNullImg, kg.muImgs[0].overrideSprite);
+        // no map left: the message, and input comes back
+        Play.setAnswer("Option/DaoMuing", "{\"state\":\"0\",\"msg\":\"藏宝图不足\"}");
+        kg.openDaoMu(1);
+        Assert.Equal("藏宝图不足", Play.awaitMessage("藏宝图不足"));
+        Assert.False(AppGlobal.UM.pingBi.activeSelf);
+        // a reload refused, then one that deals a new grid
+        string reload = Play.answer("Option/reloadDaoMu").ToJson();
+        Play.setAnswer("Option/reloadDaoMu", "{\"state\":\"2\",\"msg\":\"无需刷新\",\"ct\":\"1\"}");
+        kg.reloadDaomu();
+        Assert.Equal("无需刷新", Play.awaitMessage("无需刷新"));
+        Play.setAnswer("Option/reloadDaoMu", reload);
+        kg.reloadDaomu();
+        Assert.Equal("刷新成功", Play.awaitMessage("刷新成功"));
+        Assert.Equal("13", kg.muImgs[1].overrideSprite.name);
+    }
 }
