@@ -209,4 +209,71 @@ public class ActivityTests
         Assert.Equal("刷新成功", Play.awaitMessage("刷新成功"));
         Assert.Equal("13", kg.muImgs[1].overrideSprite.name);
     }
+
+    [Fact]
+    public void theQuizSendsTheAnswerAddsTheRewardAndShowsTheNextQuestion()
+    {
+        Play.login();
+        DaTi dt = open<DaTi>();
+        Assert.True(Engine.runUntil(() => dt.currentTid == "301", 10));
+        Assert.Equal("进化岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
+        dt.huida("2");
+        Assert.Equal("回答正确", Play.awaitMessage("回答正确"));
+        var sent = Play.server.requestsFor("JhActivitys/daTiMu").Last().values;
+        Assert.Equal("301 2", sent["tid"] + " " + sent["daan"]);
+        // the gold is added to the shown total; the reward pops up and goes two seconds later
+        Assert.Equal("5050", AppGlobal.UM.jinBi.text);
+        JiangLi jl = dt.GetComponentInChildren<JiangLi>();
+        Assert.Equal("生物经验+10 元宝+50 答题奖品×1 名望+5", string.Join(" ", new[] { jl.expTxt, jl.jinbiTxt, jl.wpTxt, jl.mingWangTxt }.Select(t => t.text)));
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("80011"));
+        Assert.Equal(50, UserInfoJH.userMonsters["501"].exp);
+        Assert.Equal("炎魔属于哪个种族？ 2/10", dt.timu.text + " " + dt.tiCount.text);
+        Assert.True(Engine.runUntil(() => dt.GetComponentInChildren<JiangLi>() == null, 100));
+        // a wrong answer shows only the message; the tenth answered ends the quiz
+        Play.setAnswer("JhActivitys/daTiMu", "{\"state\":\"0\",\"msg\":\"回答错误\"}");
+        dt.huida("1");
+        Assert.Equal("回答错误", Play.awaitMessage("回答错误"));
+        Assert.Equal("2/10", dt.tiCount.text);
+        Assert.False(dt.datiOver.activeSelf);
+        Play.setAnswer("JhActivitys/daTiMu", "{\"state\":\"1\",\"msg\":\"回答正确\",\"jinbi\":\"50\",\"exp\":\"10\",\"num\":\"11\",\"isOk\":\"1\",\"newMos\":[]}");
+        dt.huida("3");
+        Assert.True(Engine.runUntil(() => dt.datiOver.activeSelf, 10));
+        // left and opened again when all ten are answered: the finished panel
+        dt.gameObject.SetActive(false);
+        dt.huida("1");
+        Assert.Equal("请重新进入答题界面", Play.message());
+        Play.setAnswer("JhActivitys/getToDayTiMus", "{\"state\":\"1\",\"num\":\"11\"}");
+        dt.gameObject.SetActive(true);
+        Assert.True(Engine.runUntil(() => dt.datiOver.activeSelf, 10));
+    }
+
+    [Fact]
+    public void theActivityMenuOpensWhatThePlayersLevelReaches()
+    {
+        Play.login();
+        // the masks show in the scene; at level 10 escort, tower and territory are open
+        RiChang rc = open<RiChang>(r => { foreach (GameObject m in masks(r)) m.SetActive(true); });
+        Assert.Equal("False False False True True True", string.Join(" ", masks(rc).Select(m => m.activeSelf)));
+        System.Action<GameObject>[] opens = { rc.openHuSongCaiBao, rc.openQianCeng, rc.openLingDi, rc.openPaiWei, rc.opeTongLing, rc.opeRanShao };
+        string results()
+        {
+            return string.Join(" ", opens.Select(o =>
+            {
+                GameObject panel = new GameObject("panel");
+                panel.SetActive(false);
+                AppGlobal.UM.messageRect.msgTxt.text = "";
+                o(panel);
+                return panel.activeSelf ? "open" : Play.message();
+            }));
+        }
+        Assert.Equal("open open open 开启排位赛，需要食物链达到12段哦！ 开启通灵神殿，需要食物链达到15段哦！ 开启燃烧军团，需要食物链达到17段哦！", results());
+        Assert.False(rc.gameObject.activeSelf);
+        // at 17 every one is open
+        AppGlobal.UM.level.text = "17";
+        rc.gameObject.SetActive(true);
+        Assert.DoesNotContain(masks(rc), m => m.activeSelf);
+        Assert.Equal("open open open open open open", results());
+    }
+
+    static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
 }
