@@ -275,5 +275,131 @@ public class ActivityTests
         Assert.Equal("open open open open open open", results());
     }
 
+[Fact]
+    public void theGuideSkipsAStageWithoutTalkAndHoldsTheLineUpUntilTwoArePlaced()
+    {
+        Play.login();
+        UIUtilManager um = AppGlobal.UM;
+        NewPlayerGuide g = um.newPlayerGuide;
+        // stage 6 has no closing talk: its step starts at once
+        um.maoxianLevel = 6;
+        g.maoXianOverTalk(6);
+        Assert.True(g.monsterGms[0].activeSelf);
+        Assert.Equal("关于生物的操作，可以点击生物模型,或者操作按钮可以弹出生物操作面板", um.TK.rightModel.content.text);
+        um.TK.nextTk();
+        Assert.Equal(um.newPlayerView, g.monsterItemBt.transform.parent);
+        // stage 13: the panels that cover it close and the territory button is pressed
+        int pressed = 0;
+        g.buluoBt.onClick.AddListener(() => pressed++);
+        g.shiwulianNeedCloses[0].SetActive(true);
+        um.maoxianLevel = 13;
+        g.maoXianOverTalk(13);
+        um.TK.nextTk();
+        Assert.Equal(1, pressed);
+        Assert.False(g.shiwulianNeedCloses[0].activeSelf);
+        // at stage 3 the line-up stays open with one creature placed, and its guide shows
+        um.maoxianLevel = 3;
+        // eight creature cells in the scene
+        BuZhenSelectMonster bz = open<BuZhenSelectMonster>(b => { for (int i = 0; i < 8; i++) b.parentGw.GetChild(i).GetChild(2); });
+        GameObject buzhen = new GameObject("buzhen");
+        bz.closeBuZhen(buzhen);
+        Assert.Equal("请先上阵2只生物噢！", Play.message());
+        Assert.True(buzhen.activeSelf);
+        Assert.True(g.buZhenNewPlayer.activeSelf);
+        um.maoxianLevel = 4;
+        bz.closeBuZhen(buzhen);
+        Assert.True(Engine.runUntil(() => !buzhen.activeSelf, 30));
+    }
+
+    // the scene gives the talk a side of its own for each speaker
+    static Talk twoSides(Talk tk)
+    {
+        tk.rightModel = open<TalkModel>();
+        tk.rightModel.transform.SetParent(tk.transform, false);
+        return tk;
+    }
+
     static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
+
+    [Fact]
+    public void theFirstFightStopsForTheGuideWhichShowsEachLineAndAMonster()
+    {
+        Play.login(false);
+        UIUtilManager um = AppGlobal.UM;
+        Talk tk = twoSides(um.TK);
+        // the story's end starts the first fight; ten seconds in, the guide talks
+        Play.find<FirstAnimOne>().goFirstPk();
+        Assert.True(Engine.runUntil(() => tk.gameObject.activeSelf, 400));
+        Assert.False(um.PC.isGoPkAnim);
+        Assert.StartsWith("勇敢的造物者", tk.rightModel.content.text);
+        Assert.Equal("指引者", tk.rightModel.nickName.text);
+        Assert.Equal("75", tk.rightModel.imgModel.overrideSprite.name);
+        for (int i = 0; i < 4; i++) tk.nextTk();
+        // the player's own line: the left side, with the player's head
+        Assert.True(tk.leftModel.gameObject.activeSelf && !tk.rightModel.gameObject.activeSelf);
+        Assert.Equal("不是吧....那我可以全携带秒全屏，切后排的呀", tk.leftModel.content.text);
+        Assert.Equal(um.HeadId, tk.leftModel.imgModel.overrideSprite.name);
+        for (int i = 0; i < 6; i++) tk.nextTk();
+        Assert.StartsWith("你可以在战斗中点击生物", tk.rightModel.content.text);
+        // after the last line a creature of the fight is lifted over the guide layer
+        tk.nextTk();
+        Button mon = um.PC.MC.lefts[1].GetComponent<Button>();
+        Transform home = mon.transform.parent;
+        Assert.Equal(um.newPlayerView, mon.transform.parent);
+        Assert.True(um.selectTf.gameObject.activeSelf);
+        mon.onClick.Invoke();
+        Assert.False(um.newPlayerView.gameObject.activeSelf);
+        Assert.Equal("非常聪明，下面你就好好欣赏这场战斗吧！", tk.rightModel.content.text);
+        tk.nextTk();
+        Assert.False(tk.gameObject.activeSelf);
+        Assert.True(um.PC.isGoPkAnim);
+        // the fight plays on to its end, then the role is chosen
+        Assert.True(Play.awaitFightEnd());
+        um.PC.ClosePk();
+        Assert.True(Play.find<FirstLogin>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void theGuideLeadsFromTheThirdStageThroughCreatingACreatureToTheFoodChain()
+    {
+        Play.login();
+        UIUtilManager um = AppGlobal.UM;
+        NewPlayerGuide g = um.newPlayerGuide;
+        Talk tk = twoSides(um.TK);
+        // the third stage first cleared: its closing talk, then the cell labels are pointed at
+        um.maoxianLevel = 3;
+        g.maoXianOverTalk(3);
+        Assert.StartsWith("下面我给你讲讲生物的创造", tk.rightModel.content.text);
+        tk.nextTk();
+        Assert.Equal("这么神奇，我去试一试。", tk.leftModel.content.text);
+        tk.nextTk();
+        Assert.False(tk.gameObject.activeSelf);
+        Assert.True(g.createMoGm.activeSelf);
+        Transform home = g.createElement2.transform.parent;
+        Assert.Equal(um.newPlayerView, g.createElement.transform.parent);
+        // three taps on the first label move the marker to the second
+        g.createElement.onClick.Invoke();
+        g.createElement.onClick.Invoke();
+        Assert.Equal(um.newPlayerView, g.createElement.transform.parent);
+        g.createElement.onClick.Invoke();
+        Assert.NotEqual(um.newPlayerView, g.createElement.transform.parent);
+        Assert.Equal(um.newPlayerView, g.createElement2.transform.parent);
+        g.createElement2.onClick.Invoke();
+        Assert.Equal(home, g.createElement2.transform.parent);
+        Assert.False(um.newPlayerView.gameObject.activeSelf);
+        // the creation panel closed with one place in the line-up: six lines, then the food chain
+        um.maxShangZhen = "1";
+        GameObject panel = new GameObject("createMonster");
+        panel.SetActive(false);
+        panel.AddComponent<CreateMoester>().closing();
+        for (int i = 0; i < 5; i++) tk.nextTk();
+        Assert.StartsWith("为了你出战第二个伙伴", tk.rightModel.content.text);
+        tk.nextTk();
+        Assert.False(tk.gameObject.activeSelf);
+        Assert.True(g.shiWuLianGo.activeSelf);
+        Assert.Equal(um.newPlayerView, g.shiwulian.transform.parent);
+        g.shiwulian.onClick.Invoke();
+        Assert.False(um.selectTf.gameObject.activeSelf);
+        Assert.NotEqual(um.newPlayerView, g.shiwulian.transform.parent);
+    }
 }
