@@ -22,6 +22,7 @@ public class ActivityTests
     public void theRaidBossShowsItsHealthAndRankingThenAFightPaysOutAndAChestIsPicked()
     {
         Play.login();
+        quiet();
         // the ranking holds ten rows in the scene
         RanShaoJunTuan rs = open<RanShaoJunTuan>(r => { for (int i = 0; i < 10; i++) new GameObject("row" + i).AddComponent<Text>().transform.SetParent(r.itemParent, false); });
         Assert.True(Engine.runUntil(() => rs.gjCount.text == "挑战次数:3", 100));
@@ -30,7 +31,6 @@ public class ActivityTests
         Assert.EndsWith("2.</color></size></b>勇者乙  <color=red>9000</color>", rows[1].text);
         Assert.EndsWith("10.</color></size></b>  -", rows[9].text);
         rs.tzYanMo();
-        // the answer's gold at once (the message poll may set it again later)
         Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "11200", 10));
         Assert.Equal("元宝+100", rs.JL.jinbiTxt.text);
         Assert.Equal("对炎魔造成了1000点伤害", rs.JL.msgTxt.text);
@@ -51,12 +51,19 @@ public class ActivityTests
         Assert.Equal("今日挑战次数已用完", Play.awaitMessage("今日挑战次数已用完"));
         Assert.Equal("挑战次数:0", rs.gjCount.text);
         Assert.Equal("11000", AppGlobal.UM.jinBi.text);
+        // any other refusal shows only its message
+        Play.setAnswer("JhActivitys/ranShaoJunTuanPk", "{\"state\":\"0\",\"msg\":\"炎魔已被击败\"}");
+        rs.gjCount.text = "";
+        rs.tzYanMo();
+        Assert.Equal("炎魔已被击败", Play.awaitMessage("炎魔已被击败"));
+        Assert.Equal("", rs.gjCount.text);
     }
 
     [Fact]
     public void territoryListsTheSlotsOccupiesOneAfterAFightAndPaysTheReward()
     {
         Play.login();
+        quiet();
         // six slots in the scene
         LingDi ld = open<LingDi>(l => l.parentTf.GetChild(5));
         Assert.True(Engine.runUntil(() => ld.infoTxt.text != "", 10));
@@ -170,6 +177,7 @@ public class ActivityTests
     public void theTreasureDigShowsTheGridDigsTheTileItWasGivenAndReloads()
     {
         Play.login();
+        quiet();
         KaoGu kg = open<KaoGu>();
         Assert.True(Engine.runUntil(() => kg.isDaoMu, 100));
         Assert.Equal(" × 3", kg.baoTuTxt.text);
@@ -214,6 +222,7 @@ public class ActivityTests
     public void theQuizSendsTheAnswerAddsTheRewardAndShowsTheNextQuestion()
     {
         Play.login();
+        quiet();
         DaTi dt = open<DaTi>();
         Assert.True(Engine.runUntil(() => dt.currentTid == "301", 10));
         Assert.Equal("进化岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
@@ -275,7 +284,7 @@ public class ActivityTests
         Assert.Equal("open open open open open open", results());
     }
 
-[Fact]
+    [Fact]
     public void theGuideSkipsAStageWithoutTalkAndHoldsTheLineUpUntilTwoArePlaced()
     {
         Play.login();
@@ -311,16 +320,6 @@ public class ActivityTests
         Assert.True(Engine.runUntil(() => !buzhen.activeSelf, 30));
     }
 
-    // the scene gives the talk a side of its own for each speaker
-    static Talk twoSides(Talk tk)
-    {
-        tk.rightModel = open<TalkModel>();
-        tk.rightModel.transform.SetParent(tk.transform, false);
-        return tk;
-    }
-
-    static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
-
     [Fact]
     public void theFirstFightStopsForTheGuideWhichShowsEachLineAndAMonster()
     {
@@ -344,10 +343,10 @@ public class ActivityTests
         // after the last line a creature of the fight is lifted over the guide layer
         tk.nextTk();
         Button mon = um.PC.MC.lefts[1].GetComponent<Button>();
-        Transform home = mon.transform.parent;
         Assert.Equal(um.newPlayerView, mon.transform.parent);
         Assert.True(um.selectTf.gameObject.activeSelf);
         mon.onClick.Invoke();
+        Assert.NotEqual(um.newPlayerView, mon.transform.parent);
         Assert.False(um.newPlayerView.gameObject.activeSelf);
         Assert.Equal("非常聪明，下面你就好好欣赏这场战斗吧！", tk.rightModel.content.text);
         tk.nextTk();
@@ -401,5 +400,24 @@ public class ActivityTests
         g.shiwulian.onClick.Invoke();
         Assert.False(um.selectTf.gameObject.activeSelf);
         Assert.NotEqual(um.newPlayerView, g.shiwulian.transform.parent);
+    }
+
+    // the scene gives the talk a side of its own for each speaker
+    static Talk twoSides(Talk tk)
+    {
+        tk.rightModel = open<TalkModel>();
+        tk.rightModel.transform.SetParent(tk.transform, false);
+        return tk;
+    }
+
+    static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
+
+    // the message poll stopped (a fight's end turns it on again, so it also waits long), so the
+    // server's sample balance doesn't overwrite the gold that a job shows
+    static void quiet()
+    {
+        HttpGetMsg hgm = Play.find<HttpGetMsg>();
+        hgm.isGetMsg = false;
+        hgm.waitTime = 100000;
     }
 }
