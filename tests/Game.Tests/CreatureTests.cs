@@ -31,6 +31,13 @@ public class CreatureTests
         UserInfoJH.userWupinList["10004"].wpId = "7";
         CreateMoester cm = open<CreateMoester>("createMonster", c => c.txtCount = texts(7));
         Assert.Equal("3", cm.txtCount[6].text);
+        // a cell held down for a while shows what it is
+        CreateItemDown cell = open<CreateItemDown>("cell7", c => { c.cm = cm; c.index = 6; });
+        cell.OnPointerDown(new PointerEventData());
+        Assert.True(Engine.runUntil(() => cell.txt.text == "龙族细胞\n<color=green>龙族的细胞</color>", 100));
+        Assert.True(cell.dialog.gameObject.activeSelf);
+        cell.OnPointerUp(new PointerEventData());
+        Assert.False(cell.dialog.gameObject.activeSelf);
         cm.submit();
         Assert.Equal("请先添加3个细胞", Play.message());
         cm.addYs(0);
@@ -80,5 +87,128 @@ public class CreatureTests
         Engine.frame();
         Assert.Equal(3, fz.monParent.childCount);
         Assert.Equal("未选择", fz.names[1].text);
+    }
+
+    // presses ok on the confirm dialog that a panel action opened; the answer's message comes back
+    static void confirm(string ask, string msg)
+    {
+        Assert.Equal(ask, AppGlobal.UM.dialogisOK.msgTxt.text);
+        AppGlobal.UM.dialogisOK.okBt.onClick.Invoke();
+        Assert.Equal(msg, Play.awaitMessage(msg));
+    }
+
+    [Fact]
+    public void thePanelListsTheCreaturesAndShowsOnesStatsSkillsAndPersonality()
+    {
+        Play.login();
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        Assert.Equal(2, ms.monsItemParent.childCount);
+        MonsterItemScript first = ms.monsItemParent.GetChild(0).GetComponent<MonsterItemScript>();
+        Assert.True(first.isChuZhan.activeSelf);
+        // the first is shown: strength 12 + 5 levels x 2.5, +10% from 勇敢
+        Assert.Equal("小火龙", ms.nameJh.text);
+        Assert.Equal("5(40/100)", ms.level.text);
+        Assert.StartsWith("26 (", ms.liliang.text);
+        ms.monsItemParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("502", MonsterSelect.currentUserMosId);
+        Assert.Equal("坚韧", ms.xingGe.text);
+        ms.skillClick(0);
+        Assert.StartsWith("<b><color=#FF9900>坚壁</color></b>", ms.SkillDescription.transform.FindChild("Text").GetComponent<Text>().text);
+        ms.skillClick(1);
+        Assert.True(ms.SkillDescription.gameObject.activeSelf);
+        ms.skillClick(0);
+        ms.skillClick(0);
+        Assert.False(ms.SkillDescription.gameObject.activeSelf);
+        // holding the personality shows what it does
+        ms.monCanXingGe.OnPointerDown(new PointerEventData());
+        Assert.Equal("【坚韧】\n护甲+10%，生命+20", ms.monCanXingGe.descriptionGm.text);
+        Assert.True(ms.monCanXingGe.descriptionGm.transform.parent.gameObject.activeSelf);
+        ms.monCanXingGe.OnPointerUp(new PointerEventData());
+        Assert.False(ms.monCanXingGe.descriptionGm.transform.parent.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void eachPanelActionIsConfirmedThenTakesTheAnswersCreature()
+    {
+        Play.login();
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        string ok = Play.answer("Monster/bianSe").ToJson();
+        Play.setAnswer("Monster/bianSe", "{\"state\":\"0\",\"msg\":\"彩虹之泪不足\"}");
+        ms.bianseClick();
+        confirm("确定消耗彩虹之泪来改变颜色？", "彩虹之泪不足");
+        Assert.Equal("0", UserInfoJH.userMonsters["501"].byColor);
+        Play.setAnswer("Monster/bianSe", ok);
+        ms.bianseClick();
+        confirm("确定消耗彩虹之泪来改变颜色？", "变色成功");
+        Assert.Equal("501", sent("Monster/bianSe", "userMid"));
+        Assert.Equal("120", UserInfoJH.userMonsters["501"].byColor);
+        ms.xingGeConvet();
+        confirm("确定性格转换？", "成功转换为：【聪慧】性格");
+        Assert.Equal("聪慧", ms.xingGe.text);
+        ms.zhuanSheng();
+        confirm("确定重置生物等级？", "转生成功");
+        Assert.Equal("等级:1", ms.currentLevelTxt.text);
+        Assert.Equal("1(0/100)", ms.level.text);
+        ms.reloadAttClick();
+        confirm("确定刷新成长？", "刷新成功");
+        Assert.EndsWith("+1.8</color>)", ms.liliang.text);
+        // the second is sacrificed, then the first turned into its handbook entry
+        ms.monsItemParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        ms.xianjiMos();
+        confirm("确定献祭生物？", "献祭成功");
+        Assert.Equal("120", UserInfoJH.ShuLianDus["longzu"].ToString());
+        Engine.frame();
+        Assert.Equal(1, ms.monsItemParent.childCount);
+        Assert.Equal("501", MonsterSelect.currentUserMosId);
+        ms.totujianClick();
+        confirm("转为图鉴后生物消失，你将获得该生物图鉴", "已转为图鉴");
+        Assert.Equal("501", sent("Option2/unlockMonsterTuJian", "usermid"));
+        Engine.frame();
+        Assert.Empty(UserInfoJH.userMonsters);
+        Assert.Equal(0, ms.monsItemParent.childCount);
+    }
+
+    [Fact]
+    public void pointsAreAllocatedFromThePoolAndACreatureRenamedWithTheCard()
+    {
+        Play.login();
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        ms.showHuiGenDia();
+        Assert.Equal("当前慧根:2", ms.hgHuiGen.text);
+        ms.feiPeiClick();
+        Assert.Equal("您还未分配属性", Play.message());
+        ms.huigenClickAdd(ms.hgLiLiang);
+        ms.huigenClickAdd(ms.hgLiLiang);
+        ms.huigenClickAdd(ms.ghMoLi);
+        Assert.Equal("魔力:0", ms.ghMoLi.text);
+        ms.huigenClickJian(ms.hgLiLiang);
+        ms.huigenClickJian(ms.hgMinJie);
+        ms.huigenClickAdd(ms.hgMinJie);
+        Assert.Equal("当前慧根:0", ms.hgHuiGen.text);
+        ms.feiPeiClick();
+        Assert.Equal("分配成功", Play.awaitMessage("分配成功"));
+        Assert.Equal("1", sent("Monster/fenPeiShuXing", "li"));
+        Assert.Equal("1", sent("Monster/fenPeiShuXing", "min"));
+        Assert.Equal("0", ms.huigenTxt.text);
+        Assert.False(ms.huigenDia.activeSelf);
+        // the rename card goes with a new name
+        ms.gaiMingClick();
+        MonGaiMing mgm = ms.MGM;
+        Assert.Equal("小火龙", mgm.title.text);
+        mgm.newNickName.text = " 龙 ";
+        mgm.submit();
+        Assert.Equal("名字应该大于2个字符小于6位", Play.message());
+        mgm.newNickName.text = " 火龙王 ";
+        mgm.submit();
+        Assert.Equal("改名成功", Play.awaitMessage("改名成功"));
+        Assert.Equal("火龙王", sent("Monster/changeMonName", "nickName"));
+        Assert.Equal("火龙王", ms.nameJh.text);
+        Assert.Equal("火龙王", ms.currentNameTxt.text);
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("10003"));
+        // without a card the shop opens
+        Play.setAnswer("Monster/changeMonName", "{\"state\":\"3\",\"msg\":\"改名卡不足\"}");
+        mgm.submit();
+        Assert.True(Engine.runUntil(() => mgm.SM.gameObject.activeSelf, 100));
+        Assert.False(mgm.gameObject.activeSelf);
     }
 }
