@@ -21,6 +21,15 @@ public class CreatureTests
 
     static Text[] texts(int n) { return Enumerable.Range(0, n).Select(i => new GameObject("t" + i).AddComponent<Text>()).ToArray(); }
 
+    // the player owns an item shaped like the login's armour 10002
+    static void give(string uwpid, string wupinId, string name, string zname, int count = 1, int level = 1)
+    {
+        JsonData wp = JsonMapper.ToObject(JsonMapper.ToJson(Play.answer("Command/login")["userWupin"][1]));
+        wp["uwpid"] = uwpid; wp["wupinId"] = wupinId; wp["name"] = name; wp["zname"] = zname;
+        wp["count"] = count.ToString(); wp["wpLevel"] = level.ToString();
+        JHDataTools.addUserWuPin(wp);
+    }
+
     static string sent(string action, string key) { return Play.server.requestsFor(action).Last().values[key]; }
 
     [Fact]
@@ -210,5 +219,53 @@ public class CreatureTests
         mgm.submit();
         Assert.True(Engine.runUntil(() => mgm.SM.gameObject.activeSelf, 100));
         Assert.False(mgm.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void storedArmourIsWornAndTakenOffAndAStoneTeachesItsSkill()
+    {
+        Play.login();
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        WupinSelect ws = ms.wpSelect;
+        // the storage's eight slots
+        ws.wupinParent.GetChild(7);
+        ws.gameObject.SetActive(true);
+        Assert.Equal("1/1", ws.pageTxt.text);
+        ws.zhuangBeiClickItem(5);
+        Assert.False(ws.zhuangBeiDialog.activeSelf);
+        ws.zhuangBeiClickItem(0);
+        Assert.Equal("铁甲", ws.zbname.text);
+        Assert.Equal("装备", ws.dialogSuTxt.text);
+        Assert.Equal("护甲+10\n生命+50\n", ws.zbShuxing.text);
+        ws.CloseZBDialog();
+        Assert.False(ws.zhuangBeiDialog.activeSelf);
+        ws.zhuangBeiClickItem(0);
+        ws.zhuangbeiZb();
+        Assert.Equal("装备成功", Play.awaitMessage("装备成功"));
+        Assert.Equal("10002", sent("Monster/zhuangBei", "zbId"));
+        Assert.Equal("501", UserInfoJH.userWupinList["10002"].guaiWuId);
+        Assert.NotNull(ws.zb1.overrideSprite);
+        ws.zhuangbeiUP(1);
+        ws.zhuangbeiUP(0);
+        Assert.Equal("卸下", ws.dialogSuTxt.text);
+        ws.zhuangbeiZb();
+        Assert.Equal("操作成功", Play.awaitMessage("操作成功"));
+        Assert.Equal("0", UserInfoJH.userWupinList["10002"].guaiWuId);
+        Assert.Null(ws.zb1.overrideSprite);
+        // the stone came first back in the list
+        ws.zhuangBeiClickItem(0);
+        Assert.Equal("学习", ws.dialogSuTxt.text);
+        Assert.Equal("<color=#CCF6FFFF>附带技能:</color><color=#00AAFFFF>【撕咬】</color><color=#CCF6FFFF>(shouzu)</color>\n对敌方单体造成物理伤害", ws.zbShuxing.text);
+        string learnt = Play.answer("Monster/studySk").ToJson();
+        Play.setAnswer("Monster/studySk", "{\"state\":\"2\",\"msg\":\"技能已满\"}");
+        ws.zhuangbeiZb();
+        Assert.Equal("技能已满", Play.awaitMessage("技能已满"));
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("10006"));
+        Play.setAnswer("Monster/studySk", learnt);
+        ws.zhuangbeiZb();
+        Assert.Equal("恭喜你,你的小火龙聪慧的学会了撕咬", Play.awaitMessage("恭喜你,你的小火龙聪慧的学会了撕咬"));
+        Assert.Equal("10006", sent("Monster/studySk", "uwpId"));
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("10006"));
+        Assert.Equal("x|1|2|3", UserInfoJH.userMonsters["501"].Skills);
     }
 }
