@@ -19,6 +19,12 @@ public class CreatureTests
         return c;
     }
 
+    // n of the scene's slots, each holding a T as its child 0
+    static T[] slots<T>(int n) where T : Component
+    {
+        return Enumerable.Range(0, n).Select(i => Object.Instantiate(Resources.Load<GameObject>("slot")).transform.GetChild(0).GetComponent<T>()).ToArray();
+    }
+
     static Text[] texts(int n) { return Enumerable.Range(0, n).Select(i => new GameObject("t" + i).AddComponent<Text>()).ToArray(); }
 
     // the player owns an item shaped like the login's armour 10002
@@ -267,5 +273,45 @@ public class CreatureTests
         Assert.Equal("10006", sent("Monster/studySk", "uwpId"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10006"));
         Assert.Equal("x|1|2|3", UserInfoJH.userMonsters["501"].Skills);
+    }
+
+    [Fact]
+    public void aSporeIsImplantedUpgradedAndDestroyed()
+    {
+        Play.login();
+        give("80108", "3001", "防御孢子", "道具", 3);
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        BaoZi bz = open<BaoZi>("baozi", c => { c.MS = ms; c.baoziImgArr = slots<Image>(6); });
+        bz.showBaoZi();
+        Assert.True(Engine.runUntil(() => bz.baoziImgArr[0].transform.parent.GetChild(1).GetComponent<Text>().text == "Lv2", 100));
+        Assert.Equal("501", sent("Monster/getMonBaoZi", "userMid"));
+        Assert.False(bz.baoziImgArr[2].transform.parent.GetChild(1).gameObject.activeSelf);
+        // an empty slot offers the spores owned
+        bz.baoziClick(2);
+        Assert.True(bz.selectBaoZiGm.activeSelf);
+        Assert.Equal("防御×3", bz.selectBaoZiParent.GetChild(1).GetChild(0).GetComponent<Text>().text);
+        bz.selectBaoZiEnter();
+        Assert.Equal("请选择需要移植的孢子！", Play.message());
+        bz.selectBaoZi(3001);
+        bz.selectBaoZiEnter();
+        int armour = UserInfoJH.userMonsters["501"].sHujia;
+        Play.setAnswer("Monster/getMonBaoZi", Play.answer("Monster/getMonBaoZi").ToJson().Replace("\"p3\":null", "\"p3\":\"3001|1\""));
+        confirm("孢子植入后无法取下，是否植入？", "植入成功");
+        Assert.Equal("3001", sent("Monster/addBaoZi", "baoId"));
+        Assert.Equal("3", sent("Monster/addBaoZi", "baoIndex"));
+        Assert.Equal(armour + 20, UserInfoJH.userMonsters["501"].sHujia);
+        Assert.Equal(2, UserInfoJH.userWupinList["80108"].count);
+        Assert.True(Engine.runUntil(() => bz.baoziImgArr[2].transform.parent.GetChild(1).GetComponent<Text>().text == "Lv1", 100));
+        // a filled slot offers upgrade and destruction
+        bz.baoziClick(2);
+        Assert.Equal("防御孢子", bz.baoziTitle.text);
+        bz.updateBaoZi();
+        confirm("是否升级防御孢子？", "升级成功");
+        Assert.Equal("3", sent("Monster/upBaoZi", "baoIndex"));
+        Assert.False(UserInfoJH.userWupinList.ContainsKey("80108"));
+        bz.baoziClick(0);
+        bz.removeBaoZi();
+        confirm("是否【销毁】！！！攻击孢子？", "销毁成功");
+        Assert.Equal("1", sent("Monster/deleteBaoZi", "baoIndex"));
     }
 }
