@@ -424,6 +424,8 @@ namespace UnityEngine
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Engine).Assembly;
                     if (!serialized || f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly) continue;
                     object v = f.GetValue(from);
+                    // listeners added in code are not copied, as in Unity: the copy keeps its own event
+                    if (v is UnityEngine.Events.UnityEvent || v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(UnityEngine.Events.UnityEvent<>)) continue;
                     f.SetValue(to, remap(v, f.FieldType, map));
                 }
         }

@@ -314,4 +314,45 @@ public class CreatureTests
         confirm("是否【销毁】！！！攻击孢子？", "销毁成功");
         Assert.Equal("1", sent("Monster/deleteBaoZi", "baoIndex"));
     }
+
+    [Fact]
+    public void fiveArmoursOfOneLevelForgeANewOne()
+    {
+        Play.login();
+        for (int i = 1; i <= 4; i++) give("8001" + i, "101", "铁甲", "装备");
+        give("80015", "102", "钢甲", "装备", 1, 2);
+        ZhuZao zz = open<ZhuZao>("zhuzao");
+        zz.goHeCheng();
+        Assert.Equal("请添加满5个同等级材料", Play.message());
+        System.Action<int, int> pick = (slot, row) =>
+        {
+            zz.addWuPin(slot);
+            zz.wuPinParent.GetChild(row).GetComponent<WuPinGmselect>().wpBt.onClick.Invoke();
+            zz.enterClick();
+            Engine.frame();
+        };
+        zz.addWuPin(0);
+        Assert.Equal(6, zz.wuPinParent.childCount);
+        zz.enterClick();
+        Assert.Equal("请选择要添加的装备", Play.message());
+        zz.closeSelectZb();
+        Engine.frame();
+        pick(0, 0);
+        Assert.Equal("需要:500元宝", zz.needGodTxt.text);
+        // the level 2 armour is left out now, and so is the one in the slot
+        zz.addWuPin(1);
+        Assert.Equal(4, zz.wuPinParent.childCount);
+        zz.closeSelectZb();
+        Engine.frame();
+        for (int i = 1; i < 5; i++) pick(i, 0);
+        zz.addWuPin(4);
+        pick(4, 0);
+        zz.goHeCheng();
+        Assert.Equal("熔炼成功", Play.awaitMessage("熔炼成功"));
+        Assert.Equal("10002|80011|80012|80013|80014|", sent("Option2/rongLian", "wpInfo"));
+        Assert.Equal("4500", AppGlobal.UM.jinBi.text);
+        Assert.Equal(new[] { "10001", "10003", "10004", "10005", "10006", "80003", "80015" }, UserInfoJH.userWupinList.Keys.OrderBy(k => k));
+        Assert.Equal("需要：-元宝", zz.needGodTxt.text);
+        Assert.Equal("1101", zz.overImg.overrideSprite.name);
+    }
 }
