@@ -355,4 +355,59 @@ public class CreatureTests
         Assert.Equal("需要：-元宝", zz.needGodTxt.text);
         Assert.Equal("1101", zz.overImg.overrideSprite.name);
     }
+
+    [Fact]
+    public void aCreatureDraggedOntoASlotJoinsTheLineupAndATapRemovesIt()
+    {
+        Play.login();
+        // the eight cells are named by their place on the page
+        BuZhenSelectMonster bsm = open<BuZhenSelectMonster>("buzhenSelect", c => { for (int i = 0; i < 8; i++) c.parentGw.GetChild(i).GetChild(0).name = i.ToString(); });
+        PkPostion pp = open<PkPostion>("pkPostion", c => c.pkMonsters = slots<Button>(9));
+        BuZhenDropMe slot2 = open<BuZhenDropMe>("2");
+        Assert.Equal("1/3", pp.shangzhenTxt.text);
+        Assert.Equal("小火龙", pp.pkMonsters[0].transform.parent.FindChild("name").GetComponent<Text>().text);
+        bsm.nextPage();
+        Assert.Equal("1/1", bsm.pageTxt.text);
+        System.Func<int, PointerEventData> drag = i =>
+        {
+            PointerEventData e = new PointerEventData { pointerDrag = bsm.parentGw.GetChild(i).GetChild(0).gameObject };
+            e.pointerDrag.GetComponent<BuZhenDragMe>().OnBeginDrag(e);
+            return e;
+        };
+        // an empty cell sends nothing
+        slot2.OnDrop(drag(5));
+        PointerEventData d = drag(1);
+        Assert.NotNull(d.pointerDrag.GetComponent<BuZhenDragMe>().currentSprite);
+        slot2.OnDrop(d);
+        Assert.Equal("上阵成功", Play.awaitMessage("上阵成功"));
+        Assert.Single(Play.server.requestsFor("PkInfo/addPkPostion"));
+        Assert.Equal("502", sent("PkInfo/addPkPostion", "usGuaiWuId"));
+        Assert.Equal("2", sent("PkInfo/addPkPostion", "postion"));
+        Assert.Equal("2/3", pp.shangzhenTxt.text);
+        Assert.True(bsm.parentGw.GetChild(1).GetChild(2).gameObject.activeSelf);
+        pp.pkClickDown(5);
+        string removed = Play.answer("PkInfo/removePkPostion").ToJson();
+        Play.setAnswer("PkInfo/removePkPostion", "{\"state\":\"0\",\"msg\":\"战斗中不能下阵\"}");
+        pp.pkClickDown(1);
+        Assert.Equal("战斗中不能下阵", Play.awaitMessage("战斗中不能下阵"));
+        Assert.Equal(2, UserInfoJH.userMonsters["502"].pkPostion);
+        Play.setAnswer("PkInfo/removePkPostion", removed);
+        pp.pkClickDown(1);
+        Assert.Equal("下阵成功", Play.awaitMessage("下阵成功"));
+        Assert.Equal(2, Play.server.requestsFor("PkInfo/removePkPostion").Count);
+        Assert.Equal("502", sent("PkInfo/removePkPostion", "usGuaiWuId"));
+        Assert.Equal(0, UserInfoJH.userMonsters["502"].pkPostion);
+        Assert.Equal("1/3", pp.shangzhenTxt.text);
+        Assert.False(bsm.parentGw.GetChild(1).GetChild(2).gameObject.activeSelf);
+        // early in the adventure two must stay placed
+        AppGlobal.UM.maoxianLevel = 3;
+        bsm.closeBuZhen(bsm.gameObject);
+        Assert.Equal("请先上阵2只生物噢！", Play.message());
+        Assert.True(AppGlobal.UM.newPlayerGuide.buZhenNewPlayer.activeSelf);
+        Engine.frames(30);
+        Assert.True(bsm.gameObject.activeSelf);
+        AppGlobal.UM.maoxianLevel = 4;
+        bsm.closeBuZhen(bsm.gameObject);
+        Assert.True(Engine.runUntil(() => !bsm.gameObject.activeSelf, 100));
+    }
 }
