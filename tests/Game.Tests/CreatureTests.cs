@@ -374,13 +374,14 @@ public class CreatureTests
             e.pointerDrag.GetComponent<BuZhenDragMe>().OnBeginDrag(e);
             return e;
         };
+        int added = Play.server.requestsFor("PkInfo/addPkPostion").Count, removes = Play.server.requestsFor("PkInfo/removePkPostion").Count;
         // an empty cell sends nothing
         slot2.OnDrop(drag(5));
         PointerEventData d = drag(1);
         Assert.NotNull(d.pointerDrag.GetComponent<BuZhenDragMe>().currentSprite);
         slot2.OnDrop(d);
         Assert.Equal("上阵成功", Play.awaitMessage("上阵成功"));
-        Assert.Single(Play.server.requestsFor("PkInfo/addPkPostion"));
+        Assert.Equal(added + 1, Play.server.requestsFor("PkInfo/addPkPostion").Count);
         Assert.Equal("502", sent("PkInfo/addPkPostion", "usGuaiWuId"));
         Assert.Equal("2", sent("PkInfo/addPkPostion", "postion"));
         Assert.Equal("2/3", pp.shangzhenTxt.text);
@@ -394,7 +395,7 @@ public class CreatureTests
         Play.setAnswer("PkInfo/removePkPostion", removed);
         pp.pkClickDown(1);
         Assert.Equal("下阵成功", Play.awaitMessage("下阵成功"));
-        Assert.Equal(2, Play.server.requestsFor("PkInfo/removePkPostion").Count);
+        Assert.Equal(removes + 2, Play.server.requestsFor("PkInfo/removePkPostion").Count);
         Assert.Equal("502", sent("PkInfo/removePkPostion", "usGuaiWuId"));
         Assert.Equal(0, UserInfoJH.userMonsters["502"].pkPostion);
         Assert.Equal("1/3", pp.shangzhenTxt.text);
@@ -409,5 +410,35 @@ public class CreatureTests
         AppGlobal.UM.maoxianLevel = 4;
         bsm.closeBuZhen(bsm.gameObject);
         Assert.True(Engine.runUntil(() => !bsm.gameObject.activeSelf, 100));
+    }
+
+    [Fact]
+    public void aFightThatMetACreatureOffersItsCaptureWithANet()
+    {
+        Play.login();
+        give("80109", "13", "捕捉网", "道具", 3);
+        JsonData log = Play.answer("UserInfo/getFirstPkLogo");
+        log["buzhuo"] = JsonMapper.ToObject("{\"id\":\"5\"}");
+        AppGlobal.UM.PC.startPK(log, new[] { "我", "野外" }, () => { });
+        Assert.True(Play.awaitFightEnd());
+        BuZhuo bz = AppGlobal.UM.PC.BZ;
+        Assert.True(Engine.runUntil(() => bz.gameObject.activeSelf, 100));
+        Assert.Equal("5", bz.moModel.overrideSprite.name);
+        string caught = Play.answer("Monster/buZhuaMons").ToJson();
+        Play.setAnswer("Monster/buZhuaMons", "{\"state\":\"0\",\"msg\":\"捕捉网不足\"}");
+        bz.buzhuo();
+        Assert.Equal("捕捉网不足", Play.awaitMessage("捕捉网不足"));
+        Assert.Equal(3, UserInfoJH.userWupinList["80109"].count);
+        Play.setAnswer("Monster/buZhuaMons", "{\"state\":\"1\",\"msg\":\"它挣脱了\",\"rmusWpId\":\"80109\"}");
+        bz.buzhuo();
+        Assert.Equal("它挣脱了", Play.awaitMessage("它挣脱了"));
+        Assert.Equal(2, UserInfoJH.userWupinList["80109"].count);
+        Assert.Equal(2, UserInfoJH.userMonsters.Count);
+        Play.setAnswer("Monster/buZhuaMons", caught);
+        bz.buzhuo();
+        Assert.Equal("捕捉成功", Play.awaitMessage("捕捉成功"));
+        Assert.Equal(1, UserInfoJH.userWupinList["80109"].count);
+        Assert.Equal("幽灵", UserInfoJH.userMonsters["90003"].name);
+        Assert.True(Engine.runUntil(() => !bz.gameObject.activeSelf, 100));
     }
 }
