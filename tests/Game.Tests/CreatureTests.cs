@@ -28,11 +28,11 @@ public class CreatureTests
     static Text[] texts(int n) { return Enumerable.Range(0, n).Select(i => new GameObject("t" + i).AddComponent<Text>()).ToArray(); }
 
     // the player owns an item shaped like the login's armour 10002
-    static void give(string uwpid, string wupinId, string name, string zname, int count = 1, int level = 1)
+    static void give(string uwpid, string wupinId, string name, string zname, int count = 1, int level = 1, string on = "0")
     {
         JsonData wp = JsonMapper.ToObject(JsonMapper.ToJson(Play.answer("Command/login")["userWupin"][1]));
         wp["uwpid"] = uwpid; wp["wupinId"] = wupinId; wp["name"] = name; wp["zname"] = zname;
-        wp["count"] = count.ToString(); wp["wpLevel"] = level.ToString();
+        wp["count"] = count.ToString(); wp["wpLevel"] = level.ToString(); wp["guaiWuId"] = on;
         JHDataTools.addUserWuPin(wp);
     }
 
@@ -48,6 +48,11 @@ public class CreatureTests
         Assert.Equal("3", cm.txtCount[6].text);
         // a cell held down for a while shows what it is
         CreateItemDown cell = open<CreateItemDown>("cell7", c => { c.cm = cm; c.index = 6; });
+        cell.OnPointerDown(new PointerEventData());
+        Engine.frames(10);
+        cell.OnPointerUp(new PointerEventData());
+        Engine.frames(20);
+        Assert.Equal("", cell.txt.text);
         cell.OnPointerDown(new PointerEventData());
         Assert.True(Engine.runUntil(() => cell.txt.text == "龙族细胞\n<color=green>龙族的细胞</color>", 100));
         Assert.True(cell.dialog.gameObject.activeSelf);
@@ -423,6 +428,10 @@ public class CreatureTests
         Assert.True(Play.awaitFightEnd());
         BuZhuo bz = AppGlobal.UM.PC.BZ;
         Assert.True(Engine.runUntil(() => bz.gameObject.activeSelf, 100));
+        bz.gameObject.SetActive(false);
+        bz.init(null);
+        Assert.False(bz.gameObject.activeSelf);
+        bz.init(log["buzhuo"]);
         Assert.Equal("5", bz.moModel.overrideSprite.name);
         string caught = Play.answer("Monster/buZhuaMons").ToJson();
         Play.setAnswer("Monster/buZhuaMons", "{\"state\":\"0\",\"msg\":\"捕捉网不足\"}");
@@ -440,5 +449,88 @@ public class CreatureTests
         Assert.Equal(1, UserInfoJH.userWupinList["80109"].count);
         Assert.Equal("幽灵", UserInfoJH.userMonsters["90003"].name);
         Assert.True(Engine.runUntil(() => !bz.gameObject.activeSelf, 100));
+    }
+
+    [Fact]
+    public void storageAndLineupPagesHoldEightAndStopAtTheEnds()
+    {
+        Play.login();
+        for (int i = 0; i < 8; i++) give("8002" + i, "101", "皮甲" + i, "装备");
+        JsonData mon = Play.answer("Monster/createMonster")["mos"];
+        for (int i = 0; i < 8; i++) { mon["id"] = "9001" + i; mon["name"] = "龙" + i; JHDataTools.addUsMonster(mon); }
+        MonsterSelect ms = open<MonsterSelect>("monsterSelect");
+        WupinSelect ws = ms.wpSelect;
+        ws.wupinParent.GetChild(7);
+        ws.gameObject.SetActive(true);
+        Assert.Equal("1/2", ws.pageTxt.text);
+        ws.upPage();
+        Assert.Equal("1/2", ws.pageTxt.text);
+        ws.nextPage();
+        ws.nextPage();
+        Assert.Equal("2/2", ws.pageTxt.text);
+        // page 2 holds the ninth and tenth
+        ws.zhuangBeiClickItem(2);
+        Assert.False(ws.zhuangBeiDialog.activeSelf);
+        ws.zhuangBeiClickItem(1);
+        Assert.Equal("皮甲7", ws.zbname.text);
+        BuZhenSelectMonster bsm = open<BuZhenSelectMonster>("buzhenSelect", c => c.parentGw.GetChild(7));
+        Assert.Equal("1/2", bsm.pageTxt.text);
+        bsm.nextPage();
+        bsm.nextPage();
+        Assert.Equal("2/2", bsm.pageTxt.text);
+        Assert.Equal("90017", bsm.indexToUserMoId(1));
+        Assert.Null(bsm.indexToUserMoId(2));
+        bsm.showMonsterInfo(1);
+        Assert.Equal("龙7  <color=red>" + JhDataInfo.getPingJia(13.5f) + "</color>", bsm.nameJh.text);
+        Assert.Equal("火球术 坚壁 撕咬 ", bsm.skills.text);
+        bsm.upPage();
+        bsm.upPage();
+        Assert.Equal("1/2", bsm.pageTxt.text);
+        Assert.Equal("502", bsm.indexToUserMoId(1));
+    }
+
+    [Fact]
+    public void breedingRefusesACreatureWithGearAndAThird()
+    {
+        Play.login();
+        JHDataTools.addUsMonster(Play.answer("Monster/createMonster")["mos"]);
+        JHDataTools.addUsMonster(Play.answer("Monster/buZhuaMons")["newMos"]);
+        give("80030", "101", "铁甲", "装备", 1, 1, "502");
+        FanZhi fz = open<FanZhi>("fanzhi");
+        System.Func<int, Button> row = i => fz.monParent.GetChild(i).GetComponent<Button>();
+        row(1).onClick.Invoke();
+        Assert.Equal("携带装备的生物不允许繁殖", Play.message());
+        row(2).onClick.Invoke();
+        row(3).onClick.Invoke();
+        Assert.Equal("幽灵", fz.names[1].text);
+        // the armour sold, it may breed, but both places are taken
+        JHDataTools.removeUserWuPin("80030");
+        row(1).onClick.Invoke();
+        Assert.Equal("怪物足够,请点击繁殖", Play.message());
+        Assert.Equal("小火龙", fz.names[0].text);
+    }
+
+    [Fact]
+    public void anItemListsItsValuesAndAForgeSlotTappedAgainEmpties()
+    {
+        Play.login();
+        WupinData wd = UserInfoJH.userWupinList["10002"];
+        wd.attack = -5; wd.baoji = 3; wd.xixue = 0.05f; wd.skils = "0|1|2";
+        Assert.Equal("攻击力<color=red>-5</color>\n护甲+10\n暴击+3%\n生命+50\n吸血+5%\n<color=#CCF6FFFF>附带技能:</color><color=#00AAFFFF>【火球术】【坚壁】</color>", JHDataTools.getZhuangBeiShuXing(wd));
+        give("80015", "102", "钢甲", "装备", 1, 3);
+        ZhuZao zz = open<ZhuZao>("zhuzao");
+        zz.addWuPin(0);
+        zz.wuPinParent.GetChild(1).GetComponent<WuPinGmselect>().wpBt.onClick.Invoke();
+        Assert.Equal("钢甲", zz.nameTxt.text);
+        zz.enterClick();
+        Engine.frame();
+        Assert.Equal("需要:2500元宝", zz.needGodTxt.text);
+        zz.addWuPin(1);
+        Assert.Equal(0, zz.wuPinParent.childCount);
+        zz.closeSelectZb();
+        // the only slot emptied, any level may come again
+        zz.addWuPin(0);
+        zz.addWuPin(0);
+        Assert.Equal(2, zz.wuPinParent.childCount);
     }
 }
