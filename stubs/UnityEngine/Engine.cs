@@ -426,6 +426,8 @@ namespace UnityEngine
                     // as in Unity, listeners added in code are not copied: the copy keeps its own event
                     if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(f.FieldType)) continue;
                     object v = f.GetValue(from);
+                    // listeners added in code are not copied, as in Unity: the copy keeps its own event
+                    if (v is UnityEngine.Events.UnityEvent || v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(UnityEngine.Events.UnityEvent<>)) continue;
                     f.SetValue(to, remap(v, f.FieldType, map));
                 }
         }
