@@ -423,8 +423,6 @@ namespace UnityEngine
                     if (f.Name == "children" || f.Name == "parentTf") continue;
                     bool serialized = f.IsPublic || f.IsDefined(typeof(SerializeField)) || t.Assembly == typeof(Engine).Assembly;
                     if (!serialized || f.Attributes.HasFlag(FieldAttributes.NotSerialized) || f.IsInitOnly) continue;
-                    // as in Unity, listeners added in code are not copied: the copy keeps its own event
-                    if (typeof(UnityEngine.Events.UnityEvent).IsAssignableFrom(f.FieldType)) continue;
                     object v = f.GetValue(from);
                     // listeners added in code are not copied, as in Unity: the copy keeps its own event
                     if (v is UnityEngine.Events.UnityEvent || v != null && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(UnityEngine.Events.UnityEvent<>)) continue;

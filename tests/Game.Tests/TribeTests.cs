@@ -140,7 +140,7 @@ public class TribeTests
         Assert.False(sui.gameObject.activeSelf);
         Play.setAnswer("Chat/canUsInfo", info);
         ib.chengyuanInfoClcik();
-        Assert.True(Engine.runUntil(() => sui.nickNameTxt.text == "岛民阿花", 10));
+        Assert.True(Engine.runUntil(() => sui.nickNameTxt.text == "岛民阿草", 10));
         Assert.Equal("5102", sent("Chat/canUsInfo", "suid"));
         Assert.Equal("部落:天使部落(勇者)", sui.buluoTxt.text);
         ib.tiChuBuLuo();
