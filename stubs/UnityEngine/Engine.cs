@@ -431,6 +431,9 @@ namespace UnityEngine
         static object remap(object v, Type type, Dictionary<Object, Object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
+            // a copy's event has its own listeners: those added in code aren't copied, as in Unity
+            for (Type t = v?.GetType(); t != null; t = t.BaseType)
+                if (t == typeof(Events.UnityEvent) || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(Events.UnityEvent<>)) return Activator.CreateInstance(v.GetType());
             if (v is Array a)
             {
                 Array r = Array.CreateInstance(a.GetType().GetElementType(), a.Length);

@@ -8,11 +8,13 @@ using Xunit;
 // The battle jobs: each fight's log replays through the main scene's PKControl/MoveControl.
 public class BattleTests
 {
-    static T open<T>(string name) where T : Component
+    // the job's component as the scene holds it; join sets what the scene joins otherwise
+    static T open<T>(string name, System.Action<T> join = null) where T : Component
     {
         GameObject go = new GameObject(name);
         go.SetActive(false);
         T c = go.AddComponent<T>();
+        join?.Invoke(c);
         go.SetActive(true);
         return c;
     }
@@ -77,5 +79,81 @@ public class BattleTests
         Play.setAnswer("PkInfo/jinJiChangPk", "{\"state\":\"0\",\"msg\":\"今日挑战次数已用完\"}");
         rival.headBt.onClick.Invoke();
         Assert.Equal("今日挑战次数已用完", Play.awaitMessage("今日挑战次数已用完"));
+    }
+
+    [Fact]
+    public void theTowerSetsACreatureAndALostFightIsSkippedToTheHalvedReward()
+    {
+        Play.login();
+        AppGlobal.UM.maoxianLevel = 3;
+        QianChengTa tower = open<QianChengTa>("qianCengTa");
+        Assert.True(Engine.runUntil(() => tower.shengyuTxt.text == "今日剩余次数:2", 10));
+        Assert.Equal("当前关卡:3\n当前奖金:300\n最高记录:5", tower.infoTxt.text);
+        Assert.Equal("小火龙", tower.modelInfo.moName.text);
+        tower.modelClick();
+        tower.enterSelect();
+        Assert.Equal("您还未选择出战生物！", Play.message());
+        Assert.Equal(2, tower.seleParent.childCount);
+        tower.seleParent.GetChild(1).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
+        tower.enterSelect();
+        Assert.True(Engine.runUntil(() => tower.modelInfo.moName.text == "岩石怪", 10));
+        Assert.Equal("502", Play.server.requestsFor("QianCengTa/topMonsterForQianCeng").Last().values["userMid"]);
+        Assert.False(tower.selMonGm.activeSelf);
+        // a lost fight: the tower lets a player past level 1 skip at once
+        JsonData lost = Play.answer("QianCengTa/qianCengPk");
+        lost["shengli"] = "0";
+        Play.setAnswer("QianCengTa/qianCengPk", lost.ToJson());
+        tower.pkGo();
+        PKControl pc = AppGlobal.UM.PC;
+        Assert.True(Engine.runUntil(() => pc.isPking, 100));
+        Assert.Equal("千层塔Lv4", pc.nameTxts[1].text);
+        pc.tiaoGuo();
+        Assert.Equal(5, Time.timeScale);
+        Assert.False(pc.HG.isGetMsg);
+        pc.tiaoGuo();
+        Assert.Equal("战斗结算中。", Play.message());
+        Assert.True(Play.awaitFightEnd(100));
+        Assert.Equal(1, Time.timeScale);
+        Assert.True(pc.HG.isGetMsg);
+        Assert.True(pc.shibaiGm.activeSelf);
+        Assert.StartsWith("胜败乃小岛常事", AppGlobal.UM.TK.rightModel.content.text);
+        // after the fight the tower reloads and offers the halved reward
+        pc.ClosePk();
+        DialogisOK dialog = AppGlobal.UM.dialogisOK;
+        Assert.Equal("很遗憾,您本次挑战失败，奖金减半，请领取奖励吧！", dialog.msgTxt.text);
+        dialog.okClick();
+        Assert.Equal("领取成功", Play.awaitMessage("领取成功"));
+        Assert.Equal("11100", AppGlobal.UM.jinBi.text);
+        Assert.Equal(3, Play.server.requestsFor("QianCengTa/getQianChengInfo").Count);
+    }
+
+    [Fact]
+    public void rankedShowsTheTierSwapsACreatureAndAMatchPaysItsItem()
+    {
+        Play.login();
+        // the two slots are the scene's own, the picker's entry a prefab
+        PaiWei pw = open<PaiWei>("paiWei", p => p.pa2 = new GameObject("pa2").AddComponent<PaiWeiModel>());
+        Assert.True(Engine.runUntil(() => pw.duanWeiTxt.text == "当前段位:黄金3", 10));
+        Assert.Equal("等级:5评分:15.5", pw.pa1.lv.text);
+        Assert.Equal("岩石怪", pw.pa2.moName.text);
+        pw.modelClick(2);
+        pw.enterSelect();
+        Assert.Equal("您还未选择出战生物！", Play.message());
+        pw.seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
+        pw.enterSelect();
+        Assert.True(Engine.runUntil(() => !pw.selMonGm.activeSelf, 10));
+        var sent = Play.server.requestsFor("JhActivitys/upPaiweMons").Last().values;
+        Assert.Equal("2", sent["p"]);
+        Assert.Equal("501", sent["userMid"]);
+        pw.piPei(1);
+        Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "10700", 10));
+        Assert.Equal("1", Play.server.requestsFor("JhActivitys/paiWeiPk").Last().values["type"]);
+        JiangLi jl = AppGlobal.UM.PC.JL;
+        Assert.Equal("首次突破", jl.msgTxt.text);
+        Assert.Equal("段位宝箱×1", jl.wpTxt.text);
+        Assert.Equal("段位宝箱", UserInfoJH.userWupinList["80004"].name);
+        Assert.Equal("排位对手", AppGlobal.UM.PC.nameTxts[1].text);
+        // a second later the tier reloads
+        Assert.True(Engine.runUntil(() => Play.server.requestsFor("JhActivitys/getPaiWeiUpInfo").Count == 2, 40));
     }
 }
