@@ -156,4 +156,92 @@ public class BattleTests
         // a second later the tier reloads
         Assert.True(Engine.runUntil(() => Play.server.requestsFor("JhActivitys/getPaiWeiUpInfo").Count == 2, 40));
     }
+
+    // the map's level buttons and the level control share one object, as in the scene
+    static MaoXianControl levels()
+    {
+        GameObject go = new GameObject("maoxian");
+        go.SetActive(false);
+        MaoXianControl mxc = go.AddComponent<MaoXianControl>();
+        go.AddComponent<LevelControl>();
+        go.SetActive(true);
+        Engine.frame();
+        return mxc;
+    }
+
+    [Fact]
+    public void anAdventureLevelTellsItsStoryFightsAndUnlocksTheNext()
+    {
+        Play.login();
+        // a player who has passed the story (the login sample starts at 0)
+        UIUtilManager um = AppGlobal.UM;
+        um.maoxianLevel = 1;
+        Adventure adv = open<Adventure>("adventure");
+        adv.openLevel(2);
+        Assert.Equal("通关诺森德后开启", Play.message());
+        adv.openLevel(1);
+        Assert.True(adv.levelList[0].activeSelf);
+        Assert.False(adv.maps.activeSelf);
+        MaoXianControl mxc = levels();
+        mxc.maoxians[1].onClick.Invoke();
+        Assert.Equal("年轻人，您前面关卡还未通过考验噢。", Play.message());
+        // the newest level tells its story first
+        mxc.maoxians[0].onClick.Invoke();
+        Assert.StartsWith("！！！！这里是", um.TK.leftModel.content.text);
+        while (um.TK.gameObject.activeSelf) um.TK.nextTk();
+        Assert.True(Engine.runUntil(() => um.TiLi == "18", 10));
+        Assert.Equal("1", Play.server.requestsFor("PkInfo/maoxian").Last().values["level"]);
+        Assert.Equal("10500", um.jinBi.text);
+        JiangLi jl = um.PC.JL;
+        Assert.Equal("经验+40", jl.expTxt.text);
+        Assert.Equal("经验药水×1", jl.wpTxt.text);
+        Assert.True(UserInfoJH.userWupinList.ContainsKey("80001"));
+        Assert.Equal("冒险:1", um.PC.nameTxts[1].text);
+        Assert.True(Play.awaitFightEnd());
+        // the fight offers its capture, then the next level opens
+        Assert.True(um.PC.BZ.gameObject.activeSelf);
+        um.PC.ClosePk();
+        Assert.Equal(2, um.maoxianLevel);
+        Assert.Equal(mxc.maoxians[1].transform, mxc.GetComponent<LevelControl>().selectEffGm.parent);
+        // a first clear goes on with the guide's talk
+        Assert.StartsWith("哇，你居然获得了", um.TK.rightModel.content.text);
+    }
+
+    [Fact]
+    public void theForeignEnvoyFightOpensTheChestPick()
+    {
+        Play.login();
+        UIUtilManager um = AppGlobal.UM;
+        um.maoxianLevel = 2;
+        JsonData envoy = Play.answer("PkInfo/maoxian");
+        envoy["state"] = "5";
+        envoy["exp"] = "60";
+        envoy["jinbi"] = "200";
+        Play.setAnswer("PkInfo/maoxian", envoy.ToJson());
+        // a level already passed plays without its story
+        levels().maoxians[0].onClick.Invoke();
+        Assert.Equal("异域挑战者接受了你单挑的申请", Play.awaitMessage("异域挑战者接受了你单挑的申请", 10));
+        Assert.Equal("经验+60", um.PC.JL.expTxt.text);
+        Assert.Equal("元宝+200", um.PC.JL.jinbiTxt.text);
+        Assert.Equal("异域使者", um.PC.nameTxts[1].text);
+        Assert.True(Play.awaitFightEnd());
+        um.PC.ClosePk();
+        // the level stays, the chests open
+        Assert.Equal(2, um.maoxianLevel);
+        BaoXiang bx = um.baoXiang;
+        Assert.True(bx.gameObject.activeSelf);
+        string chest = Play.answer("TongLing/openBaoXiang").ToJson();
+        Play.setAnswer("TongLing/openBaoXiang", "{\"state\":\"0\",\"msg\":\"宝箱已开启\"}");
+        bx.openBaoXiang(1);
+        Assert.Equal("宝箱已开启", Play.awaitMessage("宝箱已开启", 10));
+        Play.setAnswer("TongLing/openBaoXiang", chest);
+        bx.openBaoXiang(1);
+        Assert.True(Engine.runUntil(() => bx.bgClose.activeSelf, 10));
+        // the picked chest shows its item, the other two the items left
+        Assert.Equal("2", bx.baoxiangs[1].overrideSprite.name);
+        Assert.Equal("7", bx.baoxiangs[0].overrideSprite.name);
+        Assert.Equal("8", bx.baoxiangs[2].overrideSprite.name);
+        Assert.Equal(bx.baoxiangs[1].transform.localPosition, bx.showWpSelectGm.localPosition);
+        Assert.Equal("体力药水", UserInfoJH.userWupinList["80002"].name);
+    }
 }
