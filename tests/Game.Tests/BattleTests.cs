@@ -43,6 +43,8 @@ public class BattleTests
         Assert.True(mc.rights[2].gameObject.activeSelf);
         Assert.False(mc.rights[0].gameObject.activeSelf);
         Assert.Equal(300, mc.rightXueTiaos[2].maxValue);
+        // the descent skill shows before the first round
+        Assert.Contains(mc.skillsView.GetComponentsInChildren<SKillName>(true), n => n.skName.text == "坚壁");
         // a fight under five rounds can't be skipped
         pc.tiaoGuo();
         Assert.Equal("这场战斗如此精彩，观看5回合再跳过也不迟！", Play.message());
@@ -82,7 +84,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void theTowerSetsACreatureAndALostFightIsSkippedToTheHalvedReward()
+    public void theTowerSetsACreatureSkipsItsFightsAndPaysOut()
     {
         Play.login();
         AppGlobal.UM.maoxianLevel = 3;
@@ -99,14 +101,13 @@ public class BattleTests
         Assert.True(Engine.runUntil(() => tower.modelInfo.moName.text == "岩石怪", 10));
         Assert.Equal("502", Play.server.requestsFor("QianCengTa/topMonsterForQianCeng").Last().values["userMid"]);
         Assert.False(tower.selMonGm.activeSelf);
-        // a lost fight: the tower lets a player past level 1 skip at once
-        JsonData lost = Play.answer("QianCengTa/qianCengPk");
-        lost["shengli"] = "0";
-        Play.setAnswer("QianCengTa/qianCengPk", lost.ToJson());
+        // the tower lets a player past level 1 skip its fight at once
         tower.pkGo();
         PKControl pc = AppGlobal.UM.PC;
         Assert.True(Engine.runUntil(() => pc.isPking, 100));
         Assert.Equal("千层塔Lv4", pc.nameTxts[1].text);
+        Assert.Equal("奖金+400", pc.JL.jinbiTxt.text);
+        Assert.Equal("千层塔徽章", UserInfoJH.userWupinList["80005"].name);
         pc.tiaoGuo();
         Assert.Equal(5, Time.timeScale);
         Assert.False(pc.HG.isGetMsg);
@@ -115,16 +116,26 @@ public class BattleTests
         Assert.True(Play.awaitFightEnd(100));
         Assert.Equal(1, Time.timeScale);
         Assert.True(pc.HG.isGetMsg);
-        Assert.True(pc.shibaiGm.activeSelf);
-        Assert.StartsWith("胜败乃小岛常事", AppGlobal.UM.TK.rightModel.content.text);
-        // after the fight the tower reloads and offers the halved reward
         pc.ClosePk();
+        Assert.True(Engine.runUntil(() => Play.server.requestsFor("QianCengTa/getQianChengInfo").Count == 2, 10));
         DialogisOK dialog = AppGlobal.UM.dialogisOK;
-        Assert.Equal("很遗憾,您本次挑战失败，奖金减半，请领取奖励吧！", dialog.msgTxt.text);
+        tower.jiangliClick();
+        Assert.Equal("确定领取奖励吗？", dialog.msgTxt.text);
         dialog.okClick();
         Assert.Equal("领取成功", Play.awaitMessage("领取成功"));
         Assert.Equal("11100", AppGlobal.UM.jinBi.text);
-        Assert.Equal(3, Play.server.requestsFor("QianCengTa/getQianChengInfo").Count);
+        // a lost fight offers the halved reward when it closes
+        JsonData lost = Play.answer("QianCengTa/qianCengPk");
+        lost["shengli"] = "0";
+        Play.setAnswer("QianCengTa/qianCengPk", lost.ToJson());
+        tower.pkGo();
+        Assert.True(Engine.runUntil(() => pc.isPking, 100));
+        pc.tiaoGuo();
+        // the result dialog stays open from the fight before
+        Assert.True(Engine.runUntil(() => pc.shibaiGm.activeSelf, 100));
+        Assert.StartsWith("胜败乃小岛常事", AppGlobal.UM.TK.rightModel.content.text);
+        pc.ClosePk();
+        Assert.Equal("很遗憾,您本次挑战失败，奖金减半，请领取奖励吧！", dialog.msgTxt.text);
     }
 
     [Fact]
@@ -243,5 +254,57 @@ public class BattleTests
         Assert.Equal("8", bx.baoxiangs[2].overrideSprite.name);
         Assert.Equal(bx.baoxiangs[1].transform.localPosition, bx.showWpSelectGm.localPosition);
         Assert.Equal("体力药水", UserInfoJH.userWupinList["80002"].name);
+    }
+
+    [Fact]
+    public void aNewPlayersStoryLeadsThroughTheFirstFightToTheRoleChoice()
+    {
+        Play.login(false);
+        FirstAnimOne story = Play.find<FirstAnimOne>();
+        Text line = story.diaLog.transform.FindChild("Walk").GetComponent<Text>();
+        Assert.True(Engine.runUntil(() => line.text.StartsWith("我叫米洛尔"), 100));
+        // each tap goes on once the step before has shown
+        Assert.True(Engine.runUntil(() => { story.diaLogBt.onClick.Invoke(); return line.text.StartsWith("你准备好了"); }, 1000));
+        string firstPk = Play.answer("UserInfo/getFirstPkLogo").ToJson();
+        Play.setAnswer("UserInfo/getFirstPkLogo", "{\"state\":\"0\",\"msg\":\"战斗数据异常\"}");
+        Assert.True(Engine.runUntil(() => { story.diaLogBt.onClick.Invoke(); return Play.message() == "战斗数据异常"; }, 1000));
+        // the retry button asks again
+        Play.setAnswer("UserInfo/getFirstPkLogo", firstPk);
+        story.goFirstPk();
+        UIUtilManager um = AppGlobal.UM;
+        Assert.True(Engine.runUntil(() => um.PC.isPking, 100));
+        Assert.Equal("天使部落", um.PC.nameTxts[0].text);
+        // ten seconds in, the guide stops the fight, talks, and has the player tap a creature
+        Assert.True(Engine.runUntil(() => um.TK.gameObject.activeSelf, 400));
+        Assert.StartsWith("勇敢的造物者", um.TK.rightModel.content.text);
+        while (um.TK.gameObject.activeSelf) um.TK.nextTk();
+        Assert.False(um.PC.isGoPkAnim);
+        Assert.True(um.newPlayerView.gameObject.activeSelf);
+        um.PC.MC.lefts[1].GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("非常聪明，下面你就好好欣赏这场战斗吧！", um.TK.rightModel.content.text);
+        um.TK.nextTk();
+        Assert.True(Play.awaitFightEnd());
+        um.PC.ClosePk();
+        Assert.True(story.selectRoleGm.activeSelf);
+        Assert.Same(Play.find<FirstLogin>().gameObject, story.selectRoleGm);
+    }
+
+    [Fact]
+    public void aReplayRefusesALogWithoutCreaturesAndASecondStart()
+    {
+        Play.login();
+        PKControl pc = AppGlobal.UM.PC;
+        JsonData log = Play.answer("PkInfo/jinJiChangPk");
+        log["notMos"] = "1";
+        pc.startPK(log, new[] { "a", "b" }, null, 0);
+        Assert.Equal("数据异常，你获胜！", Play.message());
+        Engine.frames(30);
+        Assert.False(pc.pkView.activeSelf);
+        log["notMos"] = "0";
+        pc.startPK(log, new[] { "a", "b" }, null, 0);
+        Assert.True(Engine.runUntil(() => pc.isPking, 100));
+        pc.startPK(log, new[] { "c", "d" }, null, 0);
+        Assert.Equal("战斗中，请勿多次操作", Play.message());
+        Assert.Equal("a", pc.nameTxts[0].text);
     }
 }
