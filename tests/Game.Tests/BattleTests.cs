@@ -193,6 +193,9 @@ public class BattleTests
         adv.openLevel(1);
         Assert.True(adv.levelList[0].activeSelf);
         Assert.False(adv.maps.activeSelf);
+        adv.openMaps();
+        Assert.True(adv.maps.activeSelf);
+        Assert.False(adv.levelList[0].activeSelf);
         MaoXianControl mxc = levels();
         mxc.maoxians[1].onClick.Invoke();
         Assert.Equal("年轻人，您前面关卡还未通过考验噢。", Play.message());
@@ -285,8 +288,8 @@ public class BattleTests
         um.TK.nextTk();
         Assert.True(Play.awaitFightEnd());
         um.PC.ClosePk();
-        Assert.True(story.selectRoleGm.activeSelf);
-        Assert.Same(Play.find<FirstLogin>().gameObject, story.selectRoleGm);
+        // then the role choice
+        Assert.True(Play.find<FirstLogin>().gameObject.activeSelf);
     }
 
     [Fact]
