@@ -42,8 +42,6 @@ public class CreatureTests
     public void threeCellsCreateACreatureAndLeaveTheBackpack()
     {
         Play.login();
-        // the panel counts a cell by its kind 1-7 (the login's sample cell is 301)
-        UserInfoJH.userWupinList["10004"].wpId = "7";
         CreateMoester cm = open<CreateMoester>("createMonster", c => c.txtCount = texts(7));
         Assert.Equal("3", cm.txtCount[6].text);
         // a cell held down for a while shows what it is
