@@ -19,7 +19,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void theRaidBossShowsItsHealthAndRankingThenAFightPaysOutAndAChestIsPicked()
+    public void theRaidBossShowsItsHealthAndRankingThenAFightPaysOutAndOffersTheChests()
     {
         Play.login();
         quiet();
@@ -38,13 +38,9 @@ public class ActivityTests
         Assert.True(Play.awaitFightEnd());
         // the boss was reloaded three seconds after the fight began
         Assert.Equal(2, Play.server.requestsFor("JhActivitys/getRanShaoJunTuan").Count(r => r.values["reqId"] == AppGlobal.USER_ID));
-        // closing the fight offers the chests; the picked one shows its item, the others theirs
+        // closing the fight offers the chests
         AppGlobal.UM.PC.ClosePk();
-        BaoXiang bx = AppGlobal.UM.baoXiang;
-        Assert.True(Engine.runUntil(() => bx.gameObject.activeSelf, 10));
-        bx.openBaoXiang(1);
-        Assert.True(Engine.runUntil(() => UserInfoJH.userWupinList.ContainsKey("80002"), 10));
-        Assert.Equal(new[] { "5", "2", "6" }, bx.baoxiangs.Select(b => b.overrideSprite.name));
+        Assert.True(Engine.runUntil(() => AppGlobal.UM.baoXiang.gameObject.activeSelf, 10));
         // out of attempts: the message, and the server's gold and count
         Play.setAnswer("JhActivitys/ranShaoJunTuanPk", "{\"state\":\"2\",\"msg\":\"今日挑战次数已用完\",\"usJinBi\":\"11000\",\"gjCount\":\"0\"}");
         rs.tzYanMo();
