@@ -524,19 +524,48 @@ namespace UnityEngine
         internal static GameObject prefab(string name, System.Text.Json.JsonElement? settings)
         {
             GameObject go = new GameObject(name, true) { placeholder = true };
-            if (settings != null)
-                foreach (var comp in settings.Value.EnumerateObject())
-                {
-                    Type t = findType(comp.Name);
-                    if (t == null) { Debug.LogError("Prefab " + name + ": no component type " + comp.Name); continue; }
-                    Component c = go.GetComponent(t);
-                    foreach (var f in comp.Value.EnumerateObject())
-                    {
-                        FieldInfo fi = t.GetField(f.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                        if (fi != null) fi.SetValue(c, System.Text.Json.JsonSerializer.Deserialize(f.Value.GetRawText(), fi.FieldType));
-                    }
-                }
+            if (settings != null) apply(go, settings.Value);
             return go;
+        }
+
+        static readonly System.Text.Json.JsonSerializerOptions jsonFields = new System.Text.Json.JsonSerializerOptions
+            { IncludeFields = true, Converters = { new System.Text.Json.Serialization.JsonStringEnumConverter() } };
+
+        // "Type" or "child/path/Type" (a component, or GameObject for tag/active) -> field values
+        static void apply(GameObject go, System.Text.Json.JsonElement settings)
+        {
+            foreach (var comp in settings.EnumerateObject())
+            {
+                int slash = comp.Name.LastIndexOf('/');
+                GameObject holder = slash < 0 ? go : go.transform.Find(comp.Name.Substring(0, slash)).gameObject;
+                string typeName = comp.Name.Substring(slash + 1);
+                Type t = typeName == "GameObject" ? typeof(GameObject) : findType(typeName);
+                if (t == null) { Debug.LogError("Prefab " + go.name + ": no component type " + typeName); continue; }
+                object c = t == typeof(GameObject) ? holder : holder.GetComponent(t);
+                foreach (var f in comp.Value.EnumerateObject())
+                {
+                    FieldInfo fi = t.GetField(f.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                    if (fi != null) fi.SetValue(c, settingValue(f.Value, fi.FieldType, fi.GetValue(c)));
+                }
+            }
+        }
+
+        // an engine object is a Resources path (another prefab) or the settings of its placeholder
+        static object settingValue(System.Text.Json.JsonElement v, Type t, object current)
+        {
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                if (v.ValueKind == System.Text.Json.JsonValueKind.String) return Resources.Load(v.GetString(), t);
+                apply(current is Component c ? c.gameObject : (GameObject)current, v);
+                return current;
+            }
+            if (t.IsArray && typeof(Object).IsAssignableFrom(t.GetElementType()))
+            {
+                Array cur = (Array)current, a = Array.CreateInstance(t.GetElementType(), v.GetArrayLength());
+                for (int i = 0; i < a.Length; i++) a.SetValue(settingValue(v[i], t.GetElementType(), cur != null && i < cur.Length ? cur.GetValue(i) : null), i);
+                return a;
+            }
+            return System.Text.Json.JsonSerializer.Deserialize(v.GetRawText(), t, jsonFields);
         }
 
         internal static Type findType(string name)

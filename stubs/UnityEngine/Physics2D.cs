@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics, for the tank game: Rigidbody2D.velocity moves the object, and each
+// Stand-in for Unity's 2D physics, for the tank game: Rigidbody2D.velocity moves the object (slowed by its drag), and each
 // frame the colliders' bounds are tested for overlap and OnTriggerEnter2D/Stay2D/Exit2D are sent.
 using System.Collections.Generic;
 using System.Linq;
@@ -8,6 +8,7 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
+        public float drag;
     }
 
     public class Collider2D : Behaviour
@@ -37,7 +38,9 @@ namespace UnityEngine
             foreach (GameObject g in all)
             {
                 Rigidbody2D rb = g.components.OfType<Rigidbody2D>().FirstOrDefault();
-                if (rb != null) g.transform.localPosition = g.transform.localPosition + (Vector3)(rb.velocity * dt);
+                if (rb == null) continue;
+                rb.velocity = rb.velocity * (1 / (1 + dt * rb.drag));
+                g.transform.localPosition = g.transform.localPosition + (Vector3)(rb.velocity * dt);
             }
             List<Collider2D> cols = all.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
             HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
