@@ -217,12 +217,15 @@ namespace UnityEngine
         public Transform root { get { return parentTf == null ? this : parentTf.root; } }
         public int childCount { get { return children.Count; } }
 
-        // world values: the parent's offset added (rotation and scale of parents are left out)
+        // world values: the parent's offset and scale applied (a mirrored parent mirrors its children;
+        // rotation of parents is left out)
         public Vector3 position
         {
-            get { return parentTf == null ? localPosition : parentTf.position + localPosition; }
-            set { localPosition = parentTf == null ? value : value - parentTf.position; }
+            get { return parentTf == null ? localPosition : parentTf.position + scaled(localPosition, parentTf.lossyScale, false); }
+            set { localPosition = parentTf == null ? value : scaled(value - parentTf.position, parentTf.lossyScale, true); }
         }
+        static float scaled(float v, float s, bool undo) { return !undo ? v * s : s == 0 ? v : v / s; }
+        static Vector3 scaled(Vector3 v, Vector3 s, bool undo) { return new Vector3(scaled(v.x, s.x, undo), scaled(v.y, s.y, undo), scaled(v.z, s.z, undo)); }
         public Vector3 eulerAngles
         {
             get { return parentTf == null ? localEulerAngles : parentTf.eulerAngles + localEulerAngles; }
@@ -230,7 +233,7 @@ namespace UnityEngine
         }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
         public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
-        public Vector3 lossyScale { get { return localScale; } }
+        public Vector3 lossyScale { get { return parentTf == null ? localScale : scaled(localScale, parentTf.lossyScale, false); } }
 
         public void Translate(Vector3 v) { localPosition = localPosition + v; }
         public void Rotate(Vector3 e) { localEulerAngles = localEulerAngles + e; }

@@ -63,4 +63,77 @@ public class TankTests
         Engine.frames(20);
         Assert.True(ghost.GetComponent<Image>().color.a < 0.1f);
     }
+
+    [Fact]
+    public void theStickDrivesThePlayerAndItsShotsKillAnEnemyForItsScore()
+    {
+        TankGameCtrl tg = round();
+        Transform player = tg.player.transform;
+        EnemyTank target = enemies(tg).First(e => e.name == "enemy1(Clone)");
+        Vector3 at = target.transform.localPosition;
+        // the stick held toward the enemy turns and drives the tank; it fires every 2 s
+        for (int i = 0; i < 300 && target; i++)
+        {
+            if (i == 1) tg.shootPointDown();
+            Vector3 d = (target.transform.localPosition - player.localPosition).normalized;
+            Input.axes["Horizontal"] = d.x; Input.axes["Vertical"] = d.y;
+            at = target.transform.localPosition;
+            Engine.frame();
+        }
+        Assert.True(target == null);
+        Assert.Equal("10", tg.showScoreTxt.text);
+        Assert.True((player.localPosition - new Vector3(50, 50, 0)).magnitude > 100);
+        // its explosion goes after 1.5 s
+        Transform boom = tg.mapLayer.Find("Boom(Clone)");
+        Assert.True((boom.localPosition - at).magnitude < 5);
+        Assert.False(Engine.runUntil(() => boom == null, 40));
+        Assert.True(Engine.runUntil(() => boom == null, 10));
+        tg.shootPointUp();
+        Assert.False(PlayerAttack.instance.isShoot);
+    }
+
+    [Fact]
+    public void whenTheBaseFallsTheRoundEndsAndItsScoreIsUploaded()
+    {
+        TankGameCtrl tg = round();
+        EnemyTank first = enemies(tg).First(e => e.name == "enemy4(Clone)");
+        first.hurt(first.initialHp, Vector3.zero);
+        // the enemies shoot the base down
+        Assert.True(Engine.runUntil(() => tg.startPanel.activeSelf, 3000));
+        Assert.Equal("很遗憾你并没有等到救援，本轮游戏你获得了20分", tg.startPanel.transform.Find("TipsText").GetComponent<Text>().text);
+        Assert.Equal("0/30", uiText(tg, "BaseHpSlider/BaseHpText").text);
+        Assert.Equal("20", tg.showScoreTxt.text);
+        Assert.Equal("退出游戏", tg.btnGm.text);
+        Engine.frame();
+        Assert.Empty(enemies(tg));
+        Assert.False(tg.player.activeSelf);
+        // a failed upload shows the server's message and keeps the result
+        string answer = Play.answer("OtherGames/updateLoadScore").ToJson();
+        Play.setAnswer("OtherGames/updateLoadScore", "{\"state\":\"0\",\"msg\":\"上传失败\"}");
+        startButton(tg).onClick.Invoke();
+        Assert.Equal("上传失败", Play.awaitMessage("上传失败"));
+        Assert.True(tg != null);
+        Play.setAnswer("OtherGames/updateLoadScore", answer);
+        startButton(tg).onClick.Invoke();
+        Assert.True(Engine.runUntil(() => tg == null, 10));
+        var sent = Play.server.requestsFor("OtherGames/updateLoadScore").Last();
+        Assert.Equal("20", sent.values["gameScore"]);
+        Assert.Equal("shouHu", sent.values["type"]);
+        Assert.False(AppGlobal.UM.loding.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void exitShouWeiAsksThenLeavesWithoutUploading()
+    {
+        TankGameCtrl tg = round();
+        GameObject player = tg.player;
+        int sent = Play.server.requestsFor("OtherGames/updateLoadScore").Count;
+        tg.exitShouWeiClick();
+        DialogisOK dialog = AppGlobal.UM.dialogisOK;
+        Assert.Equal("本论分数将不会上传，确定要退出游戏吗？", dialog.msgTxt.text);
+        dialog.okClick();
+        Engine.frame();
+        Assert.True(tg == null && player == null);
+        Assert.Equal(sent, Play.server.requestsFor("OtherGames/updateLoadScore").Count);
+    }
 }
