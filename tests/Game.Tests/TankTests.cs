@@ -136,4 +136,46 @@ public class TankTests
         Assert.True(tg == null && player == null);
         Assert.Equal(sent, Play.server.requestsFor("OtherGames/updateLoadScore").Count);
     }
+
+    // drags an obstacle from its button to a point of the obstacle layer and lets go
+    static void drag(DragObstacleLeaf button, Transform layer, Vector3 at)
+    {
+        PointerEventData e = new PointerEventData { position = layer.position + at };
+        button.OnBeginDrag(e);
+        button.OnDrag(e);
+        Engine.frames(2);
+        button.OnEndDrag(e);
+    }
+
+    [Fact]
+    public void draggedStonesHoldEnemiesUntilShotDownAndLeavesFadeAway()
+    {
+        TankGameCtrl tg = round();
+        Transform layer = tg.mapLayer.Find("ObstacleLayer");
+        DragObstacleLeaf stone = tg.UILayer.Find("StoneButton").GetComponent<DragObstacleLeaf>();
+        // dropped on the base: nothing is placed
+        drag(stone, layer, new Vector3(10, 10, 0));
+        Assert.Empty(layer.GetComponentsInChildren<ObstacleControl>());
+        Assert.Equal("X4", uiText(tg, "StoneButton/temp").text);
+        // halfway along the first small tank's way, snapped to the 60-unit grid
+        EnemyTank tank = enemies(tg).First(e => e.name == "enemy1(Clone)");
+        Vector3 mid = tank.transform.localPosition / 2;
+        drag(stone, layer, mid);
+        ObstacleControl rock = layer.GetComponentInChildren<ObstacleControl>();
+        Assert.Equal(new Vector3(Mathf.Sign(mid.x) * 300, Mathf.Sign(mid.y) * 180, 0), rock.transform.parent.localPosition);
+        Assert.Equal("X3", uiText(tg, "StoneButton/temp").text);
+        // a leaf counts down from 10 and goes
+        drag(tg.UILayer.Find("LeafButton").GetComponent<DragObstacleLeaf>(), layer, new Vector3(-mid.x, 0, 0));
+        ObstacleControl leaf = layer.GetComponentsInChildren<ObstacleControl>().First(o => o.propType == PropType.LeafProp);
+        Text left = leaf.transform.Find("Text").GetComponent<Text>();
+        Engine.frame();
+        Assert.Equal("10", left.text);
+        Engine.frames(31);
+        Assert.Equal("9", left.text);
+        Assert.True(Engine.runUntil(() => leaf == null, 250));
+        Assert.Equal("X3", uiText(tg, "LeafButton/temp").text);
+        // the tank stops at the stone and shoots it down
+        Assert.True(Engine.runUntil(() => rock == null, 600));
+        Assert.True(tank != null && (tank.transform.localPosition - mid).magnitude < 80);
+    }
 }
