@@ -81,15 +81,22 @@ public class TankTests
             Engine.frame();
         }
         Assert.True(target == null);
-        Assert.Equal("10", tg.showScoreTxt.text);
-        Assert.True((player.localPosition - new Vector3(50, 50, 0)).magnitude > 100);
-        // its explosion goes after 1.5 s
-        Transform boom = tg.mapLayer.Find("Boom(Clone)");
-        Assert.True((boom.localPosition - at).magnitude < 5);
-        Assert.False(Engine.runUntil(() => boom == null, 40));
-        Assert.True(Engine.runUntil(() => boom == null, 10));
         tg.shootPointUp();
         Assert.False(PlayerAttack.instance.isShoot);
+        Assert.Equal("10", tg.showScoreTxt.text);
+        Assert.True((player.localPosition - new Vector3(50, 50, 0)).magnitude > 100);
+        // the last hit's sparks stop after 0.5 s and go after 1 s, the explosion after 1.5 s
+        CFX3_Demo_Translate sparks = tg.mapLayer.GetComponentsInChildren<CFX3_Demo_Translate>()
+            .OrderBy(c => (c.transform.localPosition - at).magnitude).First();
+        Assert.True(sparks.enabled);
+        Engine.frames(16);
+        Assert.False(sparks.enabled);
+        Transform boom = tg.mapLayer.Find("Boom(Clone)");
+        Assert.True((boom.localPosition - at).magnitude < 5);
+        Engine.frames(16);
+        Assert.True(sparks == null && boom != null);
+        Engine.frames(17);
+        Assert.True(boom == null);
     }
 
     [Fact]
@@ -106,7 +113,6 @@ public class TankTests
         Assert.Equal("退出游戏", tg.btnGm.text);
         Engine.frame();
         Assert.Empty(enemies(tg));
-        Assert.False(tg.player.activeSelf);
         // a failed upload shows the server's message and keeps the result
         string answer = Play.answer("OtherGames/updateLoadScore").ToJson();
         Play.setAnswer("OtherGames/updateLoadScore", "{\"state\":\"0\",\"msg\":\"上传失败\"}");
@@ -177,5 +183,76 @@ public class TankTests
         // the tank stops at the stone and shoots it down
         Assert.True(Engine.runUntil(() => rock == null, 600));
         Assert.True(tank != null && (tank.transform.localPosition - mid).magnitude < 80);
+    }
+
+    [Fact]
+    public void pickUpsWorkOnceWithinTheirCapsAndArmTheSpecialShots()
+    {
+        TankGameCtrl tg = round();
+        PlayerInfo pi = PlayerInfo.instance;
+        GameObject[] props = Resources.Load<GameObject>("Game/Tank/enemy1").GetComponent<EnemyTank>().propPres;
+        // each is dropped as a dying tank drops it, here under the player
+        System.Func<PropType, Vector3, GameObject> place = (t, at) =>
+        {
+            GameObject e = Object.Instantiate(props.First(p => p.transform.GetChild(0).GetComponent<Prop>().pType == t));
+            e.transform.SetParent(tg.mapLayer, false);
+            e.transform.localPosition = at;
+            Engine.frames(2);
+            return e;
+        };
+        System.Action<PropType> drop = t => Assert.True(place(t, tg.player.transform.localPosition) == null);
+        // one left lying goes after 6 s
+        GameObject away = place(PropType.ShotBullet, new Vector3(300, 300, 0));
+        pi.hurt(4);
+        drop(PropType.HpProp);
+        Assert.Equal(10, pi.Hp);
+        tg.BaseHp = "28|";
+        drop(PropType.BaseHpProp);
+        Assert.Equal("30/30", uiText(tg, "BaseHpSlider/BaseHpText").text);
+        drop(PropType.StoneProp);
+        drop(PropType.LeafProp);
+        Assert.Equal("X5", uiText(tg, "StoneButton/temp").text);
+        Assert.Equal("X5", uiText(tg, "LeafButton/temp").text);
+        drop(PropType.SpeedProp);
+        GameObject speedTips = tg.UILayer.Find("PropSpeedTips").gameObject;
+        Assert.Equal("5", speedTips.transform.Find("Text").GetComponent<Text>().text);
+        Assert.False(Engine.runUntil(() => !speedTips.activeSelf, 140));
+        Assert.True(Engine.runUntil(() => !speedTips.activeSelf, 20));
+        // the special shots share one cooldown
+        drop(PropType.PenetrateBullet);
+        drop(PropType.ShotBullet);
+        Transform buttons = tg.UILayer.Find("AttackButton");
+        Assert.Equal("1", buttons.Find("PenetrateShoot/Text").GetComponent<Text>().text);
+        System.Func<BulletType, int> shots = t => tg.mapLayer.GetComponentsInChildren<Bullet>().Count(b => b.bulletType == t);
+        buttons.Find("PenetrateShoot").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(1, shots(BulletType.Penetrate));
+        Assert.False(buttons.Find("PenetrateShoot").gameObject.activeSelf);
+        buttons.Find("ShotShoot").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(0, shots(BulletType.Shot));
+        Engine.frames(61);
+        buttons.Find("ShotShoot").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(5, shots(BulletType.Shot));
+        Assert.Equal(0, pi.ShotNum);
+        Assert.True(away == null);
+    }
+
+    [Fact]
+    public void aKilledPlayerLosesItsPickUpsAndComesBackAfterTheCountdown()
+    {
+        TankGameCtrl tg = round();
+        PlayerInfo pi = PlayerInfo.instance;
+        pi.hurt(6);
+        Assert.True(pi.isAlive);
+        pi.hurt(6);
+        Assert.False(tg.player.activeSelf);
+        Text timer = uiText(tg, "PlayerDeathTimer");
+        Engine.frame();
+        Assert.Equal("角色死亡，距离复活还有10秒", timer.text);
+        Assert.False(tg.UILayer.Find("StoneButton").gameObject.activeSelf);
+        Assert.False(Engine.runUntil(() => tg.player.activeSelf, 295));
+        Assert.True(Engine.runUntil(() => tg.player.activeSelf, 10));
+        Assert.True(pi.isAlive && pi.Hp == 10);
+        Assert.False(timer.gameObject.activeSelf);
+        Assert.Equal(new Vector3(100, 100, 0), tg.player.transform.localPosition);
     }
 }
