@@ -38,7 +38,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Engine.instantiate(original, null); }
         public static void Destroy(Object obj) { Destroy(obj, 0); }
         public static void Destroy(Object obj, float t) { Engine.destroy(obj, t); }
-        public static void DontDestroyOnLoad(Object obj) { Engine.keepOnLoad(obj); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
         public static Object FindObjectOfType(Type t)
         {
@@ -78,7 +77,6 @@ namespace UnityEngine
         {
             get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -149,7 +147,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public bool CompareTag(string t) { return go.tag == t; }
     }
 
     public class Behaviour : Component
@@ -189,18 +186,9 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray()) if (c.methodName == methodName) c.stop();
         }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray()) if (c.routine == routine) c.stop();
-        }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.stop(); }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.stop(); }
 
-        public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.invoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Engine.cancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.cancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.isInvoking(this, methodName); }
+        public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time); }
 
         public static void print(object message) { Debug.Log(message); }
     }
@@ -214,7 +202,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return parentTf; } set { SetParent(value, true); } }
-        public Transform root { get { return parentTf == null ? this : parentTf.root; } }
         public int childCount { get { return children.Count; } }
 
         // world values: the parent's offset and scale applied (a mirrored parent mirrors its children;
@@ -232,12 +219,10 @@ namespace UnityEngine
             set { localEulerAngles = parentTf == null ? value : value - parentTf.eulerAngles; }
         }
         public Quaternion rotation { get { return Quaternion.Euler(eulerAngles); } set { eulerAngles = value.eulerAngles; } }
-        public Quaternion localRotation { get { return Quaternion.Euler(localEulerAngles); } set { localEulerAngles = value.eulerAngles; } }
         public Vector3 lossyScale { get { return parentTf == null ? localScale : scaled(localScale, parentTf.lossyScale, false); } }
 
         public void Translate(Vector3 v) { localPosition = localPosition + v; }
         public void Rotate(Vector3 e) { localEulerAngles = localEulerAngles + e; }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -290,7 +275,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentTf) if (t == p) return true; return false; }
 
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
@@ -299,7 +283,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
     }

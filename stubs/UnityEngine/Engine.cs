@@ -23,7 +23,6 @@ namespace UnityEngine
     {
         public bool isDone;
         public float progress;
-        public bool allowSceneActivation = true;
     }
 
     public class Coroutine : YieldInstruction
@@ -76,7 +75,6 @@ namespace UnityEngine
         public static bool quit;
 
         static readonly List<GameObject> roots = new List<GameObject>();
-        static readonly HashSet<GameObject> kept = new HashSet<GameObject>();
         static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
         static readonly List<Invocation> invokes = new List<Invocation>();
@@ -86,7 +84,7 @@ namespace UnityEngine
         static AsyncOperation pendingOp;
         internal static string activeScene = "";
 
-        class Invocation { public MonoBehaviour target; public string method; public float at; public float repeat; }
+        class Invocation { public MonoBehaviour target; public string method; public float at; }
 
         // ---- the host ----
         public static void registerScene(string name, Action builder) { sceneBuilders[name] = builder; }
@@ -95,7 +93,7 @@ namespace UnityEngine
         public static void reset()
         {
             foreach (GameObject go in roots.ToArray()) destroyNow(go);
-            roots.Clear(); kept.Clear(); toDestroy.Clear(); invokes.Clear();
+            roots.Clear(); toDestroy.Clear(); invokes.Clear();
             pendingScene = null; pendingOp = null; quit = false;
             Time.time = 0; Time.timeScale = 1; Time.deltaTime = 0; frameCount = 0;
             Input.axes.Clear();
@@ -148,11 +146,6 @@ namespace UnityEngine
         // ---- scenes ----
         internal static void addRoot(GameObject go) { if (!roots.Contains(go)) { roots.Add(go); go.scene = activeScene; } }
         internal static void removeRoot(GameObject go) { roots.Remove(go); }
-        internal static void keepOnLoad(Object o)
-        {
-            GameObject go = o is Component c ? c.gameObject : o as GameObject;
-            if (go != null) kept.Add(go.transform.root.gameObject);
-        }
 
         public static IEnumerable<GameObject> sceneObjects() { return allObjects(); }
         internal static IEnumerable<GameObject> allObjects()
@@ -183,7 +176,7 @@ namespace UnityEngine
             string name = pendingScene;
             AsyncOperation op = pendingOp;
             pendingScene = null; pendingOp = null;
-            foreach (GameObject go in roots.ToArray()) if (!kept.Contains(go)) destroyNow(go);
+            foreach (GameObject go in roots.ToArray()) destroyNow(go);
             activeScene = name;
             Debug.Log("Loaded scene " + name);
             // as a scene file loads: every object and reference first, then placeholders, then Awake
@@ -200,7 +193,7 @@ namespace UnityEngine
         internal static bool unloadScene(string name)
         {
             bool any = false;
-            foreach (GameObject go in roots.ToArray()) if (go.scene == name && !kept.Contains(go)) { destroyNow(go); any = true; }
+            foreach (GameObject go in roots.ToArray()) if (go.scene == name) { destroyNow(go); any = true; }
             return any;
         }
 
@@ -307,26 +300,21 @@ namespace UnityEngine
             requests.RemoveAll(w => w.isDone);
         }
 
-        internal static void invoke(MonoBehaviour b, string method, float delay, float repeat)
+        internal static void invoke(MonoBehaviour b, string method, float delay)
         {
-            invokes.Add(new Invocation { target = b, method = method, at = Time.time + delay, repeat = repeat });
+            invokes.Add(new Invocation { target = b, method = method, at = Time.time + delay });
         }
-        internal static void cancelInvoke(MonoBehaviour b, string method)
+        static void cancelInvoke(MonoBehaviour b)
         {
-            invokes.RemoveAll(i => i.target == b && (method == null || i.method == method));
-        }
-        internal static bool isInvoking(MonoBehaviour b, string method)
-        {
-            return invokes.Any(i => i.target == b && i.method == method);
+            invokes.RemoveAll(i => i.target == b);
         }
         static void runInvokes()
         {
             foreach (Invocation i in invokes.ToArray())
             {
                 if (i.at > Time.time) continue;
-                if (i.target.destroyed) { invokes.Remove(i); continue; }
-                if (i.repeat >= 0) i.at += Math.Max(i.repeat, frameTime); else invokes.Remove(i);
-                send(i.target, i.method);
+                invokes.Remove(i);
+                if (!i.target.destroyed) send(i.target, i.method);
             }
         }
 
@@ -352,7 +340,7 @@ namespace UnityEngine
             if (o is Component c)
             {
                 if (c is Behaviour b && b.isActiveAndEnabled) disable(b);
-                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); cancelInvoke(mb, null); send(mb, "OnDestroy"); }
+                if (c is MonoBehaviour mb) { mb.StopAllCoroutines(); cancelInvoke(mb); send(mb, "OnDestroy"); }
                 c.go.components.Remove(c);
                 c.destroyed = true;
                 return;
@@ -363,14 +351,13 @@ namespace UnityEngine
             {
                 foreach (Component comp in g.components.ToArray())
                 {
-                    if (comp is MonoBehaviour mb) { mb.StopAllCoroutines(); cancelInvoke(mb, null); if (!go.asset) send(mb, "OnDestroy"); }
+                    if (comp is MonoBehaviour mb) { mb.StopAllCoroutines(); cancelInvoke(mb); if (!go.asset) send(mb, "OnDestroy"); }
                     comp.destroyed = true;
                 }
                 g.destroyed = true;
             }
             if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);
             roots.Remove(go);
-            kept.Remove(go);
         }
 
         // ---- Instantiate: a deep copy whose inner references point at the copies ----

@@ -15,8 +15,6 @@ namespace UnityEngine
         public static float time;
         public static float deltaTime;
         public static float timeScale = 1;
-        public static float realtimeSinceStartup { get { return (float)(DateTime.Now - started).TotalSeconds; } }
-        static readonly DateTime started = DateTime.Now;
     }
 
     public class Logger { public bool logEnabled = true; }
@@ -58,9 +56,9 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout;
-        public static int width = 1366, height = 768;
+        public static int width = 1366;
         public static bool fullScreen;
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+        public static void SetResolution(int w, int h, bool full) { width = w; fullScreen = full; }
     }
 
     public static class SystemInfo
@@ -94,8 +92,6 @@ namespace UnityEngine
             }
         }
         static void set(string k, string v) { all[k] = v; File.WriteAllText(file, JsonSerializer.Serialize(all)); }
-        // forgets what was read, so the file is read again (a new run, or another data path)
-        public static void reload() { values = null; }
         public static bool HasKey(string k) { return all.ContainsKey(k); }
         public static string GetString(string k) { return GetString(k, ""); }
         public static string GetString(string k, string d) { return all.TryGetValue(k, out string v) ? v : d; }
@@ -103,8 +99,6 @@ namespace UnityEngine
         public static int GetInt(string k, int d) { return all.TryGetValue(k, out string v) && int.TryParse(v, out int i) ? i : d; }
         public static void SetString(string k, string v) { set(k, v); }
         public static void SetInt(string k, int v) { set(k, v.ToString()); }
-        public static void DeleteKey(string k) { if (all.Remove(k)) File.WriteAllText(file, JsonSerializer.Serialize(all)); }
-        public static void Save() { }
     }
 
     public class TextAsset : Object
@@ -209,7 +203,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop, mute;
         public bool isPlaying;
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
@@ -217,20 +210,16 @@ namespace UnityEngine
     }
     public class Animator : Behaviour
     {
-        public void Play(string state) { }
         public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
     }
     public class ParticleSystem : Component
     {
         public void Play() { }
         public void Stop(bool withChildren) { }
-        public bool IsAlive(bool withChildren) { return false; }
     }
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool blocksRaycasts = true, interactable = true;
     }
 }
 

@@ -44,7 +44,6 @@ namespace UnityEngine.UI
         Sprite over;
         // the sprite shown: the override when one is set
         public Sprite overrideSprite { get { return over != null ? over : sprite; } set { over = value; } }
-        public float fillAmount = 1;
     }
 
     public class Text : Graphic
@@ -53,11 +52,10 @@ namespace UnityEngine.UI
         public int fontSize = 14;
     }
 
-    public class Shadow : Behaviour { public Color effectColor; }
+    public class Shadow : Behaviour { }
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         // the graphic that the control shows: the Image beside it
         public Image image { get { return GetComponent<Image>(); } }
     }
@@ -75,9 +73,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float minValue, maxValue = 1;
+        public float maxValue = 1;
         float current;
-        public float value { get { return current; } set { current = Mathf.Clamp(value, minValue, maxValue); } }
+        public float value { get { return current; } set { current = Mathf.Clamp(value, 0, maxValue); } }
     }
 
     public class Scrollbar : Selectable
@@ -93,7 +91,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 position;
-        public GameObject pointerDrag, pointerEnter, pointerPress;
+        public GameObject pointerDrag;
     }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData e); }
