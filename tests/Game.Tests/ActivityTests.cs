@@ -7,24 +7,13 @@ using Xunit;
 // menu and the new-player guide, each from its start or button against the server stand-in.
 public class ActivityTests
 {
-    // the job's component on its own panel, as the scene holds it; join sets what the scene would
-    static T open<T>(System.Action<T> join = null) where T : MonoBehaviour
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        if (join != null) join(c);
-        go.SetActive(true);
-        return c;
-    }
-
     [Fact]
     public void theRaidBossShowsItsHealthAndRankingThenAFightPaysOutAndOffersTheChests()
     {
         Play.login();
         quiet();
         // the ranking holds ten rows in the scene
-        RanShaoJunTuan rs = open<RanShaoJunTuan>(r => { for (int i = 0; i < 10; i++) new GameObject("row" + i).AddComponent<Text>().transform.SetParent(r.itemParent, false); });
+        RanShaoJunTuan rs = Play.open<RanShaoJunTuan>(join: r => { for (int i = 0; i < 10; i++) new GameObject("row" + i).AddComponent<Text>().transform.SetParent(r.itemParent, false); });
         Assert.True(Engine.runUntil(() => rs.gjCount.text == "挑战次数:3", 100));
         Assert.Equal("炎魔剩余生命值:999000", rs.shengMing.text);
         Text[] rows = rs.itemParent.GetComponentsInChildren<Text>();
@@ -61,7 +50,7 @@ public class ActivityTests
         Play.login();
         quiet();
         // six slots in the scene
-        LingDi ld = open<LingDi>(l => l.parentTf.GetChild(5));
+        LingDi ld = Play.open<LingDi>(join: l => l.parentTf.GetChild(5));
         Assert.True(Engine.runUntil(() => ld.infoTxt.text != "", 10));
         Assert.Equal("区域:1区\n今日剩余占领次数：3\n你还未占领领地", ld.infoTxt.text);
         Assert.Equal("<9>领主乙", ld.parentTf.GetChild(2).GetComponentInChildren<Text>().text);
@@ -98,7 +87,7 @@ public class ActivityTests
     {
         Play.login();
         // five places in the room
-        TongLing tl = open<TongLing>(t => t.selectRoomParent.GetChild(4));
+        TongLing tl = Play.open<TongLing>(join: t => t.selectRoomParent.GetChild(4));
         tl.selectRoom();
         Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 2, 10));
         Transform row = tl.seleltRoomParent.GetChild(1);
@@ -139,7 +128,7 @@ public class ActivityTests
     public void theTeamDungeonCreatesARoomReloadsItAndHandlesAFullRoomAndSpentRewards()
     {
         Play.login();
-        TongLing tl = open<TongLing>(t => t.selectRoomParent.GetChild(4));
+        TongLing tl = Play.open<TongLing>(join: t => t.selectRoomParent.GetChild(4));
         tl.createTl(3);
         Assert.True(Engine.runUntil(() => tl.roomGm.activeSelf && tl.roomTitle.text == "当前第1关(普通)", 10));
         Assert.Equal("3", Play.server.requestsFor("TongLing/createTLRoom").Last().values["nandu"]);
@@ -174,7 +163,7 @@ public class ActivityTests
     {
         Play.login();
         quiet();
-        KaoGu kg = open<KaoGu>();
+        KaoGu kg = Play.open<KaoGu>();
         Assert.True(Engine.runUntil(() => kg.isDaoMu, 100));
         Assert.Equal(" × 3", kg.baoTuTxt.text);
         Assert.Equal("幸运值:10", kg.xinYunTxt.text);
@@ -219,7 +208,7 @@ public class ActivityTests
     {
         Play.login();
         quiet();
-        DaTi dt = open<DaTi>();
+        DaTi dt = Play.open<DaTi>();
         Assert.True(Engine.runUntil(() => dt.currentTid == "301", 10));
         Assert.Equal("进化岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
         dt.huida("2");
@@ -257,7 +246,7 @@ public class ActivityTests
     {
         Play.login();
         // the masks show in the scene; at level 10 escort, tower and territory are open
-        RiChang rc = open<RiChang>(r => { foreach (GameObject m in masks(r)) m.SetActive(true); });
+        RiChang rc = Play.open<RiChang>(join: r => { foreach (GameObject m in masks(r)) m.SetActive(true); });
         Assert.Equal("False False False True True True", string.Join(" ", masks(rc).Select(m => m.activeSelf)));
         System.Action<GameObject>[] opens = { rc.openHuSongCaiBao, rc.openQianCeng, rc.openLingDi, rc.openPaiWei, rc.opeTongLing, rc.opeRanShao };
         string results()
@@ -305,7 +294,7 @@ public class ActivityTests
         // at stage 3 the line-up stays open with one creature placed, and its guide shows
         um.maoxianLevel = 3;
         // eight creature cells in the scene
-        BuZhenSelectMonster bz = open<BuZhenSelectMonster>(b => { for (int i = 0; i < 8; i++) b.parentGw.GetChild(i).GetChild(2); });
+        BuZhenSelectMonster bz = Play.open<BuZhenSelectMonster>(join: b => { for (int i = 0; i < 8; i++) b.parentGw.GetChild(i).GetChild(2); });
         GameObject buzhen = new GameObject("buzhen");
         bz.closeBuZhen(buzhen);
         Assert.Equal("请先上阵2只生物噢！", Play.message());
@@ -401,7 +390,7 @@ public class ActivityTests
     // the scene gives the talk a side of its own for each speaker
     static Talk twoSides(Talk tk)
     {
-        tk.rightModel = open<TalkModel>();
+        tk.rightModel = Play.open<TalkModel>();
         tk.rightModel.transform.SetParent(tk.transform, false);
         return tk;
     }

@@ -8,22 +8,11 @@ using Xunit;
 // The battle jobs: each fight's log replays through the main scene's PKControl/MoveControl.
 public class BattleTests
 {
-    // the job's component as the scene holds it; join sets what the scene joins otherwise
-    static T open<T>(string name, System.Action<T> join = null) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        join?.Invoke(c);
-        go.SetActive(true);
-        return c;
-    }
-
     [Fact]
     public void anArenaChallengeReplaysTheFightToItsRewards()
     {
         Play.login();
-        JinJiChang jjc = open<JinJiChang>("jinJiChang");
+        JinJiChang jjc = Play.open<JinJiChang>("jinJiChang");
         Assert.True(Engine.runUntil(() => jjc.pkCount.text == "本日剩余挑战次数：5", 100));
         Assert.Equal("当前排名：12", jjc.paiMingTxt.text);
         // the rivals fill the slots from the last child backwards
@@ -88,7 +77,7 @@ public class BattleTests
     {
         Play.login();
         AppGlobal.UM.maoxianLevel = 3;
-        QianChengTa tower = open<QianChengTa>("qianCengTa");
+        QianChengTa tower = Play.open<QianChengTa>("qianCengTa");
         Assert.True(Engine.runUntil(() => tower.shengyuTxt.text == "今日剩余次数:2", 10));
         Assert.Equal("当前关卡:3\n当前奖金:300\n最高记录:5", tower.infoTxt.text);
         Assert.Equal("小火龙", tower.modelInfo.moName.text);
@@ -143,7 +132,7 @@ public class BattleTests
     {
         Play.login();
         // the two slots are the scene's own, the picker's entry a prefab
-        PaiWei pw = open<PaiWei>("paiWei", p => p.pa2 = new GameObject("pa2").AddComponent<PaiWeiModel>());
+        PaiWei pw = Play.open<PaiWei>("paiWei", p => p.pa2 = new GameObject("pa2").AddComponent<PaiWeiModel>());
         Assert.True(Engine.runUntil(() => pw.duanWeiTxt.text == "当前段位:黄金3", 10));
         Assert.Equal("等级:5评分:15.5", pw.pa1.lv.text);
         Assert.Equal("岩石怪", pw.pa2.moName.text);
@@ -187,7 +176,7 @@ public class BattleTests
         // a player who has passed the story (the login sample starts at 0)
         UIUtilManager um = AppGlobal.UM;
         um.maoxianLevel = 1;
-        Adventure adv = open<Adventure>("adventure");
+        Adventure adv = Play.open<Adventure>("adventure");
         adv.openLevel(2);
         Assert.Equal("通关诺森德后开启", Play.message());
         adv.openLevel(1);

@@ -7,23 +7,13 @@ using Xunit;
 // The economy jobs (shop, market, backpack, recharge, gifts, settings), each from its button.
 public class EconomyTests
 {
-    // the job's component as the scene holds it: placeholders fill its references
-    static T open<T>(bool active = true) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        if (active) go.SetActive(true);
-        return c;
-    }
-
     static Transform row(Transform list, int i) { return list.Cast<Transform>().Where(t => t.gameObject != null).ElementAt(i); }
 
     [Fact]
     public void theShopListsItemsAndSellsThemForGold()
     {
         Play.login();
-        ShopManager sm = open<ShopManager>(false);
+        ShopManager sm = Play.open<ShopManager>(active: false);
         sm.showShop(false);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         ShopItemData water = row(sm.itemContent, 1).GetComponent<ShopItemData>();
@@ -57,7 +47,7 @@ public class EconomyTests
     public void theDiamondShopSellsForDiamondsAndAFailedPurchaseOpensRecharge()
     {
         Play.login();
-        ShopManager sm = open<ShopManager>(false);
+        ShopManager sm = Play.open<ShopManager>(active: false);
         sm.showShop(true);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         Assert.True(sm.isZuanShiIcon.activeSelf);
@@ -80,10 +70,10 @@ public class EconomyTests
     {
         Play.login();
         // the info window's ten skill slots
-        SelectMonsterInfo smi = open<SelectMonsterInfo>(false);
+        SelectMonsterInfo smi = Play.open<SelectMonsterInfo>(active: false);
         smi.sksParent.GetChild(9);
         smi.gameObject.SetActive(true);
-        ShopManager sm = open<ShopManager>();
+        ShopManager sm = Play.open<ShopManager>();
         Engine.frame();
         sm.goumaiMon();
         AppGlobal.UM.dialogisOK.okClick();
@@ -124,7 +114,7 @@ public class EconomyTests
     public void aCreatureIsPutUpForSaleWithinItsPriceBounds()
     {
         Play.login();
-        ShopChuShouMon sc = open<ShopChuShouMon>();
+        ShopChuShouMon sc = Play.open<ShopChuShouMon>();
         // the first creature is picked: it is in the line-up
         Assert.Equal("上阵的怪物不能出售", Play.message());
         Assert.Equal(2, sc.monParent.childCount);
@@ -165,7 +155,7 @@ public class EconomyTests
 
     static Backpacks openBackpack()
     {
-        Backpacks bk = open<Backpacks>();
+        Backpacks bk = Play.open<Backpacks>();
         Engine.frames(2);
         return bk;
     }
@@ -307,7 +297,7 @@ public class EconomyTests
     public void vipInfoShowsEachLevelAndWhatTheNextNeeds()
     {
         Play.login();
-        VipDescription vd = open<VipDescription>();
+        VipDescription vd = Play.open<VipDescription>();
         Assert.Equal("VIP1", vd.currentVipTxt.text);
         Assert.Equal("VIP1特权：体力上限+10", vd.des.text);
         // VIP2 needs 50, 10 is paid
@@ -329,7 +319,7 @@ public class EconomyTests
         Play.login();
         Application.lastOpenedURL = null;
         int orders = Play.server.requestsFor("AlipayJh/createOrder").Count;
-        ChongZhi cz = open<ChongZhi>();
+        ChongZhi cz = Play.open<ChongZhi>();
         Assert.Equal("再充值40元就可以到达", cz.titleTxt.text);
         Assert.Equal("VIP2", cz.nextVipText.text);
         cz.chongzhi("6");
@@ -354,7 +344,7 @@ public class EconomyTests
     {
         Play.login();
         Application.lastOpenedURL = null;
-        ChongZhi cz = open<ChongZhi>();
+        ChongZhi cz = Play.open<ChongZhi>();
         Application.platform = RuntimePlatform.Android;
         try
         {
@@ -370,7 +360,7 @@ public class EconomyTests
     public void theFirstRechargeGiftNeedsVipOne()
     {
         Play.login();
-        ShouChongGm sc = open<ShouChongGm>();
+        ShouChongGm sc = Play.open<ShouChongGm>();
         AppGlobal.UM.vipLevel = 0;
         sc.drawLibao();
         Assert.Equal("请先充值任意金额后再回来领取大礼包吧！", Play.message());
@@ -391,7 +381,7 @@ public class EconomyTests
     public void aCdKeyIsExchangedForItems()
     {
         Play.login();
-        JhSetting set = open<JhSetting>();
+        JhSetting set = Play.open<JhSetting>();
         set.cdInputTxt.text = " a ";
         set.exchangeCdKey();
         Assert.Equal("请输入正确的礼包码", Play.message());
@@ -411,7 +401,7 @@ public class EconomyTests
         Play.login();
         PlayerPrefs.SetInt("screenIndex", 2);
         PlayerPrefs.SetInt("isFull", 0);
-        JhSetting set = open<JhSetting>();
+        JhSetting set = Play.open<JhSetting>();
         Assert.Equal(820, Screen.width);
         Assert.False(Screen.fullScreen);
         Assert.Equal(" 是否全屏:╳", set.isFullTxt.text);

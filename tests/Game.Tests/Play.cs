@@ -103,6 +103,18 @@ public static class Play
         return Engine.runUntil(() => AppGlobal.UM.PC.PkResultDialog.activeSelf, frames);
     }
 
+    // the job's component as the scene holds it: join sets what the scene would join, then it opens
+    // (placeholders fill the rest)
+    public static T open<T>(string name = null, Action<T> join = null, bool active = true) where T : Component
+    {
+        GameObject go = new GameObject(name ?? typeof(T).Name);
+        go.SetActive(false);
+        T c = go.AddComponent<T>();
+        if (join != null) join(c);
+        if (active) go.SetActive(true);
+        return c;
+    }
+
     // the component of type T in the scene, active or not
     public static T find<T>() where T : Component
     {

@@ -15,21 +15,12 @@ public class SocialTests
         return go.AddComponent<T>();
     }
 
-    // opened, once the scene's references are joined
-    static T open<T>(string name, System.Action<T> join = null) where T : Component
-    {
-        T c = closed<T>(name);
-        if (join != null) join(c);
-        c.gameObject.SetActive(true);
-        return c;
-    }
-
     // the events panel from its button, on its first event (the free lunch)
     static HuoDongCtrl eventsPanel()
     {
         Play.login();
         int asked = Play.server.requestsFor("FuLi/getFoodInfo").Count;
-        open<ShowFuli>("fuli").showFuliPanel();
+        Play.open<ShowFuli>("fuli").showFuliPanel();
         Assert.True(Engine.runUntil(() => Play.server.requestsFor("FuLi/getFoodInfo").Count > asked, 20));
         Engine.frame();
         return Play.find<HuoDongCtrl>();
@@ -137,7 +128,7 @@ public class SocialTests
     public void dailyActivitySumsPointsOpensChestsAndGoesToATask()
     {
         Play.login();
-        HuoYue hy = open<HuoYue>("huoYue");
+        HuoYue hy = Play.open<HuoYue>("huoYue");
         Engine.frames(2);
         Assert.Equal("今日活跃:20", hy.titleTxt.text);
         Assert.Equal(hy.opendedImgs[0], hy.baoXiangs[0].image.overrideSprite);
@@ -165,7 +156,7 @@ public class SocialTests
     public void achievementsListClaimableFirstAndAClaimAddsTheItem()
     {
         Play.login();
-        ChengJiu cj = open<ChengJiu>("chengJiu");
+        ChengJiu cj = Play.open<ChengJiu>("chengJiu");
         Engine.frames(2);
         Assert.Equal("总成就点：30", cj.cvalTxt.text);
         Transform first = cj.itemParent.GetChild(0);
@@ -195,7 +186,7 @@ public class SocialTests
     {
         Play.login();
         Play.setAnswer("UserInfo/changeHead", "{\"msg\":\"ok\",\"chengJiuJh\":[{\"name\":\"换装\",\"addCj\":\"5\",\"des\":\"换一次头像\"},{\"name\":\"新面孔\",\"addCj\":\"10\",\"des\":\"换两次头像\"}]}");
-        ChangeHead ch = open<ChangeHead>("head");
+        ChangeHead ch = Play.open<ChangeHead>("head");
         ch.headSelect("2");
         ch.submit();
         ChengJiuDg dg = AppGlobal.UM.chengJiuDg;
@@ -217,7 +208,7 @@ public class SocialTests
     public void talentsShowLevelBonusAndCostAndLevelUp()
     {
         Play.login();
-        TalentSystem ts = open<TalentSystem>("talent", t =>
+        TalentSystem ts = Play.open<TalentSystem>("talent", t =>
         {
             ItemModel hp = new GameObject("hp").AddComponent<ItemModel>();
             hp.itemFd = "shengming"; hp.itemName = "生命";
@@ -244,7 +235,7 @@ public class SocialTests
     public void theProfileShowsThePlayerAndTheirMastery()
     {
         Play.login();
-        UserScript us = open<UserScript>("user", u => { u.shulianParent.FindChild("longzu"); u.shulianParent.FindChild("juyan"); });
+        UserScript us = Play.open<UserScript>("user", u => { u.shulianParent.FindChild("longzu"); u.shulianParent.FindChild("juyan"); });
         Assert.Equal("300/488", us.shulianduLits["longzu"].text);
         Assert.Equal("Lv2", us.levelLits["longzu"].text);
         Assert.Equal("120/188", us.shulianduLits["juyan"].text);
@@ -258,7 +249,7 @@ public class SocialTests
     public void theAvatarIsPickedFromOwnCreaturesAndSaved()
     {
         Play.login();
-        ChangeHead ch = open<ChangeHead>("head");
+        ChangeHead ch = Play.open<ChangeHead>("head");
         Assert.Equal(2, ch.headList.childCount);
         ch.submit();
         Assert.Equal("请选择要更换的头像", Play.message());
@@ -274,7 +265,7 @@ public class SocialTests
     public void renamingChecksTheNameThenSpendsTheCard()
     {
         Play.login();
-        GaiMing gm = open<GaiMing>("gaiMing", g => g.SM = closed<ShopManager>("shop"));
+        GaiMing gm = Play.open<GaiMing>("gaiMing", g => g.SM = closed<ShopManager>("shop"));
         gm.newNickName.text = "阿";
         gm.submit();
         Assert.Equal("你的名字应该大于2个字符小于6位", Play.message());
@@ -331,7 +322,7 @@ public class SocialTests
     public void theLeaderboardNeedsLevelTenAndShowsEachBoard()
     {
         Play.login();
-        OpenTools ot = open<OpenTools>("tools", o => o.paihangGm = closed<PaiHangBang>("paihang").gameObject);
+        OpenTools ot = Play.open<OpenTools>("tools", o => o.paihangGm = closed<PaiHangBang>("paihang").gameObject);
         AppGlobal.UM.level.text = "9";
         ot.openPaiHang();
         Assert.Equal("食物链达到10，才可以查看排行数据", Play.message());
@@ -356,7 +347,7 @@ public class SocialTests
     {
         Play.login();
         Play.setAnswer("Option/getPaiHangData", "{\"data\":[{\"val1\":\"31\",\"val2\":\"a\",\"val3\":null},{\"val1\":\"29\",\"val2\":\"b\",\"val3\":null},{\"val1\":\"12\",\"val2\":\"c\",\"val3\":null},{\"val1\":\"0\",\"val2\":\"d\",\"val3\":null}]}");
-        PaiHangBang ph = open<PaiHangBang>("paihang");
+        PaiHangBang ph = Play.open<PaiHangBang>("paihang");
         ph.init("paiwei");
         Engine.frames(2);
         Assert.Equal("段位", ph.t1.text);
@@ -374,12 +365,12 @@ public class SocialTests
     // the world chat window, its lines from the scene's own and others' templates
     static ChatWindowControl chat()
     {
-        return open<ChatWindowControl>("chat", c =>
+        return Play.open<ChatWindowControl>("chat", c =>
         {
             c.CM = c.gameObject.AddComponent<ChatGetMessage>();
             c.CM.chatItemMe = closed<CharItem>("me");
             c.CM.chatItemOther = closed<CharItem>("other");
-            c.CM.SMI = open<SelectMonsterInfo>("monInfo", m => m.sksParent.GetChild(9));
+            c.CM.SMI = Play.open<SelectMonsterInfo>("monInfo", m => m.sksParent.GetChild(9));
         });
     }
 
@@ -427,7 +418,7 @@ public class SocialTests
     {
         Play.login();
         ChatWindowControl cw = chat();
-        ChatSelectMos sel = open<ChatSelectMos>("share", c => { c.CGM = cw.CM; c.skParent.GetChild(9); });
+        ChatSelectMos sel = Play.open<ChatSelectMos>("share", c => { c.CGM = cw.CM; c.skParent.GetChild(9); });
         Assert.Equal(2, sel.moitemParent.childCount);
         Assert.Equal("小火龙", sel.nameJh.text);
         sel.moitemParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
