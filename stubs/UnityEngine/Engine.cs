@@ -494,13 +494,21 @@ namespace UnityEngine
                 if (shared && t.Assembly != typeof(Engine).Assembly && !owner.go.asset)
                     foreach (GameObject go in allObjects())
                         foreach (Component c in go.components)
-                            if (t.IsInstanceOfType(c)) return c;
+                            if (t.IsInstanceOfType(c) && !partOf(c, owner)) return c;
                 // a game component waits inactive to be opened; a part of the engine's (a Text, a Button) shows with its owner
                 GameObject holder = inactiveChild(owner, name);
                 if (t.Assembly == typeof(Engine).Assembly) holder.active = true;
                 return holder.GetComponent(t);
             }
             return Resources.blank(t, name);
+        }
+
+        // a placeholder made for the owner's own fields is its part, not the scene's to share
+        static bool partOf(Component c, Component owner)
+        {
+            if (!c.go.placeholder) return false;
+            for (Transform t = c.transform.parent; t != null; t = t.parent) if (t == owner.transform) return true;
+            return false;
         }
 
         static GameObject inactiveChild(Component owner, string name)

@@ -148,7 +148,7 @@ public class AccountTests
         HttpGetMsg hgm = Play.find<HttpGetMsg>();
         // the first poll goes out after a second; its notices are skipped
         Assert.True(Engine.runUntil(() => hgm.sysMessages.Count > 0, 100));
-        Assert.Equal("你获得了新手礼包", hgm.FC.GetComponentsInChildren<CharItem>(true).Last().content.text);
+        Assert.Equal("你获得了新手礼包", hgm.FC.msgContent.GetComponentsInChildren<CharItem>(true).Last().content.text);
         Play.server.addMessage("Chat/getFirendMessage", "{\"jhType\":\"sys\",\"isNotify\":\"1\",\"msg\":\"服务器维护\",\"waitTime\":\"0\",\"createTime\":\"\",\"wpInfo\":\"\"}");
         Play.server.addMessage("Chat/getFirendMessage", "{\"jhType\":\"friend\",\"uid\":\"777\",\"nickName\":\"路人\",\"content\":\"你好\",\"headGid\":\"1\",\"level\":\"3\",\"vipLevel\":\"0\",\"createTime\":\"\"}");
         Play.setAnswer("Chat/getFirendMessage", "{\"syslastId\":\"0\",\"userInfo\":{\"jinbi\":\"4321\",\"zuanshi\":\"9\",\"vipLevel\":\"2\",\"tiLi\":\"25\",\"blId\":\"0\",\"mingWang\":\"0\",\"rechargeRMB\":\"30.5\"},\"msgs\":[]}");

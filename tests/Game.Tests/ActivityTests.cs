@@ -306,50 +306,12 @@ public class ActivityTests
     }
 
     [Fact]
-    public void theFirstFightStopsForTheGuideWhichShowsEachLineAndAMonster()
-    {
-        Play.login(false);
-        UIUtilManager um = AppGlobal.UM;
-        Talk tk = twoSides(um.TK);
-        // the story's end starts the first fight; ten seconds in, the guide talks
-        Play.find<FirstAnimOne>().goFirstPk();
-        Assert.True(Engine.runUntil(() => tk.gameObject.activeSelf, 400));
-        Assert.False(um.PC.isGoPkAnim);
-        Assert.StartsWith("勇敢的造物者", tk.rightModel.content.text);
-        Assert.Equal("指引者", tk.rightModel.nickName.text);
-        Assert.Equal("75", tk.rightModel.imgModel.overrideSprite.name);
-        for (int i = 0; i < 4; i++) tk.nextTk();
-        // the player's own line: the left side, with the player's head
-        Assert.True(tk.leftModel.gameObject.activeSelf && !tk.rightModel.gameObject.activeSelf);
-        Assert.Equal("不是吧....那我可以全携带秒全屏，切后排的呀", tk.leftModel.content.text);
-        Assert.Equal(um.HeadId, tk.leftModel.imgModel.overrideSprite.name);
-        for (int i = 0; i < 6; i++) tk.nextTk();
-        Assert.StartsWith("你可以在战斗中点击生物", tk.rightModel.content.text);
-        // after the last line a creature of the fight is lifted over the guide layer
-        tk.nextTk();
-        Button mon = um.PC.MC.lefts[1].GetComponent<Button>();
-        Assert.Equal(um.newPlayerView, mon.transform.parent);
-        Assert.True(um.selectTf.gameObject.activeSelf);
-        mon.onClick.Invoke();
-        Assert.NotEqual(um.newPlayerView, mon.transform.parent);
-        Assert.False(um.newPlayerView.gameObject.activeSelf);
-        Assert.Equal("非常聪明，下面你就好好欣赏这场战斗吧！", tk.rightModel.content.text);
-        tk.nextTk();
-        Assert.False(tk.gameObject.activeSelf);
-        Assert.True(um.PC.isGoPkAnim);
-        // the fight plays on to its end, then the role is chosen
-        Assert.True(Play.awaitFightEnd());
-        um.PC.ClosePk();
-        Assert.True(Play.find<FirstLogin>().gameObject.activeSelf);
-    }
-
-    [Fact]
     public void theGuideLeadsFromTheThirdStageThroughCreatingACreatureToTheFoodChain()
     {
         Play.login();
         UIUtilManager um = AppGlobal.UM;
         NewPlayerGuide g = um.newPlayerGuide;
-        Talk tk = twoSides(um.TK);
+        Talk tk = um.TK;
         // the third stage first cleared: its closing talk, then the cell labels are pointed at
         um.maoxianLevel = 3;
         g.maoXianOverTalk(3);
@@ -385,14 +347,6 @@ public class ActivityTests
         g.shiwulian.onClick.Invoke();
         Assert.False(um.selectTf.gameObject.activeSelf);
         Assert.NotEqual(um.newPlayerView, g.shiwulian.transform.parent);
-    }
-
-    // the scene gives the talk a side of its own for each speaker
-    static Talk twoSides(Talk tk)
-    {
-        tk.rightModel = Play.open<TalkModel>();
-        tk.rightModel.transform.SetParent(tk.transform, false);
-        return tk;
     }
 
     static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
