@@ -25,8 +25,6 @@ public class CreatureTests
         JHDataTools.addUserWuPin(wp);
     }
 
-    static string sent(string action, string key) { return Play.server.requestsFor(action).Last().values[key]; }
-
     [Fact]
     public void threeCellsCreateACreatureAndLeaveTheBackpack()
     {
@@ -54,7 +52,7 @@ public class CreatureTests
         Assert.Equal("0", cm.txtCount[6].text);
         cm.submit();
         Assert.True(Engine.runUntil(() => cm.resultGm.activeSelf, 100));
-        Assert.Equal("7", sent("Monster/createMonster", "jy3"));
+        Assert.Equal("7", Play.sent("Monster/createMonster", "jy3"));
         Assert.Equal("恭喜创造出  <color=#>小火龙</color>", cm.resultTitle.text);
         Assert.Equal(3, cm.skParent.childCount);
         Assert.True(UserInfoJH.userMonsters.ContainsKey("90001"));
@@ -88,7 +86,7 @@ public class CreatureTests
         Assert.Equal("小火龙", fz.names[1].text);
         fz.fsubmit();
         Assert.True(Engine.runUntil(() => fz.resultGm.activeSelf, 100));
-        Assert.Equal("90001", sent("Monster/fanzhiMonster", "umid2"));
+        Assert.Equal("90001", Play.sent("Monster/fanzhiMonster", "umid2"));
         Assert.Equal("恭喜您繁殖出  <color=#>小火龙</color>", fz.resultTitle.text);
         Assert.Equal(new[] { "501", "502", "90002" }, UserInfoJH.userMonsters.Keys);
         Engine.frame();
@@ -147,7 +145,7 @@ public class CreatureTests
         Play.setAnswer("Monster/bianSe", ok);
         ms.bianseClick();
         confirm("确定消耗彩虹之泪来改变颜色？", "变色成功");
-        Assert.Equal("501", sent("Monster/bianSe", "userMid"));
+        Assert.Equal("501", Play.sent("Monster/bianSe", "userMid"));
         Assert.Equal("120", UserInfoJH.userMonsters["501"].byColor);
         ms.xingGeConvet();
         confirm("确定性格转换？", "成功转换为：【聪慧】性格");
@@ -169,7 +167,7 @@ public class CreatureTests
         Assert.Equal("501", MonsterSelect.currentUserMosId);
         ms.totujianClick();
         confirm("转为图鉴后生物消失，你将获得该生物图鉴", "已转为图鉴");
-        Assert.Equal("501", sent("Option2/unlockMonsterTuJian", "usermid"));
+        Assert.Equal("501", Play.sent("Option2/unlockMonsterTuJian", "usermid"));
         Engine.frame();
         Assert.Empty(UserInfoJH.userMonsters);
         Assert.Equal(0, ms.monsItemParent.childCount);
@@ -194,8 +192,8 @@ public class CreatureTests
         Assert.Equal("当前慧根:0", ms.hgHuiGen.text);
         ms.feiPeiClick();
         Assert.Equal("分配成功", Play.awaitMessage("分配成功"));
-        Assert.Equal("1", sent("Monster/fenPeiShuXing", "li"));
-        Assert.Equal("1", sent("Monster/fenPeiShuXing", "min"));
+        Assert.Equal("1", Play.sent("Monster/fenPeiShuXing", "li"));
+        Assert.Equal("1", Play.sent("Monster/fenPeiShuXing", "min"));
         Assert.Equal("0", ms.huigenTxt.text);
         Assert.False(ms.huigenDia.activeSelf);
         // the rename card goes with a new name
@@ -208,7 +206,7 @@ public class CreatureTests
         mgm.newNickName.text = " 火龙王 ";
         mgm.submit();
         Assert.Equal("改名成功", Play.awaitMessage("改名成功"));
-        Assert.Equal("火龙王", sent("Monster/changeMonName", "nickName"));
+        Assert.Equal("火龙王", Play.sent("Monster/changeMonName", "nickName"));
         Assert.Equal("火龙王", ms.nameJh.text);
         Assert.Equal("火龙王", ms.currentNameTxt.text);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10003"));
@@ -240,7 +238,7 @@ public class CreatureTests
         ws.zhuangBeiClickItem(0);
         ws.zhuangbeiZb();
         Assert.Equal("装备成功", Play.awaitMessage("装备成功"));
-        Assert.Equal("10002", sent("Monster/zhuangBei", "zbId"));
+        Assert.Equal("10002", Play.sent("Monster/zhuangBei", "zbId"));
         Assert.Equal("501", UserInfoJH.userWupinList["10002"].guaiWuId);
         Assert.NotNull(ws.zb1.overrideSprite);
         ws.zhuangbeiUP(1);
@@ -262,7 +260,7 @@ public class CreatureTests
         Play.setAnswer("Monster/studySk", learnt);
         ws.zhuangbeiZb();
         Assert.Equal("恭喜你,你的小火龙聪慧的学会了撕咬", Play.awaitMessage("恭喜你,你的小火龙聪慧的学会了撕咬"));
-        Assert.Equal("10006", sent("Monster/studySk", "uwpId"));
+        Assert.Equal("10006", Play.sent("Monster/studySk", "uwpId"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10006"));
         Assert.Equal("x|1|2|3", UserInfoJH.userMonsters["501"].Skills);
     }
@@ -276,7 +274,7 @@ public class CreatureTests
         BaoZi bz = Play.open<BaoZi>("baozi", c => { c.MS = ms; c.baoziImgArr = slots<Image>(6); });
         bz.showBaoZi();
         Assert.True(Engine.runUntil(() => bz.baoziImgArr[0].transform.parent.GetChild(1).GetComponent<Text>().text == "Lv2", 100));
-        Assert.Equal("501", sent("Monster/getMonBaoZi", "userMid"));
+        Assert.Equal("501", Play.sent("Monster/getMonBaoZi", "userMid"));
         Assert.False(bz.baoziImgArr[2].transform.parent.GetChild(1).gameObject.activeSelf);
         // an empty slot offers the spores owned
         bz.baoziClick(2);
@@ -289,8 +287,8 @@ public class CreatureTests
         int armour = UserInfoJH.userMonsters["501"].sHujia;
         Play.setAnswer("Monster/getMonBaoZi", Play.answer("Monster/getMonBaoZi").ToJson().Replace("\"p3\":null", "\"p3\":\"3001|1\""));
         confirm("孢子植入后无法取下，是否植入？", "植入成功");
-        Assert.Equal("3001", sent("Monster/addBaoZi", "baoId"));
-        Assert.Equal("3", sent("Monster/addBaoZi", "baoIndex"));
+        Assert.Equal("3001", Play.sent("Monster/addBaoZi", "baoId"));
+        Assert.Equal("3", Play.sent("Monster/addBaoZi", "baoIndex"));
         Assert.Equal(armour + 20, UserInfoJH.userMonsters["501"].sHujia);
         Assert.Equal(2, UserInfoJH.userWupinList["80108"].count);
         Assert.True(Engine.runUntil(() => bz.baoziImgArr[2].transform.parent.GetChild(1).GetComponent<Text>().text == "Lv1", 100));
@@ -299,12 +297,12 @@ public class CreatureTests
         Assert.Equal("防御孢子", bz.baoziTitle.text);
         bz.updateBaoZi();
         confirm("是否升级防御孢子？", "升级成功");
-        Assert.Equal("3", sent("Monster/upBaoZi", "baoIndex"));
+        Assert.Equal("3", Play.sent("Monster/upBaoZi", "baoIndex"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("80108"));
         bz.baoziClick(0);
         bz.removeBaoZi();
         confirm("是否【销毁】！！！攻击孢子？", "销毁成功");
-        Assert.Equal("1", sent("Monster/deleteBaoZi", "baoIndex"));
+        Assert.Equal("1", Play.sent("Monster/deleteBaoZi", "baoIndex"));
     }
 
     [Fact]
@@ -341,7 +339,7 @@ public class CreatureTests
         pick(4, 0);
         zz.goHeCheng();
         Assert.Equal("熔炼成功", Play.awaitMessage("熔炼成功"));
-        Assert.Equal("10002|80011|80012|80013|80014|", sent("Option2/rongLian", "wpInfo"));
+        Assert.Equal("10002|80011|80012|80013|80014|", Play.sent("Option2/rongLian", "wpInfo"));
         Assert.Equal("4500", AppGlobal.UM.jinBi.text);
         Assert.Equal(new[] { "10001", "10003", "10004", "10005", "10006", "80003", "80015" }, UserInfoJH.userWupinList.Keys.OrderBy(k => k));
         Assert.Equal("需要：-元宝", zz.needGodTxt.text);
@@ -374,8 +372,8 @@ public class CreatureTests
         slot2.OnDrop(d);
         Assert.Equal("上阵成功", Play.awaitMessage("上阵成功"));
         Assert.Equal(added + 1, Play.server.requestsFor("PkInfo/addPkPostion").Count);
-        Assert.Equal("502", sent("PkInfo/addPkPostion", "usGuaiWuId"));
-        Assert.Equal("2", sent("PkInfo/addPkPostion", "postion"));
+        Assert.Equal("502", Play.sent("PkInfo/addPkPostion", "usGuaiWuId"));
+        Assert.Equal("2", Play.sent("PkInfo/addPkPostion", "postion"));
         Assert.Equal("2/3", pp.shangzhenTxt.text);
         Assert.True(bsm.parentGw.GetChild(1).GetChild(2).gameObject.activeSelf);
         pp.pkClickDown(5);
@@ -388,7 +386,7 @@ public class CreatureTests
         pp.pkClickDown(1);
         Assert.Equal("下阵成功", Play.awaitMessage("下阵成功"));
         Assert.Equal(removes + 2, Play.server.requestsFor("PkInfo/removePkPostion").Count);
-        Assert.Equal("502", sent("PkInfo/removePkPostion", "usGuaiWuId"));
+        Assert.Equal("502", Play.sent("PkInfo/removePkPostion", "usGuaiWuId"));
         Assert.Equal(0, UserInfoJH.userMonsters["502"].pkPostion);
         Assert.Equal("1/3", pp.shangzhenTxt.text);
         Assert.False(bsm.parentGw.GetChild(1).GetChild(2).gameObject.activeSelf);

@@ -97,6 +97,10 @@ public static class Play
         server.setAnswer(action, json);
     }
 
+    // what this session sent for an action: the requests, and the last one's value for a key
+    public static GameServerStub.ReceivedRequest[] sentAll(string action) { return server.requestsFor(action).Where(r => r.cookie == AppGlobal.COOKIE).ToArray(); }
+    public static string sent(string action, string key) { return sentAll(action).Last().values[key]; }
+
     // runs frames until the fight replay shows its result
     public static bool awaitFightEnd(int frames = 3000)
     {

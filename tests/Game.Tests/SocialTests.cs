@@ -7,14 +7,6 @@ using Xunit;
 // Events, activity, achievements, talents, profile and social jobs against the server stand-in.
 public class SocialTests
 {
-    // a component as the scene would hold it, closed
-    static T closed<T>(string name) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
     // the events panel from its button, on its first event (the free lunch)
     static HuoDongCtrl eventsPanel()
     {
@@ -265,7 +257,7 @@ public class SocialTests
     public void renamingChecksTheNameThenSpendsTheCard()
     {
         Play.login();
-        GaiMing gm = Play.open<GaiMing>("gaiMing", g => g.SM = closed<ShopManager>("shop"));
+        GaiMing gm = Play.open<GaiMing>("gaiMing", g => g.SM = Play.open<ShopManager>("shop", active: false));
         gm.newNickName.text = "阿";
         gm.submit();
         Assert.Equal("你的名字应该大于2个字符小于6位", Play.message());
@@ -322,7 +314,7 @@ public class SocialTests
     public void theLeaderboardNeedsLevelTenAndShowsEachBoard()
     {
         Play.login();
-        OpenTools ot = Play.open<OpenTools>("tools", o => o.paihangGm = closed<PaiHangBang>("paihang").gameObject);
+        OpenTools ot = Play.open<OpenTools>("tools", o => o.paihangGm = Play.open<PaiHangBang>("paihang", active: false).gameObject);
         AppGlobal.UM.level.text = "9";
         ot.openPaiHang();
         Assert.Equal("食物链达到10，才可以查看排行数据", Play.message());
@@ -368,8 +360,8 @@ public class SocialTests
         return Play.open<ChatWindowControl>("chat", c =>
         {
             c.CM = c.gameObject.AddComponent<ChatGetMessage>();
-            c.CM.chatItemMe = closed<CharItem>("me");
-            c.CM.chatItemOther = closed<CharItem>("other");
+            c.CM.chatItemMe = Play.open<CharItem>("me", active: false);
+            c.CM.chatItemOther = Play.open<CharItem>("other", active: false);
             c.CM.SMI = Play.open<SelectMonsterInfo>("monInfo", m => m.sksParent.GetChild(9));
         });
     }

@@ -43,12 +43,8 @@ public class TribeTests
         return ib;
     }
 
-    // what this player sent (the server keeps every test's requests)
-    static GameServerStub.ReceivedRequest[] sentAll(string action) { return Play.server.requestsFor(action).Where(r => r.cookie == AppGlobal.COOKIE).ToArray(); }
-
-    static string sent(string action, string key) { return sentAll(action).Last().values[key]; }
-
-    static int count(string action) { return sentAll(action).Length; }
+    // how often this player sent an action (the server keeps every test's requests)
+    static int count(string action) { return Play.sentAll(action).Length; }
 
     [Fact]
     public void withoutATribeTheTribesAreListedAndOneIsAppliedTo()
@@ -66,7 +62,7 @@ public class TribeTests
         apply.onClick.Invoke();
         Assert.False(apply.gameObject.activeSelf);
         Assert.Equal("申请已发送", Play.awaitMessage("申请已发送"));
-        Assert.Equal("3602", sent("Option/shenQingBuLuo", "blId"));
+        Assert.Equal("3602", Play.sent("Option/shenQingBuLuo", "blId"));
     }
 
     [Fact]
@@ -96,13 +92,13 @@ public class TribeTests
         Play.setAnswer("Option/createBl", ok);
         nb.createBl();
         Assert.Equal("创建成功", Play.awaitMessage("创建成功"));
-        Assert.Equal("雷霆谷", sent("Option/createBl", "blName"));
-        Assert.Equal("longzu", sent("Option/createBl", "zhongzu"));
+        Assert.Equal("雷霆谷", Play.sent("Option/createBl", "blName"));
+        Assert.Equal("longzu", Play.sent("Option/createBl", "zhongzu"));
         Assert.Equal("3603", AppGlobal.UM.blId);
         Assert.Equal("400", AppGlobal.UM.zuanShi.text);
         Assert.False(nb.gameObject.activeSelf);
         Assert.True(bl.inbuluo.activeSelf);
-        Assert.Equal("3603", sent("Option/buLuoInfo", "blId"));
+        Assert.Equal("3603", Play.sent("Option/buLuoInfo", "blId"));
     }
 
     [Fact]
@@ -110,7 +106,7 @@ public class TribeTests
     {
         InBuLuo ib = inTribe();
         Assert.True(Engine.runUntil(() => ib.blNameTxt.text == "龙之谷", 10));
-        Assert.Equal("3601", sent("Option/buLuoInfo", "blId"));
+        Assert.Equal("3601", Play.sent("Option/buLuoInfo", "blId"));
         // level 3: 50 members; a chief gets one more step of the bonus
         Assert.Equal("部落：龙之谷\n酋长:酋长甲\n种族:" + JhDataInfo.getZhongzu("longzu") + "\n等级:3(120/500)\n成员数量:12/50\n当前加成：攻击+2", ib.buLuoInfoTxt.text);
         Play.setAnswer("Option/buLuoInfo", "{\"state\":\"0\",\"msg\":\"部落不存在\"}");
@@ -141,16 +137,16 @@ public class TribeTests
         Play.setAnswer("Chat/canUsInfo", info);
         ib.chengyuanInfoClcik();
         Assert.True(Engine.runUntil(() => sui.nickNameTxt.text == "岛民阿草", 10));
-        Assert.Equal("5102", sent("Chat/canUsInfo", "suid"));
+        Assert.Equal("5102", Play.sent("Chat/canUsInfo", "suid"));
         Assert.Equal("部落:天使部落(勇者)", sui.buluoTxt.text);
         ib.tiChuBuLuo();
         Assert.Equal("已踢出部落", Play.awaitMessage("已踢出部落"));
-        Assert.Equal("5102", sent("Option/tiChuBuLuo", "tiChuUid"));
+        Assert.Equal("5102", Play.sent("Option/tiChuBuLuo", "tiChuUid"));
         Assert.Equal(2, count("Option/buLuoChengYuan"));
         ib.renMing(0);
         Assert.Equal("任命成功", Play.awaitMessage("任命成功"));
-        Assert.Equal("0", sent("Option/renMingBuLuo", "type"));
-        Assert.Equal("5102", sent("Option/renMingBuLuo", "taUid"));
+        Assert.Equal("0", Play.sent("Option/renMingBuLuo", "type"));
+        Assert.Equal("5102", Play.sent("Option/renMingBuLuo", "taUid"));
         Assert.True(ib.renMingP1.activeSelf);
         Assert.False(ib.renMingP1.transform.parent.gameObject.activeSelf);
     }
@@ -171,8 +167,8 @@ public class TribeTests
         Assert.Equal(0, count("Option/renMingBuLuo"));
         ib.renMing(1);
         Assert.Equal("任命成功", Play.awaitMessage("任命成功"));
-        Assert.Equal("1", sent("Option/renMingBuLuo", "type"));
-        Assert.Equal("5102", sent("Option/renMingBuLuo", "taUid"));
+        Assert.Equal("1", Play.sent("Option/renMingBuLuo", "type"));
+        Assert.Equal("5102", Play.sent("Option/renMingBuLuo", "taUid"));
     }
 
     [Fact]
@@ -190,8 +186,8 @@ public class TribeTests
         Play.setAnswer("Option/jianShe", "{\"state\":\"1\",\"msg\":\"建设成功\",\"jinbi\":\"4000\",\"zuanshi\":\"90\",\"shulianArr\":{\"juyan\":\"130\"}}");
         ib.goJianShe("juyan");
         Assert.Equal("建设成功", Play.awaitMessage("建设成功"));
-        Assert.Equal("1", sent("Option/jianShe", "jianSheType"));
-        Assert.Equal("juyan", sent("Option/jianShe", "zhongzu"));
+        Assert.Equal("1", Play.sent("Option/jianShe", "jianSheType"));
+        Assert.Equal("juyan", Play.sent("Option/jianShe", "zhongzu"));
         Assert.Equal("4000", AppGlobal.UM.jinBi.text);
         Assert.Equal("90", AppGlobal.UM.zuanShi.text);
         Assert.Equal("130", UserInfoJH.ShuLianDus["juyan"].ToString());
@@ -216,7 +212,7 @@ public class TribeTests
         Play.setAnswer("Option/buyGoods", ok);
         ib.buyGoods(2);
         Assert.Equal("购买成功", Play.awaitMessage("购买成功"));
-        Assert.Equal("2", sent("Option/buyGoods", "type"));
+        Assert.Equal("2", Play.sent("Option/buyGoods", "type"));
         Assert.Equal("部落补给", UserInfoJH.userWupinList["80012"].name);
         Assert.Equal("当前可用贡献度：450", ib.currentGongXianTxt.text);
     }
@@ -237,9 +233,9 @@ public class TribeTests
         ib.optShenQing(1);
         Assert.Equal("已处理申请", Play.awaitMessage("已处理申请"));
         Assert.False(ib.shenQingDig.activeSelf);
-        Assert.Equal("5103", sent("Option/optShenQing", "sqUid"));
-        Assert.Equal("3601", sent("Option/optShenQing", "blId"));
-        Assert.Equal("1", sent("Option/optShenQing", "opType"));
+        Assert.Equal("5103", Play.sent("Option/optShenQing", "sqUid"));
+        Assert.Equal("3601", Play.sent("Option/optShenQing", "blId"));
+        Assert.Equal("1", Play.sent("Option/optShenQing", "opType"));
         Assert.Equal(2, count("Option/buLuoShenQing"));
     }
 
@@ -250,7 +246,7 @@ public class TribeTests
         ib.click(5);
         Assert.True(Engine.runUntil(() => ib.qiangduoItemParent.childCount == 2, 10));
         Assert.Equal("当前部落资源:1000", ib.blQiangTitleTxt.text);
-        Assert.Equal("3601", sent("Option/getQiangDuoList", "blId"));
+        Assert.Equal("3601", Play.sent("Option/getQiangDuoList", "blId"));
         Transform row = ib.qiangduoItemParent.GetChild(0);
         Assert.Equal("敌方甲", row.FindChild("nickName").GetComponent<Text>().text);
         string ok = Play.answer("Option/blQiangDuo").ToJson();
@@ -261,7 +257,7 @@ public class TribeTests
         Play.setAnswer("Option/blQiangDuo", ok);
         row.FindChild("val3").GetComponent<Button>().onClick.Invoke();
         Assert.True(Play.awaitFightEnd());
-        Assert.Equal("5201", sent("Option/blQiangDuo", "tuid"));
+        Assert.Equal("5201", Play.sent("Option/blQiangDuo", "tuid"));
         PKControl pc = AppGlobal.UM.PC;
         Assert.Equal("敌方甲", pc.nameTxts[1].text);
         Assert.True(pc.JL.gameObject.activeSelf);
