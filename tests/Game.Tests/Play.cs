@@ -68,7 +68,7 @@ public static class Play
     public static string login(bool withRole = true)
     {
         start();
-        string name = "p" + (++players) + DateTime.Now.Ticks % 100000;
+        string name = "p" + (++players) + (DateTime.Now.Ticks % 100000).ToString("D5");
         // the register button swaps the login form for the register form
         find<Login>().gameObject.SetActive(false);
         Register reg = find<Register>();
