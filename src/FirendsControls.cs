@@ -39,6 +39,8 @@ public class FirendsControls : MonoBehaviour
     public CharItem sysMsgItem;
     //当前聊天标题
     public Text titleTxt;
+    //回复好友的输入框
+    public InputField contxt;
 
     //好友条目和昵称
     Dictionary<string, CharItem> firendViews = new Dictionary<string, CharItem>();
@@ -173,7 +175,108 @@ public class FirendsControls : MonoBehaviour
         item.nickName.text = "系统:";
         item.content.text = msg;
         item.level.text = createTime;
-        item.btn.gameObject.SetActive(false);
+        //带物品的消息显示领取按钮
+        item.btn.gameObject.SetActive(!string.IsNullOrEmpty(wpInfo));
+        item.btn.onClick.AddListener(() => { getMsgWp(id); });
+    }
+
+    //领取系统消息里的物品
+    public void getMsgWp(string id)
+    {
+        UM.loding.showLoding();
+        HtppUtil hu = new HtppUtil();
+        WWWForm wf = new WWWForm();
+        wf.AddField("id", JHCodeUtil.Encrypt(id, AppGlobal.MMKey));
+        hu.resultHandler += getMsgWp_resultHandler;
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getMsgWp, wf);
+    }
+
+    void getMsgWp_resultHandler(WWW www, JsonData jd)
+    {
+        UM.loding.closeLoding();
+        if (www.error != null)
+        {
+            UM.messageRect.showMessage("服务器连接失败,请检查网络");
+            return;
+        }
+        if (jd == null)
+        {
+            Debug.Log("json空的");
+            return;
+        }
+        if (jd["state"].ToString() != "1")
+        {
+            UM.messageRect.showMessage(jd["msg"].ToString());
+            return;
+        }
+        //奖励弹框同时把物品加到背包
+        UM.wuPinJLDig.showWuPin(jd["wps"]);
+        //领过的消息不再显示领取按钮
+        foreach (string[] m in HGM.sysMessages)
+        {
+            if (m[3] == jd["id"].ToString())
+            {
+                m[2] = string.Empty;
+            }
+        }
+        if (currentFid == "-1")
+        {
+            openSysMsg();
+        }
+    }
+
+    //给当前聊天的好友发消息(发送按钮)
+    public void sendFirendMsg()
+    {
+        string contentTxt = contxt.text.Trim();
+        contxt.text = string.Empty;
+        if (currentFid == "-1")
+        {
+            UM.messageRect.showMessage("请先选择好友");
+            return;
+        }
+        if (contentTxt.Length < 1)
+        {
+            UM.messageRect.showMessage("请输入聊天内容");
+            return;
+        }
+        string checkStr = JhUtils.checkZString(contentTxt);
+        if (checkStr != null)
+        {
+            UM.messageRect.showMessage(checkStr);
+            return;
+        }
+        HtppUtil hu = new HtppUtil();
+        WWWForm wf = new WWWForm();
+        wf.AddField("fuid", JHCodeUtil.Encrypt(currentFid, AppGlobal.MMKey));
+        wf.AddField("content", JHCodeUtil.Encrypt(contentTxt, AppGlobal.MMKey));
+        hu.resultHandler += sendFirendMsg_resultHandler;
+        hu.post(AppGlobal.SERVER_IP + ServerAction.sendFirendMsg, wf);
+        //自己的消息直接显示,并存到该好友的消息里
+        JsonData m = new JsonData();
+        m["uid"] = AppGlobal.USER_ID;
+        m["content"] = contentTxt;
+        m["headGid"] = UM.HeadId;
+        m["createTime"] = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+        if (!oldMsg.ContainsKey(currentFid))
+        {
+            oldMsg.Add(currentFid, new List<JsonData>());
+        }
+        oldMsg[currentFid].Add(m);
+        addMeg(AppGlobal.USER_ID, UM.nickName.text, contentTxt, UM.HeadId, m["createTime"].ToString());
+    }
+
+    void sendFirendMsg_resultHandler(WWW www, JsonData jd)
+    {
+        if (www.error != null)
+        {
+            UM.messageRect.showMessage("服务器连接失败,请检查网络");
+            return;
+        }
+        if (jd != null && jd["state"].ToString() != "1")
+        {
+            UM.messageRect.showMessage(jd["msg"].ToString());
+        }
     }
 
     /// <summary>

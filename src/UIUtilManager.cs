@@ -104,6 +104,16 @@ public class UIUtilManager : MonoBehaviour
         }
     }
 
+    void Start()
+    {
+        //掉线等原因回到主场景时,提示一次原因
+        if (!string.IsNullOrEmpty(AppGlobal.ErrorInfo))
+        {
+            messageRect.showMessage(AppGlobal.ErrorInfo);
+            AppGlobal.ErrorInfo = null;
+        }
+    }
+
     /// <summary>
     /// 显示或隐藏一个gameObject,delay 秒后生效(0 立即生效)。
     /// isPlayAudio: 是否播放打开/关闭的点击音效;自己播放声音的(成就弹框已播提示音、胜利/失败

@@ -58,6 +58,8 @@ namespace GameServerStub
         HttpListener listener;
         Thread thread;
         int nextAccountId = 1, nextOrder = 1;
+        // the system messages whose items each account has claimed: "accountId|msgId"
+        readonly HashSet<string> claimedMsgWps = new HashSet<string>();
 
         const string Prefix = "jhd/index.php/";
         static readonly string[] PlainFields = { "signId", "reqId", "sign", "pm1" };
@@ -339,6 +341,14 @@ namespace GameServerStub
                     msg["id"] = (maxId(allMessages("Chat/getMessage")) + 1).ToString();
                     if (!addedMessages.ContainsKey("Chat/getMessage")) addedMessages["Chat/getMessage"] = new List<JsonObject>();
                     addedMessages["Chat/getMessage"].Add(msg);
+                    break;
+                case "Chat/getMsgWp":
+                    // The items of the system message that the id names (its wpInfo), once per account.
+                    var wps = answer["wps"]?[v("id")];
+                    if (wps == null || !claimedMsgWps.Add(acc.id + "|" + v("id")))
+                        return new JsonObject { ["state"] = "0", ["msg"] = wps == null ? "没有可领取的物品" : "已经领取过了" };
+                    answer["wps"] = wps.DeepClone();
+                    answer["id"] = v("id");
                     break;
                 case "Chat/getMessage":
                 case "Chat/getFirendMessage":

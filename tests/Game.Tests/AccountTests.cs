@@ -188,6 +188,8 @@ public class AccountTests
         Play.server.dropSessions();
         Play.find<SignSystem>().sign();
         Assert.True(Engine.runUntil(() => Play.find<LoginInit>() != null && Play.find<InitScenceWindowMain>() != null && !Play.find<InitScenceWindowMain>().gameObject.activeSelf, 100));
-        Assert.Equal("登录超时|账号在其他地方登录", AppGlobal.ErrorInfo);
+        // the main scene says why, once
+        Assert.Equal("登录超时|账号在其他地方登录", Play.awaitMessage("登录超时|账号在其他地方登录", 10));
+        Assert.Null(AppGlobal.ErrorInfo);
     }
 }
