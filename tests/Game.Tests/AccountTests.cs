@@ -64,7 +64,7 @@ public class AccountTests
         GongGao gg = Play.find<GongGao>();
         Assert.Equal("这是本地的服务器替身：账号只保存在它运行期间。", gg.gonggaoTxt.text);
         Transform first = Play.find<SelectServer>().selectRect.GetChild(0);
-        Assert.Equal("2-进化岛二区", first.FindChild("Text").GetComponent<Text>().text);
+        Assert.Equal("2-二区", first.FindChild("Text").GetComponent<Text>().text);
     }
 
     [Fact]
@@ -144,13 +144,16 @@ public class AccountTests
     [Fact]
     public void theMainWindowPollsMessagesIntoTheHudTheTickerAndTheFriends()
     {
-        Play.login();
+        string name = Play.login();
         HttpGetMsg hgm = Play.find<HttpGetMsg>();
         // the first poll goes out after a second; its notices are skipped
         Assert.True(Engine.runUntil(() => hgm.sysMessages.Count > 0, 100));
         Assert.Equal("你获得了新手礼包", hgm.FC.msgContent.GetComponentsInChildren<CharItem>(true).Last().content.text);
         Play.server.addMessage("Chat/getFirendMessage", "{\"jhType\":\"sys\",\"isNotify\":\"1\",\"msg\":\"服务器维护\",\"waitTime\":\"0\",\"createTime\":\"\",\"wpInfo\":\"\"}");
         Play.server.addMessage("Chat/getFirendMessage", "{\"jhType\":\"friend\",\"uid\":\"777\",\"nickName\":\"路人\",\"content\":\"你好\",\"headGid\":\"1\",\"level\":\"3\",\"vipLevel\":\"0\",\"createTime\":\"\"}");
+        // the server's player changed meanwhile (a recharge)
+        Play.server.accounts[name].jinbi = "4321";
+        Play.server.accounts[name].vipLevel = "2";
         Play.setAnswer("Chat/getFirendMessage", "{\"syslastId\":\"0\",\"userInfo\":{\"jinbi\":\"4321\",\"zuanshi\":\"9\",\"vipLevel\":\"2\",\"tiLi\":\"25\",\"blId\":\"0\",\"mingWang\":\"0\",\"rechargeRMB\":\"30.5\"},\"msgs\":[]}");
         JHnotify jf = hgm.JF;
         Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "4321" && jf.notIfyTxt.text == "服务器维护", 400));

@@ -31,10 +31,7 @@ public class TribeTests
     // a player whom the server reports in tribe 3601, the tribe window open on its info tab
     static InBuLuo inTribe()
     {
-        Play.login();
-        JsonData poll = Play.answer("Chat/getFirendMessage");
-        poll["userInfo"]["blId"] = "3601";
-        Play.setAnswer("Chat/getFirendMessage", poll.ToJson());
+        Play.server.accounts[Play.login()].blId = "3601";
         Assert.True(Engine.runUntil(() => AppGlobal.UM.blId == "3601", 400));
         BuLuo bl = openTribe();
         Assert.False(bl.notBuluo.activeSelf);
