@@ -693,8 +693,8 @@ public class NewPlayerGuide : MonoBehaviour
                     break;
                 case 5:
                     // Opened by hierarchy path. GameObject.Find returns null for inactive objects,
-                    // so the "Window/dialog" chain must be active.
-                    GameObject daying = GameObject.Find("Window/dialog/handbook");
+                    // so the closed panel is found under the active "Window/dialog".
+                    GameObject daying = GameObject.Find("Window/dialog").transform.FindChild("handbook").gameObject;
                     daying.SetActive(true);
                     break;
                 case 6:
@@ -707,7 +707,7 @@ public class NewPlayerGuide : MonoBehaviour
                     goShop();
                     break;
                 case 9:
-                    GameObject daying2 = GameObject.Find("Window/dialog/huoyue");
+                    GameObject daying2 = GameObject.Find("Window/dialog").transform.FindChild("huoyue").gameObject;
                     daying2.SetActive(true);
                     break;
                 case 10:
@@ -747,7 +747,7 @@ public class NewPlayerGuide : MonoBehaviour
                     break;
                 case 14:
 
-                    GameObject daying3 = GameObject.Find("Window/dialog/jingjichang");
+                    GameObject daying3 = GameObject.Find("Window/dialog").transform.FindChild("jingjichang").gameObject;
                     daying3.SetActive(true);
                     break;
             }

@@ -13,7 +13,7 @@ public class ActivityTests
         Play.login();
         quiet();
         // the ranking holds ten rows in the scene
-        RanShaoJunTuan rs = Play.open<RanShaoJunTuan>(join: r => { for (int i = 0; i < 10; i++) new GameObject("row" + i).AddComponent<Text>().transform.SetParent(r.itemParent, false); });
+        RanShaoJunTuan rs = Play.open<RanShaoJunTuan>();
         Assert.True(Engine.runUntil(() => rs.gjCount.text == "挑战次数:3", 100));
         Assert.Equal("炎魔剩余生命值:999000", rs.shengMing.text);
         Text[] rows = rs.itemParent.GetComponentsInChildren<Text>();
@@ -50,7 +50,7 @@ public class ActivityTests
         Play.login();
         quiet();
         // six slots in the scene
-        LingDi ld = Play.open<LingDi>(join: l => l.parentTf.GetChild(5));
+        LingDi ld = Play.open<LingDi>();
         Assert.True(Engine.runUntil(() => ld.infoTxt.text != "", 10));
         Assert.Equal("区域:1区\n今日剩余占领次数：3\n你还未占领领地", ld.infoTxt.text);
         Assert.Equal("<9>领主乙", ld.parentTf.GetChild(2).GetComponentInChildren<Text>().text);
@@ -87,7 +87,7 @@ public class ActivityTests
     {
         Play.login();
         // five places in the room
-        TongLing tl = Play.open<TongLing>(join: t => t.selectRoomParent.GetChild(4));
+        TongLing tl = Play.open<TongLing>();
         tl.selectRoom();
         Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 2, 10));
         Transform row = tl.seleltRoomParent.GetChild(1);
@@ -128,7 +128,7 @@ public class ActivityTests
     public void theTeamDungeonCreatesARoomReloadsItAndHandlesAFullRoomAndSpentRewards()
     {
         Play.login();
-        TongLing tl = Play.open<TongLing>(join: t => t.selectRoomParent.GetChild(4));
+        TongLing tl = Play.open<TongLing>();
         tl.createTl(3);
         Assert.True(Engine.runUntil(() => tl.roomGm.activeSelf && tl.roomTitle.text == "当前第1关(普通)", 10));
         Assert.Equal("3", Play.server.requestsFor("TongLing/createTLRoom").Last().values["nandu"]);
@@ -246,17 +246,18 @@ public class ActivityTests
     {
         Play.login();
         // the masks show in the scene; at level 10 escort, tower and territory are open
-        RiChang rc = Play.open<RiChang>(join: r => { foreach (GameObject m in masks(r)) m.SetActive(true); });
+        RiChang rc = Play.open<RiChang>();
         Assert.Equal("False False False True True True", string.Join(" ", masks(rc).Select(m => m.activeSelf)));
-        System.Action<GameObject>[] opens = { rc.openHuSongCaiBao, rc.openQianCeng, rc.openLingDi, rc.openPaiWei, rc.opeTongLing, rc.opeRanShao };
+        // each entry of the menu, and the panel it opens
+        string[] entries = { "husong", "qianCengTa", "lingDi", "paiwei", "tongling", "ransaojuntuan" }, panels = { "huSong", "qianCengTa", "lingDi", "paiWei", "tongLing", "ranShao" };
         string results()
         {
-            return string.Join(" ", opens.Select(o =>
+            return string.Join(" ", entries.Select((e, i) =>
             {
-                GameObject panel = new GameObject("panel");
+                GameObject panel = rc.transform.parent.Find(panels[i]).gameObject;
                 panel.SetActive(false);
                 AppGlobal.UM.messageRect.msgTxt.text = "";
-                o(panel);
+                rc.transform.Find("bg/content/" + e).GetComponent<Button>().onClick.Invoke();
                 return panel.activeSelf ? "open" : Play.message();
             }));
         }
@@ -294,7 +295,7 @@ public class ActivityTests
         // at stage 3 the line-up stays open with one creature placed, and its guide shows
         um.maoxianLevel = 3;
         // eight creature cells in the scene
-        BuZhenSelectMonster bz = Play.open<BuZhenSelectMonster>(join: b => { for (int i = 0; i < 8; i++) b.parentGw.GetChild(i).GetChild(2); });
+        BuZhenSelectMonster bz = Play.open<BuZhenSelectMonster>();
         GameObject buzhen = new GameObject("buzhen");
         bz.closeBuZhen(buzhen);
         Assert.Equal("请先上阵2只生物噢！", Play.message());

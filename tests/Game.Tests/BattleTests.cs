@@ -12,7 +12,7 @@ public class BattleTests
     public void anArenaChallengeReplaysTheFightToItsRewards()
     {
         Play.login();
-        JinJiChang jjc = Play.open<JinJiChang>("jinJiChang");
+        JinJiChang jjc = Play.open<JinJiChang>();
         Assert.True(Engine.runUntil(() => jjc.pkCount.text == "本日剩余挑战次数：5", 100));
         Assert.Equal("当前排名：12", jjc.paiMingTxt.text);
         // the rivals fill the slots from the last child backwards
@@ -65,7 +65,7 @@ public class BattleTests
         Assert.Equal(2, pc.monsterExpItemParent.childCount);
         // closing the fight reloads the ranking
         pc.ClosePk();
-        Assert.True(Engine.runUntil(() => Play.server.requestsFor("PkInfo/getJinJiChangInfo").Count == 2, 10));
+        Assert.True(Engine.runUntil(() => Play.sentAll("PkInfo/getJinJiChangInfo").Length == 2, 10));
         Assert.False(pc.isPking);
         Play.setAnswer("PkInfo/jinJiChangPk", "{\"state\":\"0\",\"msg\":\"今日挑战次数已用完\"}");
         rival.headBt.onClick.Invoke();
@@ -77,7 +77,7 @@ public class BattleTests
     {
         Play.login();
         AppGlobal.UM.maoxianLevel = 3;
-        QianChengTa tower = Play.open<QianChengTa>("qianCengTa");
+        QianChengTa tower = Play.open<QianChengTa>();
         Assert.True(Engine.runUntil(() => tower.shengyuTxt.text == "今日剩余次数:2", 10));
         Assert.Equal("当前关卡:3\n当前奖金:300\n最高记录:5", tower.infoTxt.text);
         Assert.Equal("小火龙", tower.modelInfo.moName.text);
@@ -106,7 +106,7 @@ public class BattleTests
         Assert.Equal(1, Time.timeScale);
         Assert.True(pc.HG.isGetMsg);
         pc.ClosePk();
-        Assert.True(Engine.runUntil(() => Play.server.requestsFor("QianCengTa/getQianChengInfo").Count == 2, 10));
+        Assert.True(Engine.runUntil(() => Play.sentAll("QianCengTa/getQianChengInfo").Length == 2, 10));
         DialogisOK dialog = AppGlobal.UM.dialogisOK;
         tower.jiangliClick();
         Assert.Equal("确定领取奖励吗？", dialog.msgTxt.text);
@@ -132,7 +132,7 @@ public class BattleTests
     {
         Play.login();
         // the two slots are the scene's own, the picker's entry a prefab
-        PaiWei pw = Play.open<PaiWei>("paiWei", p => p.pa2 = new GameObject("pa2").AddComponent<PaiWeiModel>());
+        PaiWei pw = Play.open<PaiWei>();
         Assert.True(Engine.runUntil(() => pw.duanWeiTxt.text == "当前段位:黄金3", 10));
         Assert.Equal("等级:5评分:15.5", pw.pa1.lv.text);
         Assert.Equal("岩石怪", pw.pa2.moName.text);
@@ -154,7 +154,7 @@ public class BattleTests
         Assert.Equal("段位宝箱", UserInfoJH.userWupinList["80004"].name);
         Assert.Equal("排位对手", AppGlobal.UM.PC.nameTxts[1].text);
         // a second later the tier reloads
-        Assert.True(Engine.runUntil(() => Play.server.requestsFor("JhActivitys/getPaiWeiUpInfo").Count == 2, 40));
+        Assert.True(Engine.runUntil(() => Play.sentAll("JhActivitys/getPaiWeiUpInfo").Length == 2, 40));
     }
 
     // the map's level buttons and the level control share one object, as in the scene
@@ -176,7 +176,7 @@ public class BattleTests
         // a player who has passed the story (the login sample starts at 0)
         UIUtilManager um = AppGlobal.UM;
         um.maoxianLevel = 1;
-        Adventure adv = Play.open<Adventure>("adventure");
+        Adventure adv = Play.open<Adventure>();
         adv.openLevel(2);
         Assert.Equal("通关诺森德后开启", Play.message());
         adv.openLevel(1);

@@ -8,14 +8,6 @@ using Xunit;
 // The creature jobs, each from its button, against the server stand-in.
 public class CreatureTests
 {
-    // n of the scene's slots, each holding a T as its child 0
-    static T[] slots<T>(int n) where T : Component
-    {
-        return Enumerable.Range(0, n).Select(i => Object.Instantiate(Resources.Load<GameObject>("slot")).transform.GetChild(0).GetComponent<T>()).ToArray();
-    }
-
-    static Text[] texts(int n) { return Enumerable.Range(0, n).Select(i => new GameObject("t" + i).AddComponent<Text>()).ToArray(); }
-
     // the player owns an item shaped like the login's armour 10002
     static void give(string uwpid, string wupinId, string name, string zname, int count = 1, int level = 1, string on = "0")
     {
@@ -29,10 +21,10 @@ public class CreatureTests
     public void threeCellsCreateACreatureAndLeaveTheBackpack()
     {
         Play.login();
-        CreateMoester cm = Play.open<CreateMoester>("createMonster", c => c.txtCount = texts(7));
+        CreateMoester cm = Play.open<CreateMoester>();
         Assert.Equal("3", cm.txtCount[6].text);
         // a cell held down for a while shows what it is
-        CreateItemDown cell = Play.open<CreateItemDown>("cell7", c => { c.cm = cm; c.index = 6; });
+        CreateItemDown cell = cm.transform.Find("cell7").GetComponent<CreateItemDown>();
         cell.OnPointerDown(new PointerEventData());
         Engine.frames(10);
         cell.OnPointerUp(new PointerEventData());
@@ -69,7 +61,7 @@ public class CreatureTests
         Play.login();
         // a creature made from cells joins the two of the login
         JHDataTools.addUsMonster(Play.answer("Monster/createMonster")["mos"]);
-        FanZhi fz = Play.open<FanZhi>("fanzhi");
+        FanZhi fz = Play.open<FanZhi>();
         System.Func<int, Button> row = i => fz.monParent.GetChild(i).GetComponent<Button>();
         Assert.Equal("等级:5", row(0).GetComponent<MonsterItemScript>().levelTxt.text);
         row(0).onClick.Invoke();
@@ -106,7 +98,7 @@ public class CreatureTests
     public void thePanelListsTheCreaturesAndShowsOnesStatsSkillsAndPersonality()
     {
         Play.login();
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
+        MonsterSelect ms = Play.open<MonsterSelect>();
         Assert.Equal(2, ms.monsItemParent.childCount);
         MonsterItemScript first = ms.monsItemParent.GetChild(0).GetComponent<MonsterItemScript>();
         Assert.True(first.isChuZhan.activeSelf);
@@ -136,7 +128,7 @@ public class CreatureTests
     public void eachPanelActionIsConfirmedThenTakesTheAnswersCreature()
     {
         Play.login();
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
+        MonsterSelect ms = Play.open<MonsterSelect>();
         string ok = Play.answer("Monster/bianSe").ToJson();
         Play.setAnswer("Monster/bianSe", "{\"state\":\"0\",\"msg\":\"彩虹之泪不足\"}");
         ms.bianseClick();
@@ -177,7 +169,7 @@ public class CreatureTests
     public void pointsAreAllocatedFromThePoolAndACreatureRenamedWithTheCard()
     {
         Play.login();
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
+        MonsterSelect ms = Play.open<MonsterSelect>();
         ms.showHuiGenDia();
         Assert.Equal("当前慧根:2", ms.hgHuiGen.text);
         ms.feiPeiClick();
@@ -221,7 +213,7 @@ public class CreatureTests
     public void storedArmourIsWornAndTakenOffAndAStoneTeachesItsSkill()
     {
         Play.login();
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
+        MonsterSelect ms = Play.open<MonsterSelect>();
         WupinSelect ws = ms.wpSelect;
         // the storage's eight slots
         ws.wupinParent.GetChild(7);
@@ -270,8 +262,8 @@ public class CreatureTests
     {
         Play.login();
         give("80108", "3001", "防御孢子", "道具", 3);
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
-        BaoZi bz = Play.open<BaoZi>("baozi", c => { c.MS = ms; c.baoziImgArr = slots<Image>(6); });
+        MonsterSelect ms = Play.open<MonsterSelect>();
+        BaoZi bz = Play.open<BaoZi>();
         bz.showBaoZi();
         Assert.True(Engine.runUntil(() => bz.baoziImgArr[0].transform.parent.GetChild(1).GetComponent<Text>().text == "Lv2", 100));
         Assert.Equal("501", Play.sent("Monster/getMonBaoZi", "userMid"));
@@ -311,7 +303,7 @@ public class CreatureTests
         Play.login();
         for (int i = 1; i <= 4; i++) give("8001" + i, "101", "铁甲", "装备");
         give("80015", "102", "钢甲", "装备", 1, 2);
-        ZhuZao zz = Play.open<ZhuZao>("zhuzao");
+        ZhuZao zz = Play.open<ZhuZao>();
         zz.goHeCheng();
         Assert.Equal("请添加满5个同等级材料", Play.message());
         System.Action<int, int> pick = (slot, row) =>
@@ -351,9 +343,9 @@ public class CreatureTests
     {
         Play.login();
         // the eight cells are named by their place on the page
-        BuZhenSelectMonster bsm = Play.open<BuZhenSelectMonster>("buzhenSelect", c => { for (int i = 0; i < 8; i++) c.parentGw.GetChild(i).GetChild(0).name = i.ToString(); });
-        PkPostion pp = Play.open<PkPostion>("pkPostion", c => c.pkMonsters = slots<Button>(9));
-        BuZhenDropMe slot2 = Play.open<BuZhenDropMe>("2");
+        BuZhenSelectMonster bsm = Play.open<BuZhenSelectMonster>();
+        PkPostion pp = bsm.GetComponent<PkPostion>();
+        BuZhenDropMe slot2 = bsm.transform.Find("2").GetComponent<BuZhenDropMe>();
         Assert.Equal("1/3", pp.shangzhenTxt.text);
         Assert.Equal("小火龙", pp.pkMonsters[0].transform.parent.FindChild("name").GetComponent<Text>().text);
         bsm.nextPage();
@@ -443,7 +435,7 @@ public class CreatureTests
         for (int i = 0; i < 8; i++) give("8002" + i, "101", "皮甲" + i, "装备");
         JsonData mon = Play.answer("Monster/createMonster")["mos"];
         for (int i = 0; i < 8; i++) { mon["id"] = "9001" + i; mon["name"] = "龙" + i; JHDataTools.addUsMonster(mon); }
-        MonsterSelect ms = Play.open<MonsterSelect>("monsterSelect");
+        MonsterSelect ms = Play.open<MonsterSelect>();
         WupinSelect ws = ms.wpSelect;
         ws.wupinParent.GetChild(7);
         ws.gameObject.SetActive(true);
@@ -458,7 +450,7 @@ public class CreatureTests
         Assert.False(ws.zhuangBeiDialog.activeSelf);
         ws.zhuangBeiClickItem(1);
         Assert.Equal("皮甲7", ws.zbname.text);
-        BuZhenSelectMonster bsm = Play.open<BuZhenSelectMonster>("buzhenSelect", c => c.parentGw.GetChild(7));
+        BuZhenSelectMonster bsm = Play.open<BuZhenSelectMonster>();
         Assert.Equal("1/2", bsm.pageTxt.text);
         bsm.nextPage();
         bsm.nextPage();
@@ -481,7 +473,7 @@ public class CreatureTests
         JHDataTools.addUsMonster(Play.answer("Monster/createMonster")["mos"]);
         JHDataTools.addUsMonster(Play.answer("Monster/buZhuaMons")["newMos"]);
         give("80030", "101", "铁甲", "装备", 1, 1, "502");
-        FanZhi fz = Play.open<FanZhi>("fanzhi");
+        FanZhi fz = Play.open<FanZhi>();
         System.Func<int, Button> row = i => fz.monParent.GetChild(i).GetComponent<Button>();
         row(1).onClick.Invoke();
         Assert.Equal("携带装备的生物不允许繁殖", Play.message());
@@ -503,7 +495,7 @@ public class CreatureTests
         wd.attack = -5; wd.baoji = 3; wd.xixue = 0.05f; wd.skils = "0|1|2";
         Assert.Equal("攻击力<color=red>-5</color>\n护甲+10\n暴击+3%\n生命+50\n吸血+5%\n<color=#CCF6FFFF>附带技能:</color><color=#00AAFFFF>【火球术】【坚壁】</color>", JHDataTools.getZhuangBeiShuXing(wd));
         give("80015", "102", "钢甲", "装备", 1, 3);
-        ZhuZao zz = Play.open<ZhuZao>("zhuzao");
+        ZhuZao zz = Play.open<ZhuZao>();
         zz.addWuPin(0);
         zz.wuPinParent.GetChild(1).GetComponent<WuPinGmselect>().wpBt.onClick.Invoke();
         Assert.Equal("钢甲", zz.nameTxt.text);

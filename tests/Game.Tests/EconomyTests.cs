@@ -13,7 +13,7 @@ public class EconomyTests
     public void theShopListsItemsAndSellsThemForGold()
     {
         Play.login();
-        ShopManager sm = Play.open<ShopManager>(active: false);
+        ShopManager sm = Play.find<ShopManager>();
         sm.showShop(false);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         ShopItemData water = row(sm.itemContent, 1).GetComponent<ShopItemData>();
@@ -47,7 +47,7 @@ public class EconomyTests
     public void theDiamondShopSellsForDiamondsAndAFailedPurchaseOpensRecharge()
     {
         Play.login();
-        ShopManager sm = Play.open<ShopManager>(active: false);
+        ShopManager sm = Play.find<ShopManager>();
         sm.showShop(true);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         Assert.True(sm.isZuanShiIcon.activeSelf);
@@ -70,7 +70,7 @@ public class EconomyTests
     {
         Play.login();
         // the info window's ten skill slots
-        SelectMonsterInfo smi = Play.open<SelectMonsterInfo>(active: false);
+        SelectMonsterInfo smi = Play.find<SelectMonsterInfo>();
         smi.sksParent.GetChild(9);
         smi.gameObject.SetActive(true);
         ShopManager sm = Play.open<ShopManager>();

@@ -107,15 +107,11 @@ public static class Play
         return Engine.runUntil(() => AppGlobal.UM.PC.PkResultDialog.activeSelf, frames);
     }
 
-    // the job's component as the scene holds it: join sets what the scene would join, then it opens
-    // (placeholders fill the rest)
-    public static T open<T>(string name = null, Action<T> join = null, bool active = true) where T : Component
+    // the main scene's own panel T, opened as its main-window button does
+    public static T open<T>() where T : Component
     {
-        GameObject go = new GameObject(name ?? typeof(T).Name);
-        go.SetActive(false);
-        T c = go.AddComponent<T>();
-        if (join != null) join(c);
-        if (active) go.SetActive(true);
+        T c = find<T>();
+        c.gameObject.SetActive(true);
         return c;
     }
 

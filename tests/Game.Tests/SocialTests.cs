@@ -12,7 +12,7 @@ public class SocialTests
     {
         Play.login();
         int asked = Play.server.requestsFor("FuLi/getFoodInfo").Count;
-        Play.open<ShowFuli>("fuli").showFuliPanel();
+        Play.open<ShowFuli>().showFuliPanel();
         Assert.True(Engine.runUntil(() => Play.server.requestsFor("FuLi/getFoodInfo").Count > asked, 20));
         Engine.frame();
         return Play.find<HuoDongCtrl>();
@@ -120,7 +120,7 @@ public class SocialTests
     public void dailyActivitySumsPointsOpensChestsAndGoesToATask()
     {
         Play.login();
-        HuoYue hy = Play.open<HuoYue>("huoYue");
+        HuoYue hy = Play.open<HuoYue>();
         Engine.frames(2);
         Assert.Equal("今日活跃:20", hy.titleTxt.text);
         Assert.Equal(hy.opendedImgs[0], hy.baoXiangs[0].image.overrideSprite);
@@ -148,7 +148,7 @@ public class SocialTests
     public void achievementsListClaimableFirstAndAClaimAddsTheItem()
     {
         Play.login();
-        ChengJiu cj = Play.open<ChengJiu>("chengJiu");
+        ChengJiu cj = Play.open<ChengJiu>();
         Engine.frames(2);
         Assert.Equal("总成就点：30", cj.cvalTxt.text);
         Transform first = cj.itemParent.GetChild(0);
@@ -178,7 +178,7 @@ public class SocialTests
     {
         Play.login();
         Play.setAnswer("UserInfo/changeHead", "{\"msg\":\"ok\",\"chengJiuJh\":[{\"name\":\"换装\",\"addCj\":\"5\",\"des\":\"换一次头像\"},{\"name\":\"新面孔\",\"addCj\":\"10\",\"des\":\"换两次头像\"}]}");
-        ChangeHead ch = Play.open<ChangeHead>("head");
+        ChangeHead ch = Play.open<ChangeHead>();
         ch.headSelect("2");
         ch.submit();
         ChengJiuDg dg = AppGlobal.UM.chengJiuDg;
@@ -200,12 +200,7 @@ public class SocialTests
     public void talentsShowLevelBonusAndCostAndLevelUp()
     {
         Play.login();
-        TalentSystem ts = Play.open<TalentSystem>("talent", t =>
-        {
-            ItemModel hp = new GameObject("hp").AddComponent<ItemModel>();
-            hp.itemFd = "shengming"; hp.itemName = "生命";
-            hp.transform.SetParent(t.itemParent, false);
-        });
+        TalentSystem ts = Play.open<TalentSystem>();
         Engine.frames(2);
         ItemModel item = ts.itemParent.GetChild(0).GetComponent<ItemModel>();
         Assert.Equal("Lv2", item.lvTxt.text);
@@ -227,7 +222,7 @@ public class SocialTests
     public void theProfileShowsThePlayerAndTheirMastery()
     {
         Play.login();
-        UserScript us = Play.open<UserScript>("user", u => { u.shulianParent.FindChild("longzu"); u.shulianParent.FindChild("juyan"); });
+        UserScript us = Play.open<UserScript>();
         Assert.Equal("300/488", us.shulianduLits["longzu"].text);
         Assert.Equal("Lv2", us.levelLits["longzu"].text);
         Assert.Equal("120/188", us.shulianduLits["juyan"].text);
@@ -241,7 +236,7 @@ public class SocialTests
     public void theAvatarIsPickedFromOwnCreaturesAndSaved()
     {
         Play.login();
-        ChangeHead ch = Play.open<ChangeHead>("head");
+        ChangeHead ch = Play.open<ChangeHead>();
         Assert.Equal(2, ch.headList.childCount);
         ch.submit();
         Assert.Equal("请选择要更换的头像", Play.message());
@@ -257,7 +252,7 @@ public class SocialTests
     public void renamingChecksTheNameThenSpendsTheCard()
     {
         Play.login();
-        GaiMing gm = Play.open<GaiMing>("gaiMing", g => g.SM = Play.open<ShopManager>("shop", active: false));
+        GaiMing gm = Play.open<GaiMing>();
         gm.newNickName.text = "阿";
         gm.submit();
         Assert.Equal("你的名字应该大于2个字符小于6位", Play.message());
@@ -314,7 +309,7 @@ public class SocialTests
     public void theLeaderboardNeedsLevelTenAndShowsEachBoard()
     {
         Play.login();
-        OpenTools ot = Play.open<OpenTools>("tools", o => o.paihangGm = Play.open<PaiHangBang>("paihang", active: false).gameObject);
+        OpenTools ot = Play.open<OpenTools>();
         AppGlobal.UM.level.text = "9";
         ot.openPaiHang();
         Assert.Equal("食物链达到10，才可以查看排行数据", Play.message());
@@ -339,7 +334,7 @@ public class SocialTests
     {
         Play.login();
         Play.setAnswer("Option/getPaiHangData", "{\"data\":[{\"val1\":\"31\",\"val2\":\"a\",\"val3\":null},{\"val1\":\"29\",\"val2\":\"b\",\"val3\":null},{\"val1\":\"12\",\"val2\":\"c\",\"val3\":null},{\"val1\":\"0\",\"val2\":\"d\",\"val3\":null}]}");
-        PaiHangBang ph = Play.open<PaiHangBang>("paihang");
+        PaiHangBang ph = Play.open<PaiHangBang>();
         ph.init("paiwei");
         Engine.frames(2);
         Assert.Equal("段位", ph.t1.text);
@@ -357,13 +352,7 @@ public class SocialTests
     // the world chat window, its lines from the scene's own and others' templates
     static ChatWindowControl chat()
     {
-        return Play.open<ChatWindowControl>("chat", c =>
-        {
-            c.CM = c.gameObject.AddComponent<ChatGetMessage>();
-            c.CM.chatItemMe = Play.open<CharItem>("me", active: false);
-            c.CM.chatItemOther = Play.open<CharItem>("other", active: false);
-            c.CM.SMI = Play.open<SelectMonsterInfo>("monInfo", m => m.sksParent.GetChild(9));
-        });
+        return Play.open<ChatWindowControl>();
     }
 
     [Fact]
@@ -410,7 +399,7 @@ public class SocialTests
     {
         Play.login();
         ChatWindowControl cw = chat();
-        ChatSelectMos sel = Play.open<ChatSelectMos>("share", c => { c.CGM = cw.CM; c.skParent.GetChild(9); });
+        ChatSelectMos sel = Play.open<ChatSelectMos>();
         Assert.Equal(2, sel.moitemParent.childCount);
         Assert.Equal("小火龙", sel.nameJh.text);
         sel.moitemParent.GetChild(1).GetComponent<Button>().onClick.Invoke();
