@@ -49,6 +49,32 @@ public static class Scenes
         return bt;
     }
 
+    static readonly string[] races = { "putong", "shouzu", "wangling", "jingling", "juyan", "najia", "longzu" };
+
+    // the tribe window over its two screens, the tribe's own screen two levels down: leaving the
+    // tribe destroys the window, and its button builds it anew
+    static BuLuo tribe(Transform dialog)
+    {
+        BuLuo buluo = panel<BuLuo>("buluo", dialog);
+        buluo.notBuluo = make("notBuluo", buluo.transform, false);
+        buluo.inbuluo = make("inBuluo", buluo.transform, false);
+        NotBuluo nb = buluo.notBuluo.AddComponent<NotBuluo>();
+        nb.inBuLuo = buluo.inbuluo;
+        // a new tribe's race buttons
+        Transform choice = make("zhongzu", nb.transform, true).transform;
+        foreach (string race in races)
+        {
+            Transform t = make(race, choice, true).transform;
+            t.gameObject.AddComponent<Button>().onClick.AddListener(() => nb.zhongzuClick(t));
+        }
+        InBuLuo inBuLuo = make("main", buluo.inbuluo.transform, true).AddComponent<InBuLuo>();
+        // the appoint steps share one panel
+        GameObject renMing = make("renMing", inBuLuo.transform, false);
+        inBuLuo.renMingP1 = make("renMingP1", renMing.transform, false);
+        inBuLuo.renMingP2 = make("renMingP2", renMing.transform, false);
+        return buluo;
+    }
+
     static void loading()
     {
         GameObject go = make("loading", null, false);
@@ -117,7 +143,7 @@ public static class Scenes
         // the player, events and social
         panel<ChangeHead>("head", dialog);
         UserScript user = panel<UserScript>("user", dialog);
-        user.shulianParent = rows(user, "shulian", 7, "putong", "shouzu", "wangling", "jingling", "juyan", "najia", "longzu");
+        user.shulianParent = rows(user, "shulian", races.Length, races);
         TalentSystem talent = panel<TalentSystem>("talent", dialog);
         talent.itemParent = rows(talent, "items", 0);
         string[] fields = { "shengming", "sAttack", "sHujia", "sFakang", "speed", "mofa" }, names = { "生命", "攻击", "护甲", "法抗", "速度", "魔法" };
@@ -215,16 +241,7 @@ public static class Scenes
         button("paiwei", entries, () => riChang.openPaiWei(paiWei));
         button("tongling", entries, () => riChang.opeTongLing(tongLing.gameObject));
         button("ransaojuntuan", entries, () => riChang.opeRanShao(ranShao.gameObject));
-        // the tribe window over its two screens; the tribe's own screen is two levels down
-        BuLuo buluo = panel<BuLuo>("buluo", dialog);
-        buluo.notBuluo = make("notBuluo", buluo.transform, false);
-        buluo.inbuluo = make("inBuluo", buluo.transform, false);
-        buluo.notBuluo.AddComponent<NotBuluo>().inBuLuo = buluo.inbuluo;
-        InBuLuo inBuLuo = make("main", buluo.inbuluo.transform, true).AddComponent<InBuLuo>();
-        // the appoint steps share one panel
-        GameObject renMing = make("renMing", inBuLuo.transform, false);
-        inBuLuo.renMingP1 = make("renMingP1", renMing.transform, false);
-        inBuLuo.renMingP2 = make("renMingP2", renMing.transform, false);
+        BuLuo buluo = tribe(dialog);
         ShowTankeGame tank = panel<ShowTankeGame>("tankGame", dialog);
         tank.window = window.transform;
 
@@ -250,7 +267,11 @@ public static class Scenes
         guide.AV = adventure;
         guide.mapTf = adventure.maps.transform;
         guide.maoxianLv1 = button("maoxianLv1", guide.mapTf, () => adventure.openLevel(1));
-        guide.buluoBt = button("buluoBt", mapBtParent, () => buluo.gameObject.SetActive(true));
+        guide.buluoBt = button("buluoBt", mapBtParent, () =>
+        {
+            if (buluo == null) buluo = tribe(dialog);
+            buluo.gameObject.SetActive(true);
+        });
         guide.shopGmBt = button("shopBt", mapBtParent, () => shop.showShop(false));
         guide.huodongBt = button("huodongBt", mapBtParent, () => fuli.showFuliPanel());
         guide.headBt = button("headBt", mapBtParent, () => user.gameObject.SetActive(true));

@@ -296,7 +296,7 @@ public class ActivityTests
         um.maoxianLevel = 3;
         // eight creature cells in the scene
         BuZhenSelectMonster bz = Play.open<BuZhenSelectMonster>();
-        GameObject buzhen = new GameObject("buzhen");
+        GameObject buzhen = bz.gameObject;
         bz.closeBuZhen(buzhen);
         Assert.Equal("请先上阵2只生物噢！", Play.message());
         Assert.True(buzhen.activeSelf);
@@ -336,9 +336,7 @@ public class ActivityTests
         Assert.False(um.newPlayerView.gameObject.activeSelf);
         // the creation panel closed with one place in the line-up: six lines, then the food chain
         um.maxShangZhen = "1";
-        GameObject panel = new GameObject("createMonster");
-        panel.SetActive(false);
-        panel.AddComponent<CreateMoester>().closing();
+        Play.find<CreateMoester>().closing();
         for (int i = 0; i < 5; i++) tk.nextTk();
         Assert.StartsWith("为了你出战第二个伙伴", tk.rightModel.content.text);
         tk.nextTk();

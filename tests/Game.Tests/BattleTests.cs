@@ -157,16 +157,12 @@ public class BattleTests
         Assert.True(Engine.runUntil(() => Play.sentAll("JhActivitys/getPaiWeiUpInfo").Length == 2, 40));
     }
 
-    // the map's level buttons and the level control share one object, as in the scene
+    // the first map's level buttons, opened on the adventure map
     static MaoXianControl levels()
     {
-        GameObject go = new GameObject("maoxian");
-        go.SetActive(false);
-        MaoXianControl mxc = go.AddComponent<MaoXianControl>();
-        go.AddComponent<LevelControl>();
-        go.SetActive(true);
+        Play.open<Adventure>().openLevel(1);
         Engine.frame();
-        return mxc;
+        return Play.find<MaoXianControl>();
     }
 
     [Fact]

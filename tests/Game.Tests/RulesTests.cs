@@ -5,13 +5,8 @@ using Xunit;
 // The rules that the game's own added classes carry for the jobs.
 public class RulesTests
 {
-    static void scene()
-    {
-        Engine.reset();
-        new GameObject("MainCameraUM").AddComponent<UIUtilManager>();
-        new GameObject("data").AddComponent<InitJhData>();
-        Engine.frame();
-    }
+    // the main scene, on its login stage
+    static void scene() { Play.start(); }
 
     [Fact]
     public void aMonstersStatsGrowWithLevelAndItsPersonality()
@@ -49,8 +44,7 @@ public class RulesTests
     public void setActiveForAnimShowsAndHidesAfterItsDelay()
     {
         scene();
-        GameObject panel = new GameObject("panel");
-        panel.SetActive(false);
+        GameObject panel = Play.find<VipDescription>().gameObject;
         AppGlobal.UM.setActiveForAnim(panel, true, 1f);
         Engine.frames(15);
         Assert.False(panel.activeSelf);

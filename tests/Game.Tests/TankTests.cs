@@ -11,10 +11,7 @@ public class TankTests
     static TankGameCtrl open()
     {
         Play.login();
-        GameObject go = new GameObject("tankGame"); go.SetActive(false);
-        ShowTankeGame st = go.AddComponent<ShowTankeGame>();
-        go.SetActive(true);
-        st.ShowGame();
+        Play.find<ShowTankeGame>().ShowGame();
         Assert.True(AppGlobal.UM.loding.gameObject.activeSelf);
         Engine.frame();
         return TankGameCtrl.instance;

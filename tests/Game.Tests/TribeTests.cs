@@ -7,25 +7,11 @@ using Xunit;
 // The tribe jobs: the tribe window picks its screen by the player's tribe id, then each tab's job.
 public class TribeTests
 {
-    // the tribe window as the scene holds it: BuLuo over its two screens, InBuLuo two levels down
-    // (leaving destroys its grandparent, the window)
+    // the tribe window, opened by its main-window button
     static BuLuo openTribe()
     {
-        GameObject go = new GameObject("buluo");
-        go.SetActive(false);
-        BuLuo bl = go.AddComponent<BuLuo>();
-        NotBuluo nb = bl.notBuluo.GetComponent<NotBuluo>();
-        nb.inBuLuo = bl.inbuluo;
-        GameObject screen = new GameObject("main");
-        screen.transform.SetParent(bl.inbuluo.transform, false);
-        InBuLuo ib = screen.AddComponent<InBuLuo>();
-        // the appoint steps share one panel
-        GameObject renMing = new GameObject("renMing");
-        renMing.transform.SetParent(screen.transform, false);
-        ib.renMingP1.transform.SetParent(renMing.transform, false);
-        ib.renMingP2.transform.SetParent(renMing.transform, false);
-        go.SetActive(true);
-        return bl;
+        AppGlobal.UM.newPlayerGuide.buluoBt.onClick.Invoke();
+        return Play.find<BuLuo>();
     }
 
     // a player whom the server reports in tribe 3601, the tribe window open on its info tab
@@ -81,9 +67,7 @@ public class TribeTests
         nb.createBl();
         Assert.Equal("请选择你部落的种族", Play.message());
         Assert.Equal(0, count("Option/createBl"));
-        GameObject race = new GameObject("longzu");
-        race.transform.SetParent(nb.transform, false);
-        nb.zhongzuClick(race.transform);
+        nb.transform.Find("zhongzu/longzu").GetComponent<Button>().onClick.Invoke();
         string ok = Play.answer("Option/createBl").ToJson();
         Play.setAnswer("Option/createBl", "{\"state\":\"0\",\"msg\":\"钻石不足\"}");
         nb.createBl();
@@ -283,5 +267,7 @@ public class TribeTests
         Assert.Equal("0", AppGlobal.UM.blId);
         Engine.frame();
         Assert.True(window == null);
+        // the tribe button builds the window anew, on the screen without a tribe
+        Assert.True(openTribe().notBuluo.activeSelf);
     }
 }
