@@ -348,6 +348,41 @@ public class ActivityTests
         Assert.NotEqual(um.newPlayerView, g.shiwulian.transform.parent);
     }
 
+    [Fact]
+    public void theGuideWalksTheMapToTheFirstLevelAndOpensTheHandbookActivityAndArena()
+    {
+        Play.login();
+        UIUtilManager um = AppGlobal.UM;
+        NewPlayerGuide g = um.newPlayerGuide;
+        Talk tk = um.TK;
+        // stage 1: the main window's map button, the first map on it, then its first level
+        um.maoxianLevel = 1;
+        g.maoXianOverTalk(1);
+        while (tk.gameObject.activeSelf) tk.nextTk();
+        Assert.Equal(um.newPlayerView, g.mapBt.transform.parent);
+        g.mapBt.onClick.Invoke();
+        Assert.True(g.AV.gameObject.activeSelf);
+        Assert.Equal(um.newPlayerView, g.maoxianLv1.transform.parent);
+        g.maoxianLv1.onClick.Invoke();
+        Assert.True(g.AV.levelList[0].activeSelf);
+        Engine.frame();
+        Button first = g.MXC.maoxians[0];
+        Assert.Equal(um.newPlayerView, first.transform.parent);
+        first.onClick.Invoke();
+        Assert.NotEqual(um.newPlayerView, first.transform.parent);
+        Assert.False(um.newPlayerView.gameObject.activeSelf);
+        // stages 5, 9 and 14 open the main window's handbook, daily activity and arena
+        foreach (var (stage, panel) in new[] { (5, "handbook"), (9, "huoyue"), (14, "jingjichang") })
+        {
+            um.maoxianLevel = stage;
+            g.maoXianOverTalk(stage);
+            while (tk.gameObject.activeSelf) tk.nextTk();
+            Assert.NotNull(GameObject.Find("Window/dialog/" + panel));
+        }
+        Assert.True(Play.find<HuoYue>().gameObject.activeSelf);
+        Assert.True(Play.find<JinJiChang>().gameObject.activeSelf);
+    }
+
     static GameObject[] masks(RiChang r) { return new[] { r.husonMask, r.qianCengMask, r.lingDiMask, r.paiWeiMask, r.tongLingMask, r.ranShaoMask }; }
 
     // the message poll stopped (a fight's end turns it on again, so it also waits long), so the

@@ -360,7 +360,10 @@ public class EconomyTests
     public void theFirstRechargeGiftNeedsVipOne()
     {
         Play.login();
-        ShouChongGm sc = Play.open<ShouChongGm>();
+        // the main window's first-recharge button opens the gift
+        Button bt = GameObject.Find("Window/shouChongBt").GetComponent<Button>();
+        bt.onClick.Invoke();
+        ShouChongGm sc = Play.find<ShouChongGm>();
         AppGlobal.UM.vipLevel = 0;
         sc.drawLibao();
         Assert.Equal("请先充值任意金额后再回来领取大礼包吧！", Play.message());
@@ -374,7 +377,7 @@ public class EconomyTests
         Assert.Equal(5, UserInfoJH.userWupinList["10021"].count);
         Assert.False(sc.gameObject.activeSelf);
         Engine.frame();
-        Assert.True(sc.shouchonBtGm == null);
+        Assert.True(bt == null);
     }
 
     [Fact]

@@ -141,7 +141,7 @@ public class SocialTests
         Assert.Equal("每个整点会在随机地图刷新异域使者,击败他们即可获得奖励！", Play.message());
         hy.itemParent.GetChild(2).FindChild("bt").GetComponent<Button>().onClick.Invoke();
         Assert.False(hy.gameObject.activeSelf);
-        Assert.True(hy.daTiGm.activeSelf);
+        Assert.True(Play.find<DaTi>().gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -272,7 +272,7 @@ public class SocialTests
         gm.gameObject.SetActive(true);
         gm.submit();
         Assert.Equal("没有改名卡", Play.awaitMessage("没有改名卡"));
-        Assert.True(gm.SM.gameObject.activeSelf);
+        Assert.True(Play.find<ShopManager>().gameObject.activeInHierarchy);
         Assert.Equal("zuanshi", Play.server.requestsFor("Shop/getShopList").Last().values["type"]);
     }
 
@@ -298,7 +298,7 @@ public class SocialTests
         Assert.Equal("已添加好友", Play.awaitMessage("已添加好友"));
         Assert.Equal("岛民阿草", Play.server.requestsFor("Chat/addFirend").Last().values["nickName"]);
         Assert.Equal("岛民阿草", UserInfoJH.friends["9002"].nickName);
-        Assert.Equal("岛民阿草", sui.af.FC.hasMsgListGms["9002"].transform.parent.GetComponent<CharItem>().nickName.text);
+        Assert.Equal("岛民阿草", Play.find<FirendsControls>().hasMsgListGms["9002"].transform.parent.GetComponent<CharItem>().nickName.text);
         // a friend's card offers no button
         sui.showUsInfo("9002");
         Engine.frames(2);
@@ -431,8 +431,7 @@ public class SocialTests
     {
         HttpGetMsg hgm = polled("[{\"id\":\"100\",\"jhType\":\"friend\",\"uid\":\"9001\",\"nickName\":\"岛民阿花\",\"content\":\"在吗\",\"headGid\":\"3\",\"level\":\"12\",\"vipLevel\":\"0\",\"createTime\":\"\"},"
             + "{\"id\":\"101\",\"jhType\":\"sys\",\"isNotify\":\"0\",\"msg\":\"维护补偿\",\"waitTime\":\"0\",\"createTime\":\"\",\"wpInfo\":\"\"}]");
-        FirendsControls fc = hgm.FC;
-        fc.gameObject.SetActive(true);
+        FirendsControls fc = Play.open<FirendsControls>();
         CharItem friend = fc.hasMsgListGms["9001"].transform.parent.GetComponent<CharItem>();
         Assert.Equal("岛民阿花", friend.nickName.text);
         Assert.True(fc.hasMsgListGms["9001"].gameObject.activeSelf);
