@@ -216,9 +216,10 @@ public static class Scenes
         tongLing.selectRoomParent = rows(tongLing, "places", 5);
         GameObject kaoGu = panel<KaoGu>("kaoGu", dialog).gameObject;
         GameObject daTi = panel<DaTi>("daTi", dialog).gameObject;
-        // the escort and the handbook have no class of their own
+        // the escort, the handbook and the food chain have no class of their own
         GameObject huSong = make("huSong", dialog, false);
         make("handbook", dialog, false);
+        GameObject shiWuLian = make("shiWuLian", dialog, false);
         backpack.daomuGM = kaoGu;
         huoYue.daoMuGm = kaoGu;
         huoYue.daTiGm = daTi;
@@ -275,6 +276,8 @@ public static class Scenes
         guide.shopGmBt = button("shopBt", mapBtParent, () => shop.showShop(false));
         guide.huodongBt = button("huodongBt", mapBtParent, () => fuli.showFuliPanel());
         guide.headBt = button("headBt", mapBtParent, () => user.gameObject.SetActive(true));
+        guide.shiwulianBt = button("shiwulianBt", mapBtParent, () => shiWuLian.SetActive(true));
+        guide.shiWuLianGo = shiWuLian;
         guide.createMoGm = create.gameObject;
         guide.buZhenGm = guide.buzhenGm = buzhen.gameObject;
         levels.GetComponent<LevelControl>().createMoGm = create.gameObject;
