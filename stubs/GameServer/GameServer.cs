@@ -695,7 +695,7 @@ namespace GameServerStub
 
         static double? num(JsonNode node)
         {
-            return node is JsonValue && double.TryParse(node.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : (double?)null;
+            return num(node is JsonValue ? node.ToString() : null);
         }
 
         static double? num(string s)
@@ -705,6 +705,7 @@ namespace GameServerStub
 
         static string text(double d)
         {
+            d = Math.Round(d, 4);
             return d == Math.Floor(d) ? ((long)d).ToString() : d.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
@@ -768,7 +769,7 @@ namespace GameServerStub
                     answer["nickName"] = acc.nickName;
                     // the player as the server keeps it
                     if (acc.mos == null) seed(acc);
-                    answer["mos"] = new JsonArray(acc.mos.Values.Select(m => (JsonNode)m.DeepClone()).ToArray());
+                    answer["mos"] = listOf(acc);
                     putValues(acc, answer);
                     if (acc.headGid != null) answer["headGid"] = acc.headGid;
                     if (!answer.ContainsKey("state")) answer["state"] = "1";
