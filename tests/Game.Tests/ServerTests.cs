@@ -43,8 +43,7 @@ public class ServerTests
             Assert.True(Engine.runUntil(() => creatures == had + 1, 100));
         }
         // the market's two creatures bought, each from its row
-        SelectMonsterInfo smi = Play.open<SelectMonsterInfo>();
-        smi.sksParent.GetChild(9);
+        Play.open<SelectMonsterInfo>();
         ShopManager sm = Play.open<ShopManager>();
         Engine.frame();
         foreach (int i in new[] { 0, 1 })
