@@ -13,7 +13,7 @@ public class EconomyTests
     public void theShopListsItemsAndSellsThemForGold()
     {
         Play.login();
-        ShopManager sm = Play.open<ShopManager>(active: false);
+        ShopManager sm = Play.find<ShopManager>();
         sm.showShop(false);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         ShopItemData water = row(sm.itemContent, 1).GetComponent<ShopItemData>();
@@ -47,7 +47,7 @@ public class EconomyTests
     public void theDiamondShopSellsForDiamondsAndAFailedPurchaseOpensRecharge()
     {
         Play.login();
-        ShopManager sm = Play.open<ShopManager>(active: false);
+        ShopManager sm = Play.find<ShopManager>();
         sm.showShop(true);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         Assert.True(sm.isZuanShiIcon.activeSelf);
@@ -70,7 +70,7 @@ public class EconomyTests
     {
         Play.login();
         // the info window's ten skill slots
-        SelectMonsterInfo smi = Play.open<SelectMonsterInfo>(active: false);
+        SelectMonsterInfo smi = Play.find<SelectMonsterInfo>();
         smi.sksParent.GetChild(9);
         smi.gameObject.SetActive(true);
         ShopManager sm = Play.open<ShopManager>();
@@ -360,7 +360,10 @@ public class EconomyTests
     public void theFirstRechargeGiftNeedsVipOne()
     {
         Play.login();
-        ShouChongGm sc = Play.open<ShouChongGm>();
+        // the main window's first-recharge button opens the gift
+        Button bt = GameObject.Find("Window/shouChongBt").GetComponent<Button>();
+        bt.onClick.Invoke();
+        ShouChongGm sc = Play.find<ShouChongGm>();
         AppGlobal.UM.vipLevel = 0;
         sc.drawLibao();
         Assert.Equal("请先充值任意金额后再回来领取大礼包吧！", Play.message());
@@ -374,7 +377,7 @@ public class EconomyTests
         Assert.Equal(5, UserInfoJH.userWupinList["10021"].count);
         Assert.False(sc.gameObject.activeSelf);
         Engine.frame();
-        Assert.True(sc.shouchonBtGm == null);
+        Assert.True(bt == null);
     }
 
     [Fact]
