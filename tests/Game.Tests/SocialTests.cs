@@ -450,6 +450,51 @@ public class SocialTests
         Assert.Equal("维护补偿", hgm.sysMessages.Last()[0]);
     }
 
+    // the lines of the open chat
+    static CharItem[] lines(FirendsControls fc) { return fc.msgContent.GetComponentsInChildren<CharItem>(true); }
+
+    [Fact]
+    public void aSystemMessageCarryingItemsIsClaimedOnce()
+    {
+        Play.login();
+        FirendsControls fc = Play.open<FirendsControls>();
+        Assert.True(Engine.runUntil(() => fc.HGM.sysMessages.Count > 0, 100));
+        Assert.False(lines(fc).Single(c => c.content.text == "你获得了新手礼包").btn.gameObject.activeSelf);
+        lines(fc).Single(c => c.content.text == "停服维护补偿，请领取").btn.onClick.Invoke();
+        WPJiangLi jl = AppGlobal.UM.wuPinJLDig;
+        Assert.True(Engine.runUntil(() => jl.gameObject.activeSelf, 100));
+        Assert.Equal("4", Play.sent("Chat/getMsgWp", "id"));
+        Assert.Equal("体力药水", jl.wpParent.GetChild(0).FindChild("name").GetComponent<Text>().text);
+        Assert.Equal(4, UserInfoJH.userWupinList["10005"].count);
+        Engine.frame();
+        Assert.False(lines(fc).Single(c => c.content.text == "停服维护补偿，请领取").btn.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void aLineToAFriendIsSentShownAsOwnAndKept()
+    {
+        Play.login();
+        FirendsControls fc = Play.open<FirendsControls>();
+        fc.hasMsgListGms["9001"].transform.parent.GetComponent<CharItem>().btn.onClick.Invoke();
+        fc.contxt.text = "  ";
+        fc.sendFirendMsg();
+        Assert.Equal("请输入聊天内容", Play.message());
+        fc.contxt.text = "明天一起打塔";
+        fc.sendFirendMsg();
+        Engine.frames(2);
+        Assert.Equal("9001", Play.sent("Chat/sendFirendMsg", "fuid"));
+        Assert.Equal("明天一起打塔", Play.sent("Chat/sendFirendMsg", "content"));
+        Assert.Equal("", fc.contxt.text);
+        // shown as the player's own, and there again when the chat is reopened
+        fc.openSysMsg();
+        fc.openFirendMsg("9001");
+        Engine.frame();
+        CharItem me = lines(fc).Last();
+        Assert.Equal(fc.msgItemMe.name + "(Clone)", me.name);
+        Assert.Equal(AppGlobal.UM.nickName.text + ":", me.nickName.text);
+        Assert.Equal("明天一起打塔", me.content.text);
+    }
+
     [Fact]
     public void noticesScrollOneAfterAnotherThenTheTickerHides()
     {
