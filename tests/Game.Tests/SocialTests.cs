@@ -468,6 +468,8 @@ public class SocialTests
         Assert.Equal(4, UserInfoJH.userWupinList["10005"].count);
         Engine.frame();
         Assert.False(lines(fc).Single(c => c.content.text == "停服维护补偿，请领取").btn.gameObject.activeSelf);
+        fc.getMsgWp("4");
+        Assert.Equal("已经领取过了", Play.awaitMessage("已经领取过了"));
     }
 
     [Fact]
