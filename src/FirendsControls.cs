@@ -230,11 +230,6 @@ public class FirendsControls : MonoBehaviour
     {
         string contentTxt = contxt.text.Trim();
         contxt.text = string.Empty;
-        if (currentFid == "-1")
-        {
-            UM.messageRect.showMessage("请先选择好友");
-            return;
-        }
         if (contentTxt.Length < 1)
         {
             UM.messageRect.showMessage("请输入聊天内容");
