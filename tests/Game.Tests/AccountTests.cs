@@ -139,6 +139,11 @@ public class AccountTests
         Assert.Equal("小勇士", AppGlobal.UM.nickName.text);
         var sent = Play.server.requestsFor("UserInfo/setNickName").Last();
         Assert.Equal("2", sent.values["selectId"]);
+        // the main window holds, closed, every panel that its buttons open
+        string[] panels = { "ShopManager", "Backpacks", "ChongZhi", "UserScript", "HuoYue", "ChatWindowControl", "FirendsControls", "CreateMoester",
+            "MonsterSelect", "BuZhenSelectMonster", "JinJiChang", "RiChang", "KaoGu", "DaTi", "BuLuo", "ShowTankeGame", "Adventure", "LunTan" };
+        Transform dialog = GameObject.Find("Window/dialog").transform;
+        Assert.All(panels, p => Assert.Contains(dialog.Cast<Transform>(), t => !t.gameObject.activeSelf && t.GetComponent(System.Type.GetType(p + ", Game")) != null));
     }
 
     [Fact]
