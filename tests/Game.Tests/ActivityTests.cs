@@ -210,7 +210,7 @@ public class ActivityTests
         quiet();
         DaTi dt = Play.open<DaTi>();
         Assert.True(Engine.runUntil(() => dt.currentTid == "301", 10));
-        Assert.Equal("进化岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
+        Assert.Equal("岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
         dt.huida("2");
         Assert.Equal("回答正确", Play.awaitMessage("回答正确"));
         var sent = Play.server.requestsFor("JhActivitys/daTiMu").Last().values;
