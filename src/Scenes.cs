@@ -33,6 +33,12 @@ public static class Scenes
         return Engine.placeholder(name, owner.transform).transform;
     }
 
+    // a part of owner's own that another panel's field of its type mustn't share
+    static T part<T>(Component owner, string name) where T : Component
+    {
+        return part(owner, name).GetComponent<T>();
+    }
+
     // a list whose rows the code counts: n placeholder rows, named by index or as given
     static Transform rows(Component owner, string name, int n, params string[] names)
     {
@@ -111,6 +117,12 @@ public static class Scenes
         story.selectRoleGm = role.gameObject;
         role.loginGm = stage;
 
+        // the fight replay runs on an object that is always there, its reward popup the one that the panels show
+        GameObject pk = make("pk", null, false);
+        pk.AddComponent<PKControl>();
+        pk.AddComponent<MoveControl>();
+        pk.SetActive(true);
+
         // the main window, opened after login; its panels wait closed under dialog
         GameObject window = make("Window", null, false);
         InitScenceWindowMain main = window.AddComponent<InitScenceWindowMain>();
@@ -168,6 +180,10 @@ public static class Scenes
         share.skParent = rows(share, "sks", 10);
         FirendsControls friends = panel<FirendsControls>("firends", dialog);
         friends.HGM = hgm;
+        friends.firendItem = part<CharItem>(friends, "firendItem");
+        friends.msgItemMe = part<CharItem>(friends, "msgItemMe");
+        friends.msgItemOther = part<CharItem>(friends, "msgItemOther");
+        friends.sysMsgItem = part<CharItem>(friends, "sysMsgItem");
         panel<LunTan>("lunTan", dialog);
 
         // creatures
@@ -182,6 +198,8 @@ public static class Scenes
         }
         GameObject fanZhi = panel<FanZhi>("fanzhi", dialog).gameObject;
         MonsterSelect monsters = panel<MonsterSelect>("monsterSelect", dialog);
+        // the equipment picker that the creature panel and the line-up open
+        panel<WupinSelect>("wpSelect", dialog);
         BaoZi baoZi = panel<BaoZi>("baozi", dialog);
         baoZi.baoziImgArr = new Image[6];
         for (int i = 0; i < 6; i++) baoZi.baoziImgArr[i] = part(baoZi, "bao" + i).GetChild(0).GetComponent<Image>();
@@ -205,8 +223,15 @@ public static class Scenes
 
         // battles and activities
         GameObject jingJiChang = panel<JinJiChang>("jingjichang", dialog).gameObject;
-        GameObject paiWei = panel<PaiWei>("paiWei", dialog).gameObject;
-        GameObject qianCengTa = panel<QianChengTa>("qianCengTa", dialog).gameObject;
+        PaiWei ranked = panel<PaiWei>("paiWei", dialog);
+        GameObject paiWei = ranked.gameObject;
+        ranked.pa1 = part<PaiWeiModel>(ranked, "pa1");
+        ranked.pa2 = part<PaiWeiModel>(ranked, "pa2");
+        ranked.seleItem = part<PaiWeiModel>(ranked, "seleItem");
+        QianChengTa tower = panel<QianChengTa>("qianCengTa", dialog);
+        GameObject qianCengTa = tower.gameObject;
+        tower.modelInfo = part<PaiWeiModel>(tower, "modelInfo");
+        tower.seleItem = part<PaiWeiModel>(tower, "seleItem");
         RanShaoJunTuan ranShao = panel<RanShaoJunTuan>("ranShao", dialog);
         ranShao.itemParent = rows(ranShao, "items", 10);
         foreach (Transform row in ranShao.itemParent) row.gameObject.AddComponent<Text>();
@@ -214,6 +239,7 @@ public static class Scenes
         lingDi.parentTf = rows(lingDi, "lingDis", 6);
         TongLing tongLing = panel<TongLing>("tongLing", dialog);
         tongLing.selectRoomParent = rows(tongLing, "places", 5);
+        tongLing.seleItem = part<PaiWeiModel>(tongLing, "seleItem");
         GameObject kaoGu = panel<KaoGu>("kaoGu", dialog).gameObject;
         GameObject daTi = panel<DaTi>("daTi", dialog).gameObject;
         // the escort, the handbook and the food chain have no class of their own
@@ -283,10 +309,5 @@ public static class Scenes
         levels.GetComponent<LevelControl>().createMoGm = create.gameObject;
         stage.SetActive(true);
 
-        // the fight replay runs on an object that is always there
-        GameObject pk = make("pk", null, false);
-        pk.AddComponent<PKControl>();
-        pk.AddComponent<MoveControl>();
-        pk.SetActive(true);
     }
 }
