@@ -30,7 +30,7 @@ public static class Scenes
     // a part of the scene file that the code only reaches into: a placeholder under owner
     static Transform part(Component owner, string name)
     {
-        return Engine.placeholder(name, owner.transform).transform;
+        return Engine.placeholderChild(owner.transform, name).transform;
     }
 
     // a part of owner's own that another panel's field of its type mustn't share
@@ -43,7 +43,7 @@ public static class Scenes
     static Transform rows(Component owner, string name, int n, params string[] names)
     {
         Transform list = part(owner, name);
-        for (int i = 0; i < n; i++) Engine.placeholder(names.Length > 0 ? names[i] : i.ToString(), list);
+        for (int i = 0; i < n; i++) Engine.placeholderChild(list, names.Length > 0 ? names[i] : i.ToString());
         return list;
     }
 
@@ -157,11 +157,11 @@ public static class Scenes
         UserScript user = panel<UserScript>("user", dialog);
         user.shulianParent = rows(user, "shulian", races.Length, races);
         TalentSystem talent = panel<TalentSystem>("talent", dialog);
-        talent.itemParent = rows(talent, "items", 0);
         string[] fields = { "shengming", "sAttack", "sHujia", "sFakang", "speed", "mofa" }, names = { "生命", "攻击", "护甲", "法抗", "速度", "魔法" };
+        talent.itemParent = rows(talent, "items", fields.Length, fields);
         for (int i = 0; i < fields.Length; i++)
         {
-            ItemModel item = Engine.placeholder(fields[i], talent.itemParent).AddComponent<ItemModel>();
+            ItemModel item = talent.itemParent.GetChild(i).gameObject.AddComponent<ItemModel>();
             item.itemFd = fields[i];
             item.itemName = names[i];
         }
@@ -222,7 +222,7 @@ public static class Scenes
         backpack.gaiMingGm = gaiMing.gameObject;
 
         // battles and activities
-        GameObject jingJiChang = panel<JinJiChang>("jingjichang", dialog).gameObject;
+        panel<JinJiChang>("jingjichang", dialog);
         PaiWei ranked = panel<PaiWei>("paiWei", dialog);
         GameObject paiWei = ranked.gameObject;
         ranked.pa1 = part<PaiWeiModel>(ranked, "pa1");
@@ -308,6 +308,5 @@ public static class Scenes
         guide.buZhenGm = guide.buzhenGm = buzhen.gameObject;
         levels.GetComponent<LevelControl>().createMoGm = create.gameObject;
         stage.SetActive(true);
-
     }
 }

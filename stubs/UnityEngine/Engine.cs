@@ -437,11 +437,9 @@ namespace UnityEngine
         }
 
         // ---- placeholders for the scene objects and prefabs that aren't written ----
-        // an object of a scene file that isn't written, for the scene builders: it makes the
-        // children and components that the code asks of it
-        public static GameObject placeholder(string name, Transform parent) { return placeholderChild(parent, name); }
-
-        internal static GameObject placeholderChild(Transform parent, string name)
+        // an object of a scene file or prefab that isn't written (the scene builders make them too):
+        // it makes the children and components that the code asks of it
+        public static GameObject placeholderChild(Transform parent, string name)
         {
             GameObject go = new GameObject(name, parent.gameObject.asset) { placeholder = true };
             go.transform.SetParent(parent, false);

@@ -7,8 +7,6 @@ using Xunit;
 // The economy jobs (shop, market, backpack, recharge, gifts, settings), each from its button.
 public class EconomyTests
 {
-    static Transform row(Transform list, int i) { return list.Cast<Transform>().Where(t => t.gameObject != null).ElementAt(i); }
-
     [Fact]
     public void theShopListsItemsAndSellsThemForGold()
     {
@@ -16,12 +14,12 @@ public class EconomyTests
         ShopManager sm = Play.find<ShopManager>();
         sm.showShop(false);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
-        ShopItemData water = row(sm.itemContent, 1).GetComponent<ShopItemData>();
+        ShopItemData water = Play.row(sm.itemContent, 1).GetComponent<ShopItemData>();
         Assert.Equal("体力药水", water.nameTxt.text);
         // gold items sell back for 90%
         Assert.Equal("180", water.maichu.text);
         Assert.Equal("5%", water.zhangfu.text);
-        row(sm.itemContent, 0).GetComponent<ShopItemData>().bt.onClick.Invoke();
+        Play.row(sm.itemContent, 0).GetComponent<ShopItemData>().bt.onClick.Invoke();
         Assert.Equal("智慧药水", sm.itName.text);
         Assert.True(sm.infoPage.activeSelf);
         sm.wpCountTxt.text = "101";
@@ -37,7 +35,7 @@ public class EconomyTests
         Assert.Equal("4900", AppGlobal.UM.jinBi.text);
         Assert.Equal(6, UserInfoJH.userWupinList["10001"].count);
         // the row takes the new price
-        ShopItemData wise = row(sm.itemContent, 0).GetComponent<ShopItemData>();
+        ShopItemData wise = Play.row(sm.itemContent, 0).GetComponent<ShopItemData>();
         Assert.Equal("101", wise.goumai.text);
         Assert.Equal("90", wise.maichu.text);
         Assert.Equal("1%", wise.zhangfu.text);
@@ -51,9 +49,9 @@ public class EconomyTests
         sm.showShop(true);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 4, 100));
         Assert.True(sm.isZuanShiIcon.activeSelf);
-        Assert.Equal("10", row(sm.itemContent, 0).GetComponent<ShopItemData>().goumai.text);
+        Assert.Equal("10", Play.row(sm.itemContent, 0).GetComponent<ShopItemData>().goumai.text);
         // a gene lists the skills it carries
-        row(sm.itemContent, 3).GetComponent<ShopItemData>().bt.onClick.Invoke();
+        Play.row(sm.itemContent, 3).GetComponent<ShopItemData>().bt.onClick.Invoke();
         Assert.EndsWith("附带技能:</color><color=#00AAFFFF>\n【火球术】</color>", sm.itDesc.text);
         sm.goumai();
         Assert.True(Engine.runUntil(() => AppGlobal.UM.zuanShi.text == "90", 100));
@@ -80,7 +78,7 @@ public class EconomyTests
         Assert.Equal("操作错误", Play.message());
         sm.monsterClick(0);
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 2, 100));
-        ShopItemData wolf = row(sm.itemContent, 0).GetComponent<ShopItemData>();
+        ShopItemData wolf = Play.row(sm.itemContent, 0).GetComponent<ShopItemData>();
         Assert.Equal("疾风狼(8)", wolf.nameTxt.text);
         Assert.Equal("岛民阿花", wolf.maichu.text);
         Assert.Equal("A", wolf.zhangfu.text);

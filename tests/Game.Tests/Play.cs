@@ -115,6 +115,9 @@ public static class Play
         return c;
     }
 
+    // row i of a list, leaving out rows destroyed this frame
+    public static Transform row(Transform list, int i) { return list.Cast<Transform>().Where(t => t.gameObject != null).ElementAt(i); }
+
     // the component of type T in the scene, active or not
     public static T find<T>() where T : Component
     {

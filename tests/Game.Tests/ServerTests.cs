@@ -22,8 +22,6 @@ public class ServerTests
         cm.gameObject.SetActive(false);
     }
 
-    static Transform row(Transform list, int i) { return list.Cast<Transform>().Where(t => t.gameObject != null).ElementAt(i); }
-
     [Fact]
     public void creaturesMadeCaughtOrBoughtTwiceAreEachKeptUnderAnIdOfTheirOwn()
     {
@@ -51,7 +49,7 @@ public class ServerTests
             int had = creatures;
             sm.monsterClick(0);
             Assert.True(Engine.runUntil(() => sm.itemContent.Cast<Transform>().Count(t => t.gameObject != null) == 2, 100));
-            row(sm.itemContent, i).GetComponent<ShopItemData>().bt.onClick.Invoke();
+            Play.row(sm.itemContent, i).GetComponent<ShopItemData>().bt.onClick.Invoke();
             Engine.frames(2);
             sm.goumaiMon();
             AppGlobal.UM.dialogisOK.okClick();
@@ -147,7 +145,7 @@ public class ServerTests
         for (int i = 0; i < 2; i++)
         {
             Assert.True(Engine.runUntil(() => sm.itemContent.Cast<Transform>().Count(t => t.gameObject != null) == 4, 100));
-            row(sm.itemContent, 0).GetComponent<ShopItemData>().bt.onClick.Invoke();
+            Play.row(sm.itemContent, 0).GetComponent<ShopItemData>().bt.onClick.Invoke();
             sm.goumai();
             Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "4900", 100));
             twoPolls();
