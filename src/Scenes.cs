@@ -199,8 +199,10 @@ public static class Scenes
         GameObject fanZhi = panel<FanZhi>("fanzhi", dialog).gameObject;
         MonsterSelect monsters = panel<MonsterSelect>("monsterSelect", dialog);
         // the equipment picker that the creature panel and the line-up open
-        panel<WupinSelect>("wpSelect", dialog);
+        WupinSelect wpSelect = panel<WupinSelect>("wpSelect", dialog);
+        wpSelect.wupinParent = rows(wpSelect, "wupins", 8);
         BaoZi baoZi = panel<BaoZi>("baozi", dialog);
+        baoZi.selectBaoZiParent = rows(baoZi, "baozis", 8);
         baoZi.baoziImgArr = new Image[6];
         for (int i = 0; i < 6; i++) baoZi.baoziImgArr[i] = part(baoZi, "bao" + i).GetChild(0).GetComponent<Image>();
         panel<ZhuZao>("zhuzao", dialog);

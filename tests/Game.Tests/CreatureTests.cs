@@ -215,8 +215,6 @@ public class CreatureTests
         Play.login();
         MonsterSelect ms = Play.open<MonsterSelect>();
         WupinSelect ws = ms.wpSelect;
-        // the storage's eight slots
-        ws.wupinParent.GetChild(7);
         ws.gameObject.SetActive(true);
         Assert.Equal("1/1", ws.pageTxt.text);
         ws.zhuangBeiClickItem(5);
@@ -272,6 +270,7 @@ public class CreatureTests
         bz.baoziClick(2);
         Assert.True(bz.selectBaoZiGm.activeSelf);
         Assert.Equal("防御×3", bz.selectBaoZiParent.GetChild(1).GetChild(0).GetComponent<Text>().text);
+        Assert.Equal("速度×0", bz.selectBaoZiParent.GetChild(7).GetChild(0).GetComponent<Text>().text);
         bz.selectBaoZiEnter();
         Assert.Equal("请选择需要移植的孢子！", Play.message());
         bz.selectBaoZi(3001);
@@ -437,7 +436,6 @@ public class CreatureTests
         for (int i = 0; i < 8; i++) { mon["id"] = "9001" + i; mon["name"] = "龙" + i; JHDataTools.addUsMonster(mon); }
         MonsterSelect ms = Play.open<MonsterSelect>();
         WupinSelect ws = ms.wpSelect;
-        ws.wupinParent.GetChild(7);
         ws.gameObject.SetActive(true);
         Assert.Equal("1/2", ws.pageTxt.text);
         ws.upPage();

@@ -67,10 +67,7 @@ public class EconomyTests
     public void aCreatureOnTheMarketIsShownThenBought()
     {
         Play.login();
-        // the info window's ten skill slots
-        SelectMonsterInfo smi = Play.find<SelectMonsterInfo>();
-        smi.sksParent.GetChild(9);
-        smi.gameObject.SetActive(true);
+        SelectMonsterInfo smi = Play.open<SelectMonsterInfo>();
         ShopManager sm = Play.open<ShopManager>();
         Engine.frame();
         sm.goumaiMon();
