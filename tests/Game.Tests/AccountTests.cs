@@ -137,7 +137,7 @@ public class AccountTests
         role.submitNickName();
         Assert.True(Engine.runUntil(() => Play.find<InitScenceWindowMain>().gameObject.activeSelf, 100));
         Assert.Equal("小勇士", AppGlobal.UM.nickName.text);
-        var sent = Play.server.requestsFor("UserInfo/setNickName").Last();
+        var sent = Play.sentAll("UserInfo/setNickName").Last();
         Assert.Equal("2", sent.values["selectId"]);
         // the main window holds, closed, every panel that its buttons open
         string[] panels = { "ShopManager", "Backpacks", "ChongZhi", "UserScript", "HuoYue", "ChatWindowControl", "FirendsControls", "CreateMoester",

@@ -58,7 +58,7 @@ public class ActivityTests
         Assert.Equal("【点击占领】", ld.parentTf.GetChild(1).GetComponentInChildren<Text>().text);
         ld.occupyLingDi(2);
         Assert.True(Engine.runUntil(() => UserInfoJH.userWupinList.ContainsKey("80006"), 10));
-        Assert.Equal("2", Play.server.requestsFor("LingDi/occupyLingDi").Last().values["index"]);
+        Assert.Equal("2", Play.sent("LingDi/occupyLingDi", "index"));
         Assert.Equal("元宝+200", AppGlobal.UM.PC.JL.jinbiTxt.text);
         // the gold shows once the fight is closed, and the list is loaded again
         Assert.Equal("5000", AppGlobal.UM.jinBi.text);
@@ -94,7 +94,7 @@ public class ActivityTests
         Assert.Equal("玩家丙的房间 困难 1/5", string.Join(" ", new[] { "name", "nandu", "coutn" }.Select(n => row.FindChild(n).GetComponent<Text>().text)));
         row.GetComponent<Button>().onClick.Invoke();
         Assert.Equal("加入房间成功", Play.awaitMessage("加入房间成功"));
-        Assert.Equal("7002", Play.server.requestsFor("TongLing/inTLRoom").Last().values["roomId"]);
+        Assert.Equal("7002", Play.sent("TongLing/inTLRoom", "roomId"));
         Assert.Equal("当前第1关(普通)", tl.roomTitle.text);
         Assert.Equal("<7>玩家乙", tl.selectRoomParent.GetChild(1).FindChild("name").GetComponent<Text>().text);
         Assert.Equal("空缺", tl.selectRoomParent.GetChild(2).FindChild("name").GetComponent<Text>().text);
@@ -106,7 +106,7 @@ public class ActivityTests
         tl.seleParent.GetChild(1).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
         tl.battleEnter();
         Assert.Equal("出战成功", Play.awaitMessage("出战成功"));
-        var sent = Play.server.requestsFor("TongLing/tlBattle").Last().values;
+        var sent = Play.sentAll("TongLing/tlBattle").Last().values;
         Assert.Equal("3 7002 " + UserInfoJH.userMonsters.Values.ElementAt(1).userMoId, sent["p"] + " " + sent["roomId"] + " " + sent["mid"]);
         // the last stage won: the reward, then the final chest
         Play.setAnswer("TongLing/tlPk", Play.answer("TongLing/tlPk").ToJson().Replace("\"lv\":\"2\"", "\"lv\":\"4\""));
@@ -131,13 +131,13 @@ public class ActivityTests
         TongLing tl = Play.open<TongLing>();
         tl.createTl(3);
         Assert.True(Engine.runUntil(() => tl.roomGm.activeSelf && tl.roomTitle.text == "当前第1关(普通)", 10));
-        Assert.Equal("3", Play.server.requestsFor("TongLing/createTLRoom").Last().values["nandu"]);
+        Assert.Equal("3", Play.sent("TongLing/createTLRoom", "nandu"));
         Assert.False(tl.baoxiang.gameObject.activeSelf);
         // a reload asks for the room that was made
         Play.setAnswer("TongLing/tlReLoad", "{\"state\":\"1\",\"monArrs\":[{\"pkPostion\":\"5\",\"sourceMid\":\"2\",\"isBY\":\"1\",\"byColor\":\"1\",\"lv\":\"9\",\"nickName\":\"玩家丁\"}]}");
         tl.reLoad();
         Assert.True(Engine.runUntil(() => tl.selectRoomParent.GetChild(4).FindChild("name").GetComponent<Text>().text == "<9>玩家丁", 10));
-        Assert.Equal("7001", Play.server.requestsFor("TongLing/tlReLoad").Last().values["roomId"]);
+        Assert.Equal("7001", Play.sent("TongLing/tlReLoad", "roomId"));
         Assert.Equal("空缺", tl.selectRoomParent.GetChild(0).FindChild("name").GetComponent<Text>().text);
         // a full room: the message, and its fresh list replaces the rows
         tl.selectRoom();
@@ -213,7 +213,7 @@ public class ActivityTests
         Assert.Equal("岛上有几个种族？ 5 7 9 1/10", string.Join(" ", new[] { dt.timu, dt.d1, dt.d2, dt.d3, dt.tiCount }.Select(t => t.text)));
         dt.huida("2");
         Assert.Equal("回答正确", Play.awaitMessage("回答正确"));
-        var sent = Play.server.requestsFor("JhActivitys/daTiMu").Last().values;
+        var sent = Play.sentAll("JhActivitys/daTiMu").Last().values;
         Assert.Equal("301 2", sent["tid"] + " " + sent["daan"]);
         // the gold is added to the shown total; the reward pops up and goes two seconds later
         Assert.Equal("5050", AppGlobal.UM.jinBi.text);

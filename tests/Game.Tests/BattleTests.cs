@@ -21,7 +21,7 @@ public class BattleTests
         Assert.False(jjc.tiaoZhanParent.GetChild(1).gameObject.activeSelf);
         rival.headBt.onClick.Invoke();
         Assert.True(Engine.runUntil(() => jjc.pkCount.text == "本日剩余挑战次数：4", 10));
-        Assert.Equal("5001", Play.server.requestsFor("PkInfo/jinJiChangPk").Last().values["bid"]);
+        Assert.Equal("5001", Play.sent("PkInfo/jinJiChangPk", "bid"));
         Assert.Equal("10600", AppGlobal.UM.jinBi.text);
         PKControl pc = AppGlobal.UM.PC;
         Assert.True(Engine.runUntil(() => pc.isPking, 100));
@@ -88,7 +88,7 @@ public class BattleTests
         tower.seleParent.GetChild(1).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
         tower.enterSelect();
         Assert.True(Engine.runUntil(() => tower.modelInfo.moName.text == "岩石怪", 10));
-        Assert.Equal("502", Play.server.requestsFor("QianCengTa/topMonsterForQianCeng").Last().values["userMid"]);
+        Assert.Equal("502", Play.sent("QianCengTa/topMonsterForQianCeng", "userMid"));
         Assert.False(tower.selMonGm.activeSelf);
         // the tower lets a player past level 1 skip its fight at once
         tower.pkGo();
@@ -142,12 +142,12 @@ public class BattleTests
         pw.seleParent.GetChild(0).GetComponent<PaiWeiModel>().modelButtn.onClick.Invoke();
         pw.enterSelect();
         Assert.True(Engine.runUntil(() => !pw.selMonGm.activeSelf, 10));
-        var sent = Play.server.requestsFor("JhActivitys/upPaiweMons").Last().values;
+        var sent = Play.sentAll("JhActivitys/upPaiweMons").Last().values;
         Assert.Equal("2", sent["p"]);
         Assert.Equal("501", sent["userMid"]);
         pw.piPei(1);
         Assert.True(Engine.runUntil(() => AppGlobal.UM.jinBi.text == "10700", 10));
-        Assert.Equal("1", Play.server.requestsFor("JhActivitys/paiWeiPk").Last().values["type"]);
+        Assert.Equal("1", Play.sent("JhActivitys/paiWeiPk", "type"));
         JiangLi jl = AppGlobal.UM.PC.JL;
         Assert.Equal("首次突破", jl.msgTxt.text);
         Assert.Equal("段位宝箱×1", jl.wpTxt.text);
@@ -189,7 +189,7 @@ public class BattleTests
         Assert.StartsWith("！！！！这里是", um.TK.leftModel.content.text);
         while (um.TK.gameObject.activeSelf) um.TK.nextTk();
         Assert.True(Engine.runUntil(() => um.TiLi == "18", 10));
-        Assert.Equal("1", Play.server.requestsFor("PkInfo/maoxian").Last().values["level"]);
+        Assert.Equal("1", Play.sent("PkInfo/maoxian", "level"));
         Assert.Equal("10500", um.jinBi.text);
         JiangLi jl = um.PC.JL;
         Assert.Equal("经验+40", jl.expTxt.text);

@@ -29,7 +29,7 @@ public class EconomyTests
         sm.wpCountTxt.text = "3";
         sm.goumai();
         Assert.Equal("购买成功", Play.awaitMessage("购买成功"));
-        var sent = Play.server.requestsFor("Shop/gouMaiForJinBi").Last();
+        var sent = Play.sentAll("Shop/gouMaiForJinBi").Last();
         Assert.Equal("1", sent.values["id"]);
         Assert.Equal("3", sent.values["gmCount"]);
         Assert.Equal("4900", AppGlobal.UM.jinBi.text);
@@ -55,7 +55,7 @@ public class EconomyTests
         Assert.EndsWith("附带技能:</color><color=#00AAFFFF>\n【火球术】</color>", sm.itDesc.text);
         sm.goumai();
         Assert.True(Engine.runUntil(() => AppGlobal.UM.zuanShi.text == "90", 100));
-        Assert.Equal("201", Play.server.requestsFor("Shop/gouMaiForZuanShi").Last().values["id"]);
+        Assert.Equal("201", Play.sent("Shop/gouMaiForZuanShi", "id"));
         Play.setAnswer("Shop/gouMaiForZuanShi", "{\"state\":\"0\",\"msg\":\"钻石不足\"}");
         sm.goumai();
         Assert.Equal("钻石不足", Play.awaitMessage("钻石不足"));
@@ -82,7 +82,7 @@ public class EconomyTests
         wolf.bt.onClick.Invoke();
         Assert.Equal("50", sm.moInfoZuanshiTxt.text);
         Assert.True(Engine.runUntil(() => smi.nameJh.text == "疾风狼", 100));
-        Assert.Equal("701", Play.server.requestsFor("Monster/getSingerMonsterInfo").Last().values["umid"]);
+        Assert.Equal("701", Play.sent("Monster/getSingerMonsterInfo", "umid"));
         Assert.Equal("种族:兽族", smi.zhongzu.text);
         Assert.Equal("性格:勇敢", smi.xinggeTxt.text);
         Assert.Equal("3", smi.sksParent.GetChild(0).GetComponent<PKCanMoInfoDown>().skid);
@@ -90,7 +90,7 @@ public class EconomyTests
         Assert.Equal("确定购买该生物?", AppGlobal.UM.dialogisOK.msgTxt.text);
         AppGlobal.UM.dialogisOK.okClick();
         Assert.True(Engine.runUntil(() => UserInfoJH.userMonsters.ContainsKey("601"), 100));
-        Assert.Equal("701", Play.server.requestsFor("Shop/gouMaiMons").Last().values["userMid"]);
+        Assert.Equal("701", Play.sent("Shop/gouMaiMons", "userMid"));
         Assert.Equal("50", AppGlobal.UM.zuanShi.text);
         Assert.False(smi.mInfo.activeSelf);
         // after a short page the next is the first again; after a full one, the second
@@ -99,10 +99,10 @@ public class EconomyTests
         Play.setAnswer("Shop/getShopMonList", list.ToJson());
         sm.nextPage();
         Assert.True(Engine.runUntil(() => sm.itemContent.childCount == 20, 100));
-        Assert.Equal("0", Play.server.requestsFor("Shop/getShopMonList").Last().values["page"]);
+        Assert.Equal("0", Play.sent("Shop/getShopMonList", "page"));
         sm.nextPage();
         Engine.frame();
-        Assert.Equal("1", Play.server.requestsFor("Shop/getShopMonList").Last().values["page"]);
+        Assert.Equal("1", Play.sent("Shop/getShopMonList", "page"));
     }
 
     [Fact]
@@ -126,7 +126,7 @@ public class EconomyTests
         sc.priceValueTxt.text = " 300 ";
         sc.submit();
         Assert.Equal("上架成功", Play.awaitMessage("上架成功"));
-        var sent = Play.server.requestsFor("Shop/chuShouMons").Last();
+        var sent = Play.sentAll("Shop/chuShouMons").Last();
         Assert.Equal("502", sent.values["userMid"]);
         Assert.Equal("300", sent.values["pic"]);
         Assert.False(UserInfoJH.userMonsters.ContainsKey("502"));
@@ -179,7 +179,7 @@ public class EconomyTests
         Assert.Equal("购价:200", bk.desGod.text);
         bk.dialogOkClick();
         Assert.Equal("使用成功", Play.awaitMessage("使用成功"));
-        Assert.Equal("10005", Play.server.requestsFor("Shop/useWuPin").Last().values["uwpId"]);
+        Assert.Equal("10005", Play.sent("Shop/useWuPin", "uwpId"));
         Assert.Equal("40", AppGlobal.UM.TiLi);
         Assert.Equal(1, UserInfoJH.userWupinList["10005"].count);
     }
@@ -258,7 +258,7 @@ public class EconomyTests
         Play.setAnswer("Shop/useWuPin", "{\"state\":\"14\",\"msg\":\"熟练度增加\",\"rCount\":\"1\",\"shulianArr\":{\"juyan\":\"220\"}}");
         sel.click(2);
         Assert.Equal("熟练度增加", Play.awaitMessage("熟练度增加"));
-        var sent = Play.server.requestsFor("Shop/useWuPin").Last();
+        var sent = Play.sentAll("Shop/useWuPin").Last();
         Assert.Equal("20002", sent.values["uwpId"]);
         Assert.Equal("2", sent.values["pm1"]);
         Assert.Equal("220", UserInfoJH.ShuLianDus["juyan"].ToString());
@@ -274,7 +274,7 @@ public class EconomyTests
         press(bk, "10001");
         bk.chushou();
         Assert.Equal("出售成功", Play.awaitMessage("出售成功"));
-        Assert.Equal("10001", Play.server.requestsFor("Shop/chuShou").Last().values["id"]);
+        Assert.Equal("10001", Play.sent("Shop/chuShou", "id"));
         Assert.Equal("5090", AppGlobal.UM.jinBi.text);
         Assert.Equal(4, UserInfoJH.userWupinList["10001"].count);
         bk.openZhuangbei();
@@ -345,7 +345,7 @@ public class EconomyTests
         {
             cz.chongzhi("30");
             Assert.Equal("支付未完成", Play.awaitMessage("支付未完成"));
-            Assert.Equal("30", Play.server.requestsFor("AlipayJh/createOrder").Last().values["pTId"]);
+            Assert.Equal("30", Play.sent("AlipayJh/createOrder", "pTId"));
             Assert.Null(Application.lastOpenedURL);
         }
         finally { Application.platform = RuntimePlatform.WindowsPlayer; }
@@ -387,7 +387,7 @@ public class EconomyTests
         set.exchangeCdKey();
         WPJiangLi jl = AppGlobal.UM.wuPinJLDig;
         Assert.True(Engine.runUntil(() => jl.gameObject.activeSelf, 100));
-        Assert.Equal("GIFT2024", Play.server.requestsFor("Option2/exchangeCdKey").Last().values["cdKey"]);
+        Assert.Equal("GIFT2024", Play.sent("Option2/exchangeCdKey", "cdKey"));
         Assert.Equal("火焰细胞", jl.wpParent.GetChild(1).FindChild("name").GetComponent<Text>().text);
         Assert.Equal(2, UserInfoJH.userWupinList["10022"].count);
         Assert.Equal("", set.cdInputTxt.text);

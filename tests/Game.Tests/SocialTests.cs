@@ -80,7 +80,7 @@ public class SocialTests
         Assert.Equal("可领取", first.GetComponentInChildren<Text>().text);
         first.onClick.Invoke();
         Engine.frames(2);
-        Assert.Equal("1", Play.server.requestsFor("FuLi/getSumChongZhiJl").Last().values["hid"]);
+        Assert.Equal("1", Play.sent("FuLi/getSumChongZhiJl", "hid"));
         Assert.Equal("已领取", first.GetComponentInChildren<Text>().text);
         Assert.Equal("体力药水", AppGlobal.UM.wuPinJLDig.wpParent.GetChild(1).FindChild("name").GetComponent<Text>().text);
         // 50 yuan not reached: the recharge screen instead
@@ -110,7 +110,7 @@ public class SocialTests
         Play.setAnswer("FuLi/fuli_duiHuan_gouMai", bought);
         ui.FindChild("Item2/Button").GetComponent<Button>().onClick.Invoke();
         Engine.frames(2);
-        Assert.Equal("2", Play.server.requestsFor("FuLi/fuli_duiHuan_gouMai").Last().values["id"]);
+        Assert.Equal("2", Play.sent("FuLi/fuli_duiHuan_gouMai", "id"));
         Assert.Equal("已经售完", text(ui, "Item2/diamondNum").text);
         Assert.Equal("4900", text(ui, "Gold/Button/Text").text);
         Assert.Equal("100", AppGlobal.UM.zuanShi.text);
@@ -159,7 +159,7 @@ public class SocialTests
         Assert.Equal("", text(cj.itemParent.GetChild(2), "dc").text);
         first.FindChild("bt").GetComponent<Button>().onClick.Invoke();
         Assert.Equal("领取成功", Play.awaitMessage("领取成功"));
-        Assert.Equal("1", Play.server.requestsFor("UserInfo/lingQuChengJiu").Last().values["id"]);
+        Assert.Equal("1", Play.sent("UserInfo/lingQuChengJiu", "id"));
         Assert.Equal(10, UserInfoJH.userWupinList["10001"].count);
         Assert.False(first.FindChild("bt").gameObject.activeSelf);
         Assert.Equal(first, cj.itemParent.GetChild(2));
@@ -208,7 +208,7 @@ public class SocialTests
         Assert.Equal("所需元宝:1503", item.expText.text);
         ts.upLv(0);
         Assert.Equal("提升成功", Play.awaitMessage("提升成功"));
-        Assert.Equal("0", Play.server.requestsFor("UserInfo/upTianFu").Last().values["index"]);
+        Assert.Equal("0", Play.sent("UserInfo/upTianFu", "index"));
         Assert.Equal("4000", AppGlobal.UM.jinBi.text);
         Assert.Equal("生命+60", item.desTxt.text);
         Assert.Equal("所需元宝:2009", item.expText.text);
@@ -244,7 +244,7 @@ public class SocialTests
         Assert.Equal("2", ch.userHead.overrideSprite.name);
         ch.submit();
         Assert.Equal("更换头像成功", Play.awaitMessage("更换头像成功"));
-        Assert.Equal("502", Play.server.requestsFor("UserInfo/changeHead").Last().values["userMid"]);
+        Assert.Equal("502", Play.sent("UserInfo/changeHead", "userMid"));
         Assert.Equal("2", AppGlobal.UM.HeadId);
     }
 
@@ -263,7 +263,7 @@ public class SocialTests
         gm.newNickName.text = "岛主 ";
         gm.submit();
         Assert.Equal("改名成功", Play.awaitMessage("改名成功"));
-        Assert.Equal("岛主 ", Play.server.requestsFor("UserInfo/updateNickName").Last().values["nickName"]);
+        Assert.Equal("岛主 ", Play.sent("UserInfo/updateNickName", "nickName"));
         Assert.Equal("岛主", AppGlobal.UM.nickName.text);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10003"));
         Assert.False(gm.gameObject.activeSelf);
@@ -273,7 +273,7 @@ public class SocialTests
         gm.submit();
         Assert.Equal("没有改名卡", Play.awaitMessage("没有改名卡"));
         Assert.True(Play.find<ShopManager>().gameObject.activeInHierarchy);
-        Assert.Equal("zuanshi", Play.server.requestsFor("Shop/getShopList").Last().values["type"]);
+        Assert.Equal("zuanshi", Play.sent("Shop/getShopList", "type"));
     }
 
     [Fact]
@@ -289,14 +289,14 @@ public class SocialTests
         Play.setAnswer("Chat/canUsInfo", card);
         sui.showUsInfo("9002");
         Engine.frames(2);
-        Assert.Equal("9002", Play.server.requestsFor("Chat/canUsInfo").Last().values["suid"]);
+        Assert.Equal("9002", Play.sent("Chat/canUsInfo", "suid"));
         Assert.Equal("岛民阿草", sui.nickNameTxt.text);
         Assert.Equal("部落:天使部落(勇者)", sui.buluoTxt.text);
         Assert.Equal("竞技场:36", sui.jinjichangTxt.text);
         Assert.True(sui.addFBt.activeSelf);
         sui.addFriend();
         Assert.Equal("已添加好友", Play.awaitMessage("已添加好友"));
-        Assert.Equal("岛民阿草", Play.server.requestsFor("Chat/addFirend").Last().values["nickName"]);
+        Assert.Equal("岛民阿草", Play.sent("Chat/addFirend", "nickName"));
         Assert.Equal("岛民阿草", UserInfoJH.friends["9002"].nickName);
         Assert.Equal("岛民阿草", Play.find<FirendsControls>().hasMsgListGms["9002"].transform.parent.GetComponent<CharItem>().nickName.text);
         // a friend's card offers no button
@@ -319,7 +319,7 @@ public class SocialTests
         Engine.frames(2);
         PaiHangBang ph = ot.paihangGm.GetComponent<PaiHangBang>();
         Assert.Equal("食物链", ph.titleTxt.text);
-        Assert.Equal("shiwulian", Play.server.requestsFor("Option/getPaiHangData").Last().values["type"]);
+        Assert.Equal("shiwulian", Play.sent("Option/getPaiHangData", "type"));
         Assert.Equal("岛民阿花", text(ph.itemParent.GetChild(0), "val2").text);
         Assert.Equal("99.5", text(ph.itemParent.GetChild(0), "val3").text);
         Assert.Equal(3, Enumerable.Range(0, 20).Count(i => ph.itemParent.GetChild(i).gameObject.activeSelf));
@@ -370,7 +370,7 @@ public class SocialTests
         // the speaker's head opens their card
         hello.head.GetComponent<Button>().onClick.Invoke();
         Engine.frames(2);
-        Assert.Equal("9001", Play.server.requestsFor("Chat/canUsInfo").Last().values["suid"]);
+        Assert.Equal("9001", Play.sent("Chat/canUsInfo", "suid"));
         AppGlobal.UM.level.text = "9";
         cm.contxt.text = "你好";
         cm.sendMessageJH();
@@ -407,11 +407,11 @@ public class SocialTests
         sel.sendMsg();
         Engine.frames(2);
         Assert.False(sel.gameObject.activeSelf);
-        Assert.Equal("¤502", Play.server.requestsFor("Chat/sendMessage").Last().values["content"]);
+        Assert.Equal("¤502", Play.sent("Chat/sendMessage", "content"));
         Assert.True(Engine.runUntil(() => line(cw.CM, "<color=#2800FFFF></color>") != null, 100));
         line(cw.CM, "<color=#2800FFFF></color>").btn.onClick.Invoke();
         Engine.frames(2);
-        Assert.Equal("502", Play.server.requestsFor("Monster/getSingerMonsterInfo").Last().values["umid"]);
+        Assert.Equal("502", Play.sent("Monster/getSingerMonsterInfo", "umid"));
     }
 
     // the main window after its first message poll, the next poll answering these lines

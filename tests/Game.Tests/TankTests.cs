@@ -119,7 +119,7 @@ public class TankTests
         Play.setAnswer("OtherGames/updateLoadScore", answer);
         startButton(tg).onClick.Invoke();
         Assert.True(Engine.runUntil(() => tg == null, 10));
-        var sent = Play.server.requestsFor("OtherGames/updateLoadScore").Last();
+        var sent = Play.sentAll("OtherGames/updateLoadScore").Last();
         Assert.Equal("20", sent.values["gameScore"]);
         Assert.Equal("shouHu", sent.values["type"]);
         Assert.False(AppGlobal.UM.loding.gameObject.activeSelf);
