@@ -13,6 +13,8 @@ public class AppGlobal
     public static string MMKey;
     //登录注册用的加密key(16位,服务器用同一个)
     public static string RegAndLoginKey = "JhRegLoginKey016";
+    //本机保存密码用的加密key(由设备id得出,16位)
+    public static string PrefsKey { get { return JHCodeUtil.MD5(UnityEngine.SystemInfo.deviceUniqueIdentifier).Substring(0, 16); } }
     //签名key
     public static string TokenKey;
     //用户id,"0"表示未登录

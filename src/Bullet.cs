@@ -122,7 +122,9 @@ public class Bullet : MonoBehaviour {
 			switch(bulletType){
 			case BulletType.Normal:
 				if(collider.tag == TankConstDefine.StoneTag || collider.tag == TankConstDefine.LeafTag){
-					collider.GetComponent<ObstacleControl>().HitObstacle(level);
+					// Guarded as in Cut and Bomb: the drag preview icon is tagged as stone too.
+					if((collider.GetComponent<ObstacleControl>()) != null)
+						collider.GetComponent<ObstacleControl>().HitObstacle(level);
 					Destroy(gameObject);
 				}
 				if(collider.tag == TankConstDefine.playerTag){

@@ -144,9 +144,9 @@ public class ChatSelectMos : MonoBehaviour
     public void sendMsg()
     {
         closeSel();
-        // Sends the separator plus the creature id; addMeg reads the id as the second part, and
-        // with no third part the link text is empty.
-        CGM.sendMsgJh("¤" + currentMid);
+        // Sends the separator, the creature id and its name; addMeg reads the id as the second
+        // part and shows the third as the link text.
+        CGM.sendMsgJh("¤" + currentMid + "¤" + currentName);
     }
 
 

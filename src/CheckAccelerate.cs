@@ -50,7 +50,7 @@ public class CheckAccelerate : MonoBehaviour {
 			
 			//计算时间间隔
 			
-			int wct=wc.Seconds;
+			int wct=(int)wc.TotalSeconds;
 			// Fewer real seconds than expected means the game clock ran fast. The saved login is
 			// cleared and the main scene reloaded.
 			if(wct< lastT && jhisPause){

@@ -24,11 +24,11 @@ public class Eat_JoyStick : MonoBehaviour {
     {
         get
         {
-            // Inside the radius the result is the unit direction divided by the radius, which is
-            // very small (1/50 at the default). Only at the rim is it full unit length.
+            // Inside the radius the result grows with the deflection, reaching unit length at
+            // the rim.
             if (touchedAxis.magnitude < JoyStickRadius)
             {
-                return touchedAxis.normalized / JoyStickRadius;
+                return touchedAxis / JoyStickRadius;
             }
             return touchedAxis.normalized;
         }

@@ -424,8 +424,8 @@ public class FirstAnimOne : MonoBehaviour
     void getFirstPkLogo_resultHandler(UnityEngine.WWW www, LitJson.JsonData jd)
     {
         AppGlobal.UM.loding.closeLoding();
-        // A network error shows the retry object and a message. An empty JSON body or a state
-        // other than "1" only logs or shows the server message, and no retry object appears.
+        // A network error or an empty JSON body shows the retry object; a state other than "1"
+        // only shows the server message.
         if (www.error != null)           //网络错误
         {
             pkReLoadClickGm.SetActive(true);
@@ -435,6 +435,7 @@ public class FirstAnimOne : MonoBehaviour
         if (jd == null)
         {
             Debug.Log("json空的");
+            pkReLoadClickGm.SetActive(true);
             return;
         }
         if (jd["state"].ToString() != "1")

@@ -31,7 +31,8 @@ public class JHCodeUtil
         ICryptoTransform cTransform = rDel.CreateDecryptor();  
         byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);  
 
-        return Encoding.UTF8.GetString(resultArray); 
+        // the zero padding is cut off
+        return Encoding.UTF8.GetString(resultArray).TrimEnd('\0'); 
     }
 
     //md5

@@ -39,7 +39,7 @@ public class Login : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey ("pwd")) {
 			uname.text = PlayerPrefs.GetString ("uName");
-			pwd.text = PlayerPrefs.GetString ("pwd");
+			pwd.text = JHCodeUtil.Decrypt (PlayerPrefs.GetString ("pwd"), AppGlobal.PrefsKey);
 		}
 	}
 
@@ -50,7 +50,7 @@ public class Login : MonoBehaviour
 			return;
 		}
 		PlayerPrefs.SetString ("uName", uname.text);
-		PlayerPrefs.SetString ("pwd", pwd.text);
+		PlayerPrefs.SetString ("pwd", JHCodeUtil.Encrypt (pwd.text, AppGlobal.PrefsKey));
 
 
 		UM.loding.showLoding ();

@@ -931,7 +931,8 @@ public class MoveControl : MonoBehaviour
             // isDeth holds the target's health left; zero or below means it died.
             int bgjxueValue = int.Parse(bgjdata[k]["isDeth"].ToString());
 
-            triggerBeiDong(gjLan, bgjArrSks, gonggJiImg, bgjImg.rectTransform, bgjMofa, bgjXue, gjXue, ref gjIsDeath,  ref isShowShangHai,iszhaohuan,bgjxueValue, isPlayer2);
+            // a counter that kills the attacker hides it only when the attacker is a summon
+            triggerBeiDong(gjLan, bgjArrSks, gonggJiImg, bgjImg.rectTransform, bgjMofa, bgjXue, gjXue, ref gjIsDeath,  ref isShowShangHai,JHJsonUtils.optionInt(gjData, "isZhaoHuan"),bgjxueValue, isPlayer2);
 
             int gjHp = int.Parse(bgjdata[k]["gjHp"].ToString());
 

@@ -206,7 +206,7 @@ public class PaiHangBang : MonoBehaviour
 
                 Text t_v3 = g.transform.FindChild("val3").GetComponent<Text>();
                 // A missing val3 shows "-".
-                if (jt[i]["val3"] != null)
+                if (JHJsonUtils.optionJson(jt[i], "val3") != null)
                 {
                     if (currentType == "buluo")
                     {

@@ -72,7 +72,7 @@ public class Register : MonoBehaviour
 		if (jd ["state"].ToString ().Equals ("1")) {
 			UM.messageRect.showMessage ("注册成功");
 			PlayerPrefs.SetString ("uName", uname.text);
-			PlayerPrefs.SetString ("pwd", pwd1.text);
+			PlayerPrefs.SetString ("pwd", JHCodeUtil.Encrypt (pwd1.text, AppGlobal.PrefsKey));
 			LI.playLodingAudio (false);
 			UM.setActiveForAnim (RegGm, false, 0f, true);
 			UM.setActiveForAnim (loginGm, true, 0f, true);

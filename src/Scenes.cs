@@ -84,7 +84,10 @@ public static class Scenes
     static void loading()
     {
         GameObject go = make("loading", null, false);
-        go.AddComponent<VersionUpdate>();
+        VersionUpdate vu = go.AddComponent<VersionUpdate>();
+        // the retry cover: a tap anywhere asks again
+        vu.reloadBt = button("reloadBt", go.transform, vu.getServers).gameObject;
+        vu.reloadBt.SetActive(false);
         go.SetActive(true);
     }
 

@@ -277,8 +277,18 @@ public class VersionUpdate : MonoBehaviour
     void CompareVersion()
     {
         sceneSlider.value = 0;	//要让滚动条重置到0
+        //重试时重新比对
+        loadRs.Clear();
+        needDownLoadResSize = 0;
         StartCoroutine(DownLoad(PathURL + loadFile, delegate (WWW serverversion)
           {
+              if (serverversion.error != null)
+              {
+                  loadingDes.text = "网络错误！点击任意位置重试3";
+                  Debug.LogError(serverversion.error);
+                  reloadBt.SetActive(true);
+                  return;
+              }
 
               Debug.Log("有更新111111");
               // 从服务器取到文件清单

@@ -140,6 +140,11 @@ public class WupinSelect : MonoBehaviour
         {
             allPage++;
         }
+        // A page that the list no longer reaches goes back to the last one.
+        if (currentPage > allPage && allPage > 0)
+        {
+            currentPage = allPage;
+        }
         pageTxt.text = currentPage + "/" + allPage;
         // Page 2 shows list indexes 8 to 15; slots past the list end keep the default sprite and
         // an empty id.

@@ -62,6 +62,7 @@ namespace GameServerStub
         public readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly Dictionary<string, List<JsonObject>> addedMessages = new Dictionary<string, List<JsonObject>>();
+        readonly Dictionary<string, string> broken = new Dictionary<string, string>();
         readonly object gate = new object();
         readonly Random random = new Random();
         HttpListener listener;
@@ -88,10 +89,16 @@ namespace GameServerStub
                     answers[kv.Key] = o;
         }
 
-        /// <summary>Replaces (or adds) the answer for an action, e.g. setAnswer("FuLi/getWishInfo", "{\"state\":\"2\"}").</summary>
+        /// <summary>Replaces (or adds) the answer for an action, e.g. setAnswer("FuLi/getWishInfo", "{\"state\":\"2\"}");
+        /// text that isn't JSON (a broken page) is served as it is until the next JSON answer.</summary>
         public void setAnswer(string action, string json)
         {
-            lock (gate) answers[action] = (JsonObject)JsonNode.Parse(json);
+            lock (gate)
+            {
+                if (!json.TrimStart().StartsWith("{")) { broken[action] = json; return; }
+                answers[action] = (JsonObject)JsonNode.Parse(json);
+                broken.Remove(action);
+            }
         }
 
         /// <summary>Adds a message to the "msgs" that Chat/getMessage or Chat/getFirendMessage serve next; its id is the next free one.</summary>
@@ -294,6 +301,7 @@ namespace GameServerStub
                 return;
             }
             JsonObject answer;
+            string page = null;
             lock (gate)
             {
                 string sid = sessionId(req.cookie);
@@ -306,10 +314,11 @@ namespace GameServerStub
                 else
                 {
                     decryptFields(req, ("PHPSESSID=" + sid).Substring(("PHPSESSID=" + sid).Length - 16));
-                    answer = answerFor(req, acc);
+                    answer = broken.TryGetValue(req.action, out page) ? null : answerFor(req, acc);
                 }
             }
-            sendJson(ctx, req, answer);
+            if (page != null) send(ctx, req, 200, "text/html", page);
+            else sendJson(ctx, req, answer);
         }
 
         JsonObject answerFor(ReceivedRequest req, Account acc)
@@ -810,7 +819,7 @@ namespace GameServerStub
                     try
                     {
                         // A '+' of the Base64 text that was not escaped arrives as a space.
-                        value = JHCodeUtil.Decrypt(kv.Value.Replace(' ', '+'), key).TrimEnd('\0');
+                        value = JHCodeUtil.Decrypt(kv.Value.Replace(' ', '+'), key);
                     }
                     catch (Exception)
                     {

@@ -231,7 +231,7 @@ namespace UnityEngine
             if (parentTf != null) parentTf.children.Remove(this);
             else Engine.removeRoot(go);
             parentTf = p;
-            if (p != null) { p.children.Add(this); if (p.go.placeholder && !go.asset) go.placeholder = true; }
+            if (p != null) p.children.Add(this);
             else if (!go.asset) Engine.addRoot(go);
             if (worldPositionStays) position = world;
             List<Behaviour> after = Engine.liveBehaviours(go);

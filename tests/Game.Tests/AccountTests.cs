@@ -51,6 +51,33 @@ public class AccountTests
     }
 
     [Fact]
+    public void aFailedFileListOrDownloadOffersARetryThatComparesAnew()
+    {
+        string files = Path.Combine(Play.serverData, "tempFile", "Win", "tempFile", "files.txt");
+        string list = File.ReadAllText(files);
+        try
+        {
+            // no file list: the retry cover, and main doesn't load
+            File.Delete(files);
+            Play.boot();
+            VersionUpdate vu = Play.find<VersionUpdate>();
+            Assert.True(Engine.runUntil(() => vu.reloadBt.activeSelf, 100));
+            Assert.Equal("网络错误！点击任意位置重试3", vu.loadingDes.text);
+            Assert.Null(Play.find<LoginInit>());
+            // a listed file that can't be downloaded: the retry compares again from nothing
+            File.WriteAllText(files, "missing.bytes|0|0.5\n");
+            vu.reloadBt.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Engine.runUntil(() => vu.isOkDownGm.activeSelf, 100));
+            vu.downClick();
+            Assert.True(Engine.runUntil(() => vu.reloadBt.activeSelf, 100));
+            vu.reloadBt.GetComponent<Button>().onClick.Invoke();
+            Assert.True(Engine.runUntil(() => vu.isOkDownGm.activeSelf, 100));
+            Assert.Equal("发现0.50MB文件需要更新", vu.upTxt.text);
+        }
+        finally { File.WriteAllText(files, list); }
+    }
+
+    [Fact]
     public void noticesShowThenTheLastUsedServerComesFirstAndIsPicked()
     {
         Play.start();
@@ -119,6 +146,10 @@ public class AccountTests
         // the login stage goes two seconds later
         Engine.frames(70);
         Assert.Null(Play.find<LoginInit>());
+        // the password is kept encrypted, and the next start fills the form with it
+        Assert.NotEqual("secret1", PlayerPrefs.GetString("pwd"));
+        Play.start();
+        Assert.Equal("secret1", Play.find<Login>().pwd.text);
     }
 
     [Fact]

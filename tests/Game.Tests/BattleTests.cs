@@ -256,6 +256,10 @@ public class BattleTests
         string firstPk = Play.answer("UserInfo/getFirstPkLogo").ToJson();
         Play.setAnswer("UserInfo/getFirstPkLogo", "{\"state\":\"0\",\"msg\":\"战斗数据异常\"}");
         Assert.True(Engine.runUntil(() => { story.diaLogBt.onClick.Invoke(); return Play.message() == "战斗数据异常"; }, 1000));
+        // an answer that isn't JSON offers the retry button
+        Play.setAnswer("UserInfo/getFirstPkLogo", "<html>");
+        story.goFirstPk();
+        Assert.True(Engine.runUntil(() => story.pkReLoadClickGm.activeSelf, 100));
         // the retry button asks again
         Play.setAnswer("UserInfo/getFirstPkLogo", firstPk);
         story.goFirstPk();
@@ -275,6 +279,22 @@ public class BattleTests
         um.PC.ClosePk();
         // then the role choice
         Assert.True(Play.find<FirstLogin>().gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void aCounterThatKillsTheAttackerLeavesItsBodyWhenTheTargetIsASummon()
+    {
+        Play.login();
+        PKControl pc = AppGlobal.UM.PC;
+        MoveControl mc = pc.MC;
+        JsonData log = Play.answer("PkInfo/jinJiChangPk");
+        JsonData hit = log["pkLogo"]["1"][0]["bgjData"][0];
+        hit["isZhaoHuan"] = "1";
+        hit["bgjArrSks"] = JsonMapper.ToObject("[{\"mofa\":\"80\",\"skillsVal\":\"500\",\"skName\":\"反击\",\"skId\":\"2\",\"action\":\"fanji\",\"gjShengMing\":\"0\",\"skBaoJi\":\"0\"}]");
+        pc.startPK(log, new[] { "a", "b" }, null, 0);
+        Assert.True(Engine.runUntil(() => pc.isPking, 100));
+        Assert.True(Engine.runUntil(() => mc.lefts[1].overrideSprite == mc.deathIcon, 400));
+        Assert.True(mc.lefts[1].gameObject.activeSelf);
     }
 
     [Fact]

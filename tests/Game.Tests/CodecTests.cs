@@ -10,8 +10,9 @@ public class CodecTests
         string key = "0123456789abcdef";
         string enc = JHCodeUtil.Encrypt("玩家 player|42", key);
         Assert.NotEqual("玩家 player|42", enc);
-        // zero padding: the decrypted block ends in NULs
-        Assert.Equal("玩家 player|42", JHCodeUtil.Decrypt(enc, key).TrimEnd('\0'));
+        Assert.Equal("玩家 player|42", JHCodeUtil.Decrypt(enc, key));
+        // a text that doesn't fill its last block comes back without the padding
+        Assert.Equal("player|7", JHCodeUtil.Decrypt(JHCodeUtil.Encrypt("player|7", key), key));
         Assert.NotEqual(enc, JHCodeUtil.Encrypt("玩家 player|42", "fedcba9876543210"));
     }
 

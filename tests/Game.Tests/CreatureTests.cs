@@ -448,6 +448,13 @@ public class CreatureTests
         Assert.False(ws.zhuangBeiDialog.activeSelf);
         ws.zhuangBeiClickItem(1);
         Assert.Equal("皮甲7", ws.zbname.text);
+        // wearing both goes back to the one page left
+        ws.zhuangbeiZb();
+        Assert.Equal("装备成功", Play.awaitMessage("装备成功"));
+        Assert.Equal("2/2", ws.pageTxt.text);
+        ws.zhuangBeiClickItem(0);
+        ws.zhuangbeiZb();
+        Assert.True(Engine.runUntil(() => ws.pageTxt.text == "1/1", 100));
         BuZhenSelectMonster bsm = Play.open<BuZhenSelectMonster>();
         Assert.Equal("1/2", bsm.pageTxt.text);
         bsm.nextPage();

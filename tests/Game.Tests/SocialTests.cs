@@ -327,6 +327,11 @@ public class SocialTests
         Engine.frames(2);
         Assert.Equal("部落名", ph.t2.text);
         Assert.Equal("99", text(ph.itemParent.GetChild(0), "val3").text);
+        // a row without a third value shows a dash
+        Play.setAnswer("Option/getPaiHangData", "{\"data\":[{\"val1\":\"28\",\"val2\":\"岛民阿花\"}]}");
+        ph.init("shengwu");
+        Engine.frames(2);
+        Assert.Equal("-", text(ph.itemParent.GetChild(0), "val3").text);
     }
 
     [Fact]
@@ -407,9 +412,9 @@ public class SocialTests
         sel.sendMsg();
         Engine.frames(2);
         Assert.False(sel.gameObject.activeSelf);
-        Assert.Equal("¤502", Play.sent("Chat/sendMessage", "content"));
-        Assert.True(Engine.runUntil(() => line(cw.CM, "<color=#2800FFFF></color>") != null, 100));
-        line(cw.CM, "<color=#2800FFFF></color>").btn.onClick.Invoke();
+        Assert.Equal("¤502¤岩石怪", Play.sent("Chat/sendMessage", "content"));
+        Assert.True(Engine.runUntil(() => line(cw.CM, "<color=#2800FFFF>岩石怪</color>") != null, 100));
+        line(cw.CM, "<color=#2800FFFF>岩石怪</color>").btn.onClick.Invoke();
         Engine.frames(2);
         Assert.Equal("502", Play.sent("Monster/getSingerMonsterInfo", "umid"));
     }

@@ -180,6 +180,16 @@ public class TankTests
         // the tank stops at the stone and shoots it down
         Assert.True(Engine.runUntil(() => rock == null, 600));
         Assert.True(tank != null && (tank.transform.localPosition - mid).magnitude < 80);
+        // an enemy shot that meets the stone still being dragged ends there
+        PointerEventData held = new PointerEventData { position = layer.position + new Vector3(-300, 300, 0) };
+        stone.OnBeginDrag(held);
+        stone.OnDrag(held);
+        GameObject shot = Object.Instantiate(tank.bullet);
+        shot.transform.SetParent(tg.mapLayer, false);
+        shot.GetComponent<Bullet>().setFromWhich(false);
+        shot.transform.position = layer.Find("icon").position + new Vector3(10, 10, 0);
+        Engine.frames(2);
+        Assert.True(shot == null);
     }
 
     [Fact]
