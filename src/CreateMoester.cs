@@ -174,7 +174,7 @@ public class CreateMoester : MonoBehaviour {
 				
 			} else {
 				
-				resultTitle.text="恭喜创造出  <color=#>"+m.name+"</color>";
+				resultTitle.text="恭喜创造出  "+m.name;
 				resultMons.material=null;
 				resultMons.transform.GetChild(0).gameObject.SetActive(false);
 				

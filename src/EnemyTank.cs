@@ -239,7 +239,8 @@ public class EnemyTank : MonoBehaviour {
 		TankGameCtrl.instance.playAudio(TankGameCtrl.instance.audioEnemyHit);
 		StopCoroutine("goRed");
 		StartCoroutine("goRed");
-		if(Hp <= 0){
+		// Only the hit that takes the tank to zero kills it; later hits before Destroy don't.
+		if(Hp <= 0 && Hp + attack > 0){
 			TankGameCtrl.instance.enemys.Remove(this);
 			TankGameCtrl.instance.addScore(score);
 			//battle effect

@@ -299,7 +299,7 @@ public class FanZhi : MonoBehaviour {
 			
 			} else {
 				
-				resultTitle.text="恭喜您繁殖出  <color=#>"+m.name+"</color>";
+				resultTitle.text="恭喜您繁殖出  "+m.name;
 				resultMons.material=null;
 				resultMons.transform.GetChild(0).gameObject.SetActive(false);
 

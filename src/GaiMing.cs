@@ -16,7 +16,8 @@ public class GaiMing : MonoBehaviour
     //点击提交
 	public void submit ()
 	{
-		// Length must be 2 to 6 characters inclusive, counted before trimming.
+		// Length must be 2 to 6 characters inclusive, counted after trimming.
+		newNickName.text = newNickName.text.Trim ();
 		if (newNickName.text.Length < 2 || newNickName.text.Length > 6) {
 			UM.messageRect.showMessage ("你的名字应该大于2个字符小于6位");
 			return;
@@ -68,7 +69,7 @@ public class GaiMing : MonoBehaviour
         //改名字成功
 		if (state == "1") {
 			this.gameObject.SetActive(false);
-		    // Trimmed text is shown, while the untrimmed text was what got sent.
+		    // The trimmed text that was sent is shown.
 		    UM.nickName.text = newNickName.text.Trim();
 		    // Success removes one of the item the server names in removeWpId.
 		    JHDataTools.removeUserWuPin(jd["removeWpId"].ToString(), 1);

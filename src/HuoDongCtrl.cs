@@ -29,6 +29,8 @@ public class HuoDongCtrl : MonoBehaviour
 
 	int minute = 0;
 
+	Sequence lunchSeq;
+
 	void Start ()
 	{
 		aManager = AssetManager.instance; 
@@ -307,7 +309,7 @@ public class HuoDongCtrl : MonoBehaviour
 								AppGlobal.UM.messageRect.showMessage ("服务器连接失败,请检查网络");
 								return;
 							}
-							if (jd == null) {
+							if (tempJd == null) {
 								Debug.Log ("json空的");
 								return;
 							}
@@ -319,7 +321,7 @@ public class HuoDongCtrl : MonoBehaviour
 							btnDes.text = "已领取";
 							//按钮置灰
 							btnImg.color = Color.gray;
-							czBtn.transform.SetAsLastSibling ();
+							go.transform.SetAsLastSibling ();
 							// Removing listeners after a successful claim stops a second claim
 							// request from this row.
 							czBtn.onClick.RemoveAllListeners ();
@@ -403,7 +405,7 @@ public class HuoDongCtrl : MonoBehaviour
 							AppGlobal.UM.messageRect.showMessage ("服务器连接失败,请检查网络");
 							return;
 						}
-						if (jd == null) {
+						if (tempJd == null) {
 							Debug.Log ("json空的");
 							return;
 						}
@@ -458,9 +460,10 @@ public class HuoDongCtrl : MonoBehaviour
 		int canEat = JHJsonUtils.optionInt (jd, "canEat");//=1可以点击 其他不能够点击
 		GameObject chlid = rightLunchUI.gameObject;
 		Transform wndTf = chlid.transform.Find ("food").GetComponent<Transform> ();
-		// A looping vertical squash on the food image with a random half-period of 0.3–0.8 s; it
-		// starts on every reload.
-		Sequence seq = DOTween.Sequence ();
+		// A looping vertical squash on the food image with a random half-period of 0.3–0.8 s; a
+		// reload stops the one before.
+		if (lunchSeq != null) lunchSeq.Kill ();
+		Sequence seq = lunchSeq = DOTween.Sequence ();
 		float time = Random.Range (0.3f, 0.8f);
 		Tweener tweener1 = wndTf.DOScaleY (0.98f, time);
 		seq.Append (tweener1);
@@ -470,13 +473,14 @@ public class HuoDongCtrl : MonoBehaviour
 		seq.Insert (1, null);
 
 		Button btn = chlid.transform.Find ("GetLunch").GetComponent<Button> ();
+		// Clearing first keeps repeated loads from sending several claim requests per tap, and a
+		// claimed button from claiming again.
+		btn.onClick.RemoveAllListeners();
 		if (canEat != 1) {
 			Text txt = btn.gameObject.GetComponentInChildren<Text> ();
 			txt.text = "已经领取";
 			return;
 		}
-		// Clearing first keeps repeated loads from sending several claim requests per tap.
-		btn.onClick.RemoveAllListeners();
 		btn.onClick.AddListener (() => {
 			WWWForm form = new WWWForm ();
 			AppGlobal.UM.loding.showLoding ();
@@ -487,7 +491,7 @@ public class HuoDongCtrl : MonoBehaviour
 					AppGlobal.UM.messageRect.showMessage ("服务器连接失败,请检查网络");
 					return;
 				}
-				if (jd == null) {
+				if (tempJd == null) {
 					Debug.Log ("json空的");
 					return;
 				}

@@ -90,7 +90,9 @@ public class JhDataInfo
     public static void setByColor(string color16,Image model)
     {
         Material md = Resources.Load<Material>("jhShader/yixing");
-        model.material = new Material(md);
+        // the image's own copy is kept for the next colour
+        if (model.material == null || model.material.name != md.name)
+            model.material = new Material(md);
         model.material.SetInt("_Hue",int.Parse(color16));
     }
 

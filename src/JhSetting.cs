@@ -70,6 +70,7 @@ public class JhSetting : MonoBehaviour {
                 // Turning fullscreen on also stores index 0, so leaving fullscreen later drops
                 // back to 1366x768 windowed.
                 PlayerPrefs.SetInt ("screenIndex", 0);
+                currentSceenIndex = 0;
             }
             else
             {

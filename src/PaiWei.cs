@@ -223,6 +223,7 @@ public class PaiWei : MonoBehaviour
         if (wp == null)
         {
             PC.JL.wpImg.transform.parent.gameObject.SetActive(false);
+            PC.JL.msgTxt.gameObject.SetActive(false);
         }
         else
         {

@@ -167,8 +167,6 @@ public class PlayerAttack : MonoBehaviour {
 		if (canShoot == false) {
 			return;
 		}
-		//播放射击声音
-		TankGameCtrl.instance.playAudio (audioShoot);
 		// Five pellets, with i running from -2 to 2, spread from -60 to +60 degrees in 30-degree
 		// steps around the turret direction.
 		for (int i = -2; i < 3; i++) {

@@ -164,8 +164,9 @@ public class PlayerInfo : MonoBehaviour
             TankGameCtrl.instance.PlayerDeath();
             TankGameCtrl.instance.playAudio(TankGameCtrl.instance.audioPlayerDeath, true);
         }
-        // The hit effect stays on for 1.2 s, and every hit schedules its own close.
+        // The hit effect stays on for 1.2 s after the last hit.
         transform.FindChild("Hit").gameObject.SetActive(true);
+        CancelInvoke("CloseHitEffect");
         Invoke("CloseHitEffect", 1.2f);
     }
 

@@ -12,6 +12,8 @@ public class Prop : MonoBehaviour {
 
 	private GameObject parent;
 
+	private Tweener floatTween;
+
 	//如果读取图片 并不是 简易类型的时候 用到图片的ID
 	public int imageId = 0;
 	public ImageType imageType = ImageType.New;
@@ -24,11 +26,18 @@ public class Prop : MonoBehaviour {
 		StartCoroutine ("goAction");
 
 		//上下浮动
-		transform.DOLocalMove (new Vector3(transform.localPosition.x, transform.localPosition.y+8, 0), 1.0f)
-			.SetAutoKill(false).SetLoops(-1, LoopType.Yoyo).PlayForward();
+		floatTween = transform.DOLocalMove (new Vector3(transform.localPosition.x, transform.localPosition.y+8, 0), 1.0f)
+			.SetAutoKill(false).SetLoops(-1, LoopType.Yoyo);
+		floatTween.PlayForward();
 	
 	}
 	
+	// The endless float isn't killed on its own.
+	void OnDestroy()
+	{
+		floatTween.Kill ();
+	}
+
 	IEnumerator goAction()
 	{
 		// The flash begins 4 seconds after spawn. Four loops of 0.5 seconds each make about 2 more

@@ -54,6 +54,8 @@ public class ShopChuShouMon : MonoBehaviour {
         {
             Destroy (monParent.GetChild (i).gameObject);
         }
+        // No monster left means none is selected.
+        currentUserMosId = null;
         int index = 0;
         foreach (Monsters mon in UserInfoJH.userMonsters.Values) {
             addMonsterItem (mon);
@@ -143,8 +145,9 @@ public class ShopChuShouMon : MonoBehaviour {
             priceValueTxt.text = "10";
             return;
         }
-        // Convert.ToInt64 throws on text that is not a number.
-        long pricea =System.Convert.ToInt64(priceValueTxt.text.Trim());
+        // Text that is not a number (or too long for one) counts as 0, below the lowest price.
+        long pricea;
+        long.TryParse(priceValueTxt.text.Trim(), out pricea);
         // Out-of-range prices are rejected, and the field is set to the nearest bound (10 or
         // 900000).
         if(pricea<10)

@@ -20,6 +20,8 @@ public class ShowFuli : MonoBehaviour
 			hdCtrl.showFuli = this;
             go.transform.SetParent(dialog, false);
             go.transform.SetAsFirstSibling();
+        } else {
+            AppGlobal.UM.loding.closeLoding ();
         }
 	}
 }

@@ -335,6 +335,10 @@ public class TankGameCtrl : MonoBehaviour {
         // no new enemies can score after the result is shown.
         StopAllCoroutines();
         isBornEnemy = false;
+        // A running respawn countdown ends with the game.
+        playerIsDeath = false;
+        deathTimer = deathTimes;
+        deathTimerText.gameObject.SetActive(false);
 
         CleanScene();
 

@@ -125,8 +125,10 @@ public class TongLing : MonoBehaviour {
 		}
 		if (jd ["state"].ToString () == "1") {
 			JsonData data = jd["data"];
-			// Rows are appended without clearing, so opening the list again before closeSelectRoom
-			// runs shows each room twice.
+			// Rows from an earlier open are cleared before the new ones are added.
+			for (int i = 0; i < seleltRoomParent.childCount; i++) {
+				Destroy (seleltRoomParent.GetChild (i).gameObject);
+			}
 			for(int i=0;i<data.Count;i++){
 				createSelectRoomItem(data[i]);
 			}
@@ -269,6 +271,7 @@ public class TongLing : MonoBehaviour {
 			selectRoomParent.GetChild(i).FindChild("name").GetComponent<Text>().text="空缺";
 			selectRoomParent.GetChild(i).FindChild("title").gameObject.SetActive(true);
 			selectRoomParent.GetChild(i).FindChild("model").GetComponent<Image>().overrideSprite=UM.defaultSkIcon;
+			selectRoomParent.GetChild(i).FindChild("model").GetComponent<Image>().material=null;
 		}
 		for(int i=0;i<monArrs.Count;i++){
 			int td = int.Parse(monArrs[i]["pkPostion"].ToString()); 
@@ -368,10 +371,10 @@ public class TongLing : MonoBehaviour {
 		}
 	}
 	void waitShowInfo(int lv,string nandu,string shengli,string isJiangLi){
-		// When the daily reward limit is reached the title and chest are left unchanged.
+		// When the daily reward limit is reached the title still advances, but no stage chest
+		// opens.
 		if(isJiangLi!="1"){
 			UM.messageRect.showMessage("您今天奖励次数已满，无法再获得奖励！");
-			return;
 		}
 		// A stage number above 3 means all three stages are cleared.
 		if(lv>3){
@@ -380,7 +383,7 @@ public class TongLing : MonoBehaviour {
 		}else{
 			roomTitle.text="当前第"+lv+"关("+nandu+")";
 		}
-		if(shengli=="1"){
+		if(shengli=="1" && isJiangLi=="1"){
 			baoxiang.transform.FindChild("border").gameObject.SetActive(false);
 			baoxiang.overrideSprite=defaultBaoxiangIcon;
 			UM.baoXiang.showBaoXiang();

@@ -121,6 +121,7 @@ public class WupinSelect : MonoBehaviour
                 }
                 else if (index == 2 && wupin.type == "装备")
                 {
+                    index++;
                     zbOverIds[1] = wupin.uWpId;
                     zb2.overrideSprite = sp;
                 }

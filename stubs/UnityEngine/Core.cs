@@ -187,6 +187,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines.ToArray()) c.stop(); }
 
         public void Invoke(string methodName, float time) { Engine.invoke(this, methodName, time); }
+        public void CancelInvoke(string methodName) { Engine.cancelInvoke(this, methodName); }
 
         public static void print(object message) { Debug.Log(message); }
     }

@@ -434,6 +434,12 @@ namespace DG.Tweening
         {
             return t != null && !t.killed && !t.completed && t.playing;
         }
+
+        // Stops the tween where it is, without its callback.
+        public static void Kill(this Tween t)
+        {
+            if (t != null) t.killed = true;
+        }
     }
 
     public static class ShortcutExtensions

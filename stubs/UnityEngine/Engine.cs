@@ -308,6 +308,10 @@ namespace UnityEngine
         {
             invokes.RemoveAll(i => i.target == b);
         }
+        internal static void cancelInvoke(MonoBehaviour b, string method)
+        {
+            invokes.RemoveAll(i => i.target == b && i.method == method);
+        }
         static void runInvokes()
         {
             foreach (Invocation i in invokes.ToArray())

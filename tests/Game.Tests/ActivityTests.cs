@@ -147,14 +147,14 @@ public class ActivityTests
         Assert.Equal("房间已满", Play.awaitMessage("房间已满"));
         Assert.True(Engine.runUntil(() => tl.seleltRoomParent.childCount == 1, 2));
         Assert.Equal("噩梦", tl.seleltRoomParent.GetChild(0).FindChild("nandu").GetComponent<Text>().text);
-        // a stage won with the day's rewards spent keeps the title and offers no chest
+        // a stage won with the day's rewards spent moves the title on and offers no chest
         Play.setAnswer("TongLing/tlPk", Play.answer("TongLing/tlPk").ToJson().Replace("\"isJiangLi\":\"1\"", "\"isJiangLi\":\"0\""));
         tl.roomTitle.text = "当前第1关(普通)";
         tl.gotlPk();
         Assert.True(Play.awaitFightEnd());
         AppGlobal.UM.PC.ClosePk();
         Assert.Equal("您今天奖励次数已满，无法再获得奖励！", Play.message());
-        Assert.Equal("当前第1关(普通)", tl.roomTitle.text);
+        Assert.Equal("当前第2关(普通)", tl.roomTitle.text);
         Assert.False(AppGlobal.UM.baoXiang.gameObject.activeSelf);
     }
 

@@ -45,7 +45,7 @@ public class CreatureTests
         cm.submit();
         Assert.True(Engine.runUntil(() => cm.resultGm.activeSelf, 100));
         Assert.Equal("7", Play.sent("Monster/createMonster", "jy3"));
-        Assert.Equal("恭喜创造出  <color=#>小火龙</color>", cm.resultTitle.text);
+        Assert.Equal("恭喜创造出  小火龙", cm.resultTitle.text);
         Assert.Equal(3, cm.skParent.childCount);
         Assert.True(UserInfoJH.userMonsters.ContainsKey("90001"));
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10004"));
@@ -79,7 +79,7 @@ public class CreatureTests
         fz.fsubmit();
         Assert.True(Engine.runUntil(() => fz.resultGm.activeSelf, 100));
         Assert.Equal("90001", Play.sent("Monster/fanzhiMonster", "umid2"));
-        Assert.Equal("恭喜您繁殖出  <color=#>小火龙</color>", fz.resultTitle.text);
+        Assert.Equal("恭喜您繁殖出  小火龙", fz.resultTitle.text);
         Assert.Equal(new[] { "501", "502", "90002" }, UserInfoJH.userMonsters.Keys);
         Engine.frame();
         Assert.Equal(3, fz.monParent.childCount);

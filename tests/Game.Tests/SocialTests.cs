@@ -263,7 +263,7 @@ public class SocialTests
         gm.newNickName.text = "岛主 ";
         gm.submit();
         Assert.Equal("改名成功", Play.awaitMessage("改名成功"));
-        Assert.Equal("岛主 ", Play.sent("UserInfo/updateNickName", "nickName"));
+        Assert.Equal("岛主", Play.sent("UserInfo/updateNickName", "nickName"));
         Assert.Equal("岛主", AppGlobal.UM.nickName.text);
         Assert.False(UserInfoJH.userWupinList.ContainsKey("10003"));
         Assert.False(gm.gameObject.activeSelf);
