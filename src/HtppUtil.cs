@@ -41,7 +41,7 @@ public class HtppUtil
         head.Add("Cookie", AppGlobal.COOKIE);
         //构造Key
         AppGlobal.key++;
-        string strkey = System.DateTime.Now.ToString("yy-MM-dd-HH-mm-ss") + AppGlobal.key;
+        string strkey = System.DateTime.Now.ToString("yy-mm-dd-hh-mm-ss") + AppGlobal.key;
 
         wf.AddField("signId", strkey);
         wf.AddField("reqId", AppGlobal.USER_ID);
