@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Bullet : MonoBehaviour {
 	public float level;
-	private Rigidbody2D rigdBody;
+	private Rigidbody2D rigidBody;
 	private float speed;
 	private bool fromPlayer;
 	public BulletType bulletType;
@@ -12,7 +12,7 @@ public class Bullet : MonoBehaviour {
 	public GameObject bulletEffect;
 	// Use this for initialization
 	void Awake () {
-		rigdBody = GetComponent<Rigidbody2D>();
+		rigidBody = GetComponent<Rigidbody2D>();
 		// Every bullet removes itself after 6 seconds even if it never hits anything; Bomb and Cut
 		// set shorter lifetimes on top of this.
 		Destroy(gameObject, 6);
@@ -33,7 +33,7 @@ public class Bullet : MonoBehaviour {
 	}
 
 	public void setSpeed(Vector2 sV){
-		rigdBody.velocity = sV;
+		rigidBody.velocity = sV;
 	}
 
 	#region bomb
@@ -75,7 +75,7 @@ public class Bullet : MonoBehaviour {
 	/// after the call should rely on it.
 	/// </summary>
 	private void ShowEffect(Collider2D collider){
-		GameObject effect = (GameObject)Instantiate(bulletEffect);
+		GameObject effect = Instantiate(bulletEffect);
 		effect.transform.SetParent(transform.parent,false);
 		effect.transform.localPosition = collider.transform.localPosition;
 

@@ -10,7 +10,7 @@ public class DragObstacleLeaf : MonoBehaviour,IDragHandler,IBeginDragHandler,IEn
 
 	private GameObject drag_icon; //拖动的辅助控件
 	public PropType propType = PropType.StoneProp;
-	private float sizeRoate = 0.4f;
+	private float sizeRatio = 0.4f;
 	private int propDis = 60; 
 	private ObstacleShadow Os;
 	public void OnBeginDrag(PointerEventData eventData)
@@ -35,8 +35,8 @@ public class DragObstacleLeaf : MonoBehaviour,IDragHandler,IBeginDragHandler,IEn
 		img.SetNativeSize();//建议使用块的组件重置大小
 
 		if(propType == PropType.LeafProp)
-			sizeRoate = 1.2f;
-		img.rectTransform.sizeDelta = new Vector2(img.rectTransform.sizeDelta.x*sizeRoate,img.rectTransform.sizeDelta.y*sizeRoate);
+			sizeRatio = 1.2f;
+		img.rectTransform.sizeDelta = new Vector2(img.rectTransform.sizeDelta.x*sizeRatio,img.rectTransform.sizeDelta.y*sizeRatio);
 		// The collider is 78% of the image, so obstacles placed edge to edge on the grid don't
 		// register as overlapping.
 		collider.size = new Vector2(img.rectTransform.sizeDelta.x*0.78f,img.rectTransform.sizeDelta.y*0.78f);
@@ -54,9 +54,9 @@ public class DragObstacleLeaf : MonoBehaviour,IDragHandler,IBeginDragHandler,IEn
 		{
 			drag_icon.transform.position = pos;
 
-			Vector3 pos1 = drag_icon.transform.localPosition;
-			float posx = pos1.x;
-			float posy = pos1.y;
+			Vector3 localPos = drag_icon.transform.localPosition;
+			float posx = localPos.x;
+			float posy = localPos.y;
 			// Casting to int truncates toward zero. The Sign-based branch below rounds to the
 			// nearest grid step on either side of zero; for example, x = -95 gives -60 first, then
 			// -120.

@@ -15,7 +15,7 @@ public class Eat_JoyStick : MonoBehaviour {
     RectTransform joyStick;
     public RectTransform[] rects;
 
-    int touchIndex = -1;
+    int touchFingerId = -1;
 	CanvasGroup canGroup;
 
     public bool joyEnable;
@@ -64,7 +64,7 @@ public class Eat_JoyStick : MonoBehaviour {
         {
             // Only one finger is tracked. A new touch is taken only while no finger is held, and
             // it must start outside the rects.
-            if (touchIndex < 0 && Input.touchCount >= 1)
+            if (touchFingerId < 0 && Input.touchCount >= 1)
             {
                 for (int index = 0; index < Input.touchCount; index++)
                 {
@@ -73,16 +73,16 @@ public class Eat_JoyStick : MonoBehaviour {
 
                     if (Input.GetTouch(index).phase == TouchPhase.Began && canClick(new Vector2(x, y)))
                     {
-                        touchIndex = Input.GetTouch(index).fingerId;
+                        touchFingerId = Input.GetTouch(index).fingerId;
                         isTouched = true;
                         Vector2 screenP = new Vector2(x, y);
 						
 						// The stick is hidden with alpha 0 when idle and shown at the touch point.
 						canGroup.alpha = 1.0f;
-                        Vector3 localCenter;
-                        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(selfTransform, screenP, Camera.main, out localCenter))
+                        Vector3 worldCenter;
+                        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(selfTransform, screenP, Camera.main, out worldCenter))
                         {
-                            selfTransform.position = localCenter;
+                            selfTransform.position = worldCenter;
                         }
 
                         touchedAxis = Vector2.zero;
@@ -96,20 +96,20 @@ public class Eat_JoyStick : MonoBehaviour {
                 }
             }
 
-            if (touchIndex >= 0 && Input.touchCount >= 1)
+            if (touchFingerId >= 0 && Input.touchCount >= 1)
             {
                 for (int index = 0; index < Input.touchCount; index++)
                 {
                     Touch _touch = Input.GetTouch(index);
                     // Releasing any finger other than the tracked one is ignored.
-                    if (_touch.fingerId == touchIndex && (_touch.phase == TouchPhase.Ended || _touch.phase == TouchPhase.Canceled))
+                    if (_touch.fingerId == touchFingerId && (_touch.phase == TouchPhase.Ended || _touch.phase == TouchPhase.Canceled))
                     {
                         isTouched = false;
 						canGroup.alpha =0f;
 
                         joyStick.anchoredPosition = Vector2.zero;
                         touchedAxis = Vector2.zero;
-                        touchIndex = -1;
+                        touchFingerId = -1;
 
                         if (OnJoyStickTouchEnd != null)
                         {
@@ -134,18 +134,18 @@ public class Eat_JoyStick : MonoBehaviour {
         {
             float y = Input.GetAxis("Vertical");
             float x = Input.GetAxis("Horizontal");
-            Vector2 temp = new Vector2(x, y);
+            Vector2 keyAxis = new Vector2(x, y);
             if (OnJoyStickTouchMove != null)
             {
                 // Fires every frame, even with zero input, so listeners must treat zero as stop.
-                OnJoyStickTouchMove.Invoke(temp);
+                OnJoyStickTouchMove.Invoke(keyAxis);
             }
         }
     }
 
     Vector2 GetJoyStickAxisByScreenP()
     {
-        if (touchIndex >= 0 && Input.touchCount >= 1)
+        if (touchFingerId >= 0 && Input.touchCount >= 1)
         {
             for (int index = 0; index < Input.touchCount; index++)
             {
@@ -153,7 +153,7 @@ public class Eat_JoyStick : MonoBehaviour {
                 float x = _touch.position.x;
                 float y = _touch.position.y;
 
-                if (_touch.fingerId == touchIndex)
+                if (_touch.fingerId == touchFingerId)
                 {
                     Vector2 screenP = new Vector2(x, y);
 

@@ -199,7 +199,7 @@ public class EnemyTank : MonoBehaviour {
 		this.isAttackStone = isAttackStone;
 	}
 	private void shoot(){
-		GameObject shootBullet = (GameObject)Instantiate(bullet);
+		GameObject shootBullet = Instantiate(bullet);
 		shootBullet.transform.SetParent(TankGameCtrl.instance.mapLayer,false);
 		shootBullet.transform.position = shootPos.position;
 		Bullet bullets =shootBullet.GetComponent<Bullet>();
@@ -244,14 +244,14 @@ public class EnemyTank : MonoBehaviour {
 			TankGameCtrl.instance.enemys.Remove(this);
 			TankGameCtrl.instance.addScore(score);
 			//battle effect
-			GameObject e = (GameObject)Instantiate(desEff);
+			GameObject e = Instantiate(desEff);
 			e.transform.SetParent(TankGameCtrl.instance.mapLayer,false);
 			e.transform.localPosition = transform.localPosition;
 			// Range is 0 to 2n+1, so a prop drops with chance n/(2n+2); for example, with 3 props,
 			// 3 in 8.
 			int random = UnityEngine.Random.Range(0,propPres.Length*2 + 2);
 			if(random < propPres.Length){
-				e = (GameObject)Instantiate(propPres[random]);
+				e = Instantiate(propPres[random]);
 				e.transform.SetParent(TankGameCtrl.instance.mapLayer,false);
 				GameObject prop = e.transform.GetChild(0).gameObject;
 				Prop p = prop.GetComponent<Prop>();

@@ -115,14 +115,14 @@ public class PlayerAttack : MonoBehaviour {
 	//开火
 	public void shoot()
 	{
-		GameObject bullet_1 = Instantiate (bullet); 
+		GameObject shootBullet = Instantiate (bullet); 
 		// The parent is set with worldPositionStays false, so the position is assigned afterwards
 		// in world space from shootPos.
-		bullet_1.transform.SetParent (TankGameCtrl.instance.mapLayer, false);
+		shootBullet.transform.SetParent (TankGameCtrl.instance.mapLayer, false);
 		//子弹的位置设置为射击出口的位置
-		bullet_1.transform.position = shootPos.position;
+		shootBullet.transform.position = shootPos.position;
 		//设置子弹的方向
-		Bullet theBullet = bullet_1.GetComponent<Bullet> ();
+		Bullet theBullet = shootBullet.GetComponent<Bullet> ();
 		theBullet.bulletType = PlayerInfo.instance.bType;
 		theBullet.setFromWhich (true);
 		//设置方向
@@ -226,14 +226,14 @@ public class PlayerAttack : MonoBehaviour {
 	//被击退
 	private Vector3 playerOffset;
 	/// <summary>
-	/// The tank is pushed away from vec with a speed change of prower. The direction uses
+	/// The tank is pushed away from vec with a speed change of power. The direction uses
 	/// localPosition, so vec must be in the same parent space.
 	/// </summary>
-	public void BeatBack(Vector3 vec, float prower)
+	public void BeatBack(Vector3 vec, float power)
 	{
 		// If vec equals the tank's position, Normalize returns zero and no knockback happens.
 		playerOffset = Vector3.Normalize (vec - transform.localPosition); 
-		Vector2 prowerV2 = (Vector2)playerOffset * prower;
-		rB2D.velocity += prowerV2 * -1;
+		Vector2 powerV2 = (Vector2)playerOffset * power;
+		rB2D.velocity += powerV2 * -1;
 	}
 }

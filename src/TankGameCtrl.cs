@@ -645,12 +645,12 @@ public class TankGameCtrl : MonoBehaviour {
     public void PlaceObstacle(Vector3 V3, PropType propType)
     {
         GameObject go = null;
-        Transform temp = mapLayer.transform.FindChild("ObstacleLayer");
+        Transform obstacleLayer = mapLayer.transform.FindChild("ObstacleLayer");
         if (propType == PropType.StoneProp)
         {
             go = GameObject.Instantiate(Stone);
             PlayerInfo.instance.StoneNum--;
-            go.transform.SetParent(temp, false);
+            go.transform.SetParent(obstacleLayer, false);
             go.transform.localPosition = new Vector3(
             V3.x,
             V3.y,
@@ -660,7 +660,7 @@ public class TankGameCtrl : MonoBehaviour {
         {
             go = GameObject.Instantiate(Leaf);
             PlayerInfo.instance.LeafNum--;
-            go.transform.SetParent(temp, false);
+            go.transform.SetParent(obstacleLayer, false);
             go.transform.localPosition = new Vector3(
             V3.x,
             V3.y,
@@ -694,8 +694,8 @@ public class TankGameCtrl : MonoBehaviour {
             Destroy(go.gameObject);
         }
 
-        Transform temp = mapLayer.transform.FindChild("ObstacleLayer");
-        ObstacleControl[] ocs = temp.GetComponentsInChildren<ObstacleControl>();
+        Transform obstacleLayer = mapLayer.transform.FindChild("ObstacleLayer");
+        ObstacleControl[] ocs = obstacleLayer.GetComponentsInChildren<ObstacleControl>();
         foreach (ObstacleControl oc in ocs)
         {
             // Obstacles and props are destroyed through their parent object, so each component is
@@ -741,8 +741,8 @@ public class TankGameCtrl : MonoBehaviour {
 
     public void OpenPlayerEffect()
     {
-        GameObject go1 = player.transform.FindChild("shootPos").gameObject;
-        go1.SetActive(true);
+        GameObject go = player.transform.FindChild("shootPos").gameObject;
+        go.SetActive(true);
     }
 
 
