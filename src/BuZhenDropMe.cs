@@ -32,14 +32,14 @@ public class BuZhenDropMe: MonoBehaviour,IDropHandler,IPointerEnterHandler,IPoin
 		if (usId == null)
 			return;
 		UM.loding.showLoding();
-		HtppUtil couponHu = new HtppUtil();
+		HtppUtil hu = new HtppUtil();
 		WWWForm frm = new WWWForm ();
 		frm.AddField("usGuaiWuId",JHCodeUtil.Encrypt(usId,AppGlobal.MMKey));
 		frm.AddField("postion",JHCodeUtil.Encrypt(position +"",AppGlobal.MMKey));
-		couponHu.resultHandler+=pkDwon_resultHandler;
-		couponHu.post(AppGlobal.SERVER_IP+ServerAction.addPkPostion, frm);
+		hu.resultHandler+=pkDown_resultHandler;
+		hu.post(AppGlobal.SERVER_IP+ServerAction.addPkPostion, frm);
 	}
-	private void pkDwon_resultHandler(WWW www,JsonData jd){
+	private void pkDown_resultHandler(WWW www,JsonData jd){
 		UM.loding.closeLoding();
 		if (www.error !=null) {
 			UM.messageRect.showMessage("服务器连接失败,请检查网络");

@@ -53,10 +53,10 @@ public class BuZhenSelectMonster : MonoBehaviour {
 	/// </summary>
 	void Awake(){
 		for (int j=0;j<parentGw.childCount;j++){
-			Transform tempTr = parentGw.GetChild(j).GetChild(0);
-			buZhenDragMeList.Add(tempTr.GetComponent<BuZhenDragMe>());
+			Transform cellTr = parentGw.GetChild(j).GetChild(0);
+			buZhenDragMeList.Add(cellTr.GetComponent<BuZhenDragMe>());
 			
-			Button gw = tempTr.GetComponent<Button>();
+			Button gw = cellTr.GetComponent<Button>();
 			mosList.Add(gw);
 			
 		}
@@ -100,10 +100,10 @@ public class BuZhenSelectMonster : MonoBehaviour {
 		mosIdLists.Clear ();
 	}
 	void OnEnable(){
-		StartCoroutine(te());
+		StartCoroutine(IeInitSelectMos());
 		
 	}
-	IEnumerator te(){
+	IEnumerator IeInitSelectMos(){
 		
 		initSelectMos();
 		yield return null;

@@ -33,7 +33,7 @@ public class JinJiChang : MonoBehaviour
 
     public Text paiMingTxt;
 
-    List<Sequence> seqss = new List<Sequence>();
+    List<Sequence> seqs = new List<Sequence>();
 
 
     void Awake()
@@ -64,7 +64,7 @@ public class JinJiChang : MonoBehaviour
         s.Append(img.DOScaleY(1, randTime));
         s.SetLoops(-1);
         s.Insert(1,null);
-        seqss.Add(s);
+        seqs.Add(s);
     }
 
 
@@ -74,9 +74,9 @@ public class JinJiChang : MonoBehaviour
     void OnDisable()
     {
         UM.playBackMusic(UM.audioManager.bg_Default);
-        for (int i = 0; i < seqss.Count; i++)
+        for (int i = 0; i < seqs.Count; i++)
         {
-            seqss[i].Pause();
+            seqs[i].Pause();
         }
     }
 
@@ -84,9 +84,9 @@ public class JinJiChang : MonoBehaviour
 
     void OnEnable()
     {
-        for (int i = 0; i < seqss.Count; i++)
+        for (int i = 0; i < seqs.Count; i++)
         {
-            seqss[i].Play();
+            seqs[i].Play();
         }
         nickName.text = UM.nickName.text;
         UM.playBackMusic(audioJingjiChang);

@@ -476,7 +476,7 @@ public class MoveControl : MonoBehaviour
     /// <param name="gjlan"></param>
     /// <param name="bgjArrSks"></param>
     /// <param name="img"></param>
-    private void triggerBeiDong(Slider gjlan, JsonData bgjArrSks, RectTransform img, RectTransform tagImg, Slider bgjLan, Slider bgjjXue,Slider gjxue,ref bool gjIsDeath ,ref bool isShowShangHai,int iszhaohuan, int bgjxueValue ,bool isPlayer2)
+    private void triggerBeiDong(Slider gjlan, JsonData bgjArrSks, RectTransform img, RectTransform tagImg, Slider bgjLan, Slider bgjXue,Slider gjxue,ref bool gjIsDeath ,ref bool isShowShangHai,int iszhaohuan, int bgjxueValue ,bool isPlayer2)
     {
         // Passive skills of one target play in order; names are 0.8 s apart and counter-damage
         // k+0.3 s in.
@@ -531,7 +531,7 @@ public class MoveControl : MonoBehaviour
 
 
                 if (bgjArrSks[k]["action"].ToString() == "zhiliao") {//治疗
-                    showShanghai(isPlayer2, shanghai + "", tagImg, bgjjXue, bgjxueValue, false, false, 0.5f, true);
+                    showShanghai(isPlayer2, shanghai + "", tagImg, bgjXue, bgjxueValue, false, false, 0.5f, true);
                 }
             }
         }
@@ -711,19 +711,19 @@ public class MoveControl : MonoBehaviour
 
         if (atType == 3)
         {//近战角色
-            float bullet = 1.5f;
+            float offsetX = 1.5f;
             if (!isPlayer2)
             {
-                bullet = -1.5f;
+                offsetX = -1.5f;
             }
 
             if (ishunluan != null) {
-                bullet = 0;
+                offsetX = 0;
             }
 
             // The melee attacker stops 1.5 units in front of the target, on the side it came from;
             // when ishunluan is present the offset is zero, so it lands on the target itself.
-            Vector3 mubiao = new Vector3(tagImg.rectTransform.position.x + bullet, tagImg.rectTransform.position.y, tagImg.rectTransform.position.z);
+            Vector3 mubiao = new Vector3(tagImg.rectTransform.position.x + offsetX, tagImg.rectTransform.position.y, tagImg.rectTransform.position.z);
 
             int showChouTime = 0;
             if (shanghaiType != 0)
@@ -1008,7 +1008,7 @@ public class MoveControl : MonoBehaviour
         if (gjIsDeath)
         {//攻击者被反击致死
 
-            ((RectTransform)(gonggJiImg)).SetParent(defaultParent);
+            gonggJiImg.SetParent(defaultParent);
             gjLan.transform.parent.FindChild("info").gameObject.SetActive(true);
 
 
@@ -1022,13 +1022,13 @@ public class MoveControl : MonoBehaviour
             gjLan.gameObject.SetActive(true);
              gjLan.transform.parent.FindChild("info").gameObject.SetActive(true);
             //返回位置
-            gobackPostion((RectTransform)gonggJiImg, defaultParent.position).SetDelay(coutFloat).OnComplete(
+            gobackPostion(gonggJiImg, defaultParent.position).SetDelay(coutFloat).OnComplete(
                        () =>
                        {
 
                           
 
-                           ((RectTransform)gonggJiImg).SetParent(defaultParent);
+                           gonggJiImg.SetParent(defaultParent);
 
                            //返回位置后动作 done
                            StartCoroutine(waitAnimOver(0.2f));
@@ -1048,8 +1048,7 @@ public class MoveControl : MonoBehaviour
         yield return new WaitForSeconds(time);
         tagImg.transform.FindChild("shengming").gameObject.SetActive(true);
        tagImg.transform.FindChild("mofa").gameObject.SetActive(true);
-        Sprite tempSprite = JhUtils.getMonseterModel(lostModles[tagImg]);
-        tagImg.overrideSprite = tempSprite;
+        tagImg.overrideSprite = JhUtils.getMonseterModel(lostModles[tagImg]);
         tagImg.rectTransform.DOMove(pkPostion[tagImg], 0.2f);
     }
 
@@ -1251,7 +1250,7 @@ public class MoveControl : MonoBehaviour
     /// <param name="mubiao"></param>
     private void setjhTxtAnim(string str, Vector3 mubiao)
     {
-        Text txt = Instantiate(jhTxtGm) as Text;
+        Text txt = Instantiate(jhTxtGm);
 
 
         txt.transform.SetParent(skillsView, false);

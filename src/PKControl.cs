@@ -532,14 +532,14 @@ public class PKControl : MonoBehaviour
             return;
         }
         int index = int.Parse(jianglinData[jianglinIndex]["pkPostion"].ToString());
-        bool b = true;
+        bool isLeft = true;
         if (jianglinData[jianglinIndex]["p"].ToString() == "2")
         {
-            b = false;
+            isLeft = false;
         }
         if (jlSKIndex < jianglinData[jianglinIndex]["sk"].Count)
         {
-            MC.showJiangLin(index, jianglinData[jianglinIndex]["sk"][jlSKIndex], b);
+            MC.showJiangLin(index, jianglinData[jianglinIndex]["sk"][jlSKIndex], isLeft);
             jlSKIndex++;
             Invoke("goJianglinForTime", 0.8f);
         }
@@ -611,10 +611,10 @@ public class PKControl : MonoBehaviour
             }
             string action = jd["action"].ToString();
             int ji = JHJsonUtils.optionInt(jd, "isjh");
-            bool b = false;
+            bool isPlayer2 = false;
             if (jd["p"].ToString() == "2")
             {
-                b = true;
+                isPlayer2 = true;
             }
             int gjP = int.Parse(jd["gjP"].ToString());
             // Advanced before the attack starts so the callback from MC picks the next entry.
@@ -623,11 +623,11 @@ public class PKControl : MonoBehaviour
             {
                 if (ji != 0)
                 {
-                    StartCoroutine(MC.changeGw(gjP, ji, null, b, jd, true));
+                    StartCoroutine(MC.changeGw(gjP, ji, null, isPlayer2, jd, true));
                 }
                 else
                 {
-                    StartCoroutine(MC.zhaohuanSkilss(gjP, b, jd));
+                    StartCoroutine(MC.zhaohuanSkilss(gjP, isPlayer2, jd));
                 }
             }
             else
@@ -641,11 +641,11 @@ public class PKControl : MonoBehaviour
                 }
                 if (ji != 0)
                 {
-                    StartCoroutine(MC.changeGw(gjP, ji, bgjData, b, jd, false));
+                    StartCoroutine(MC.changeGw(gjP, ji, bgjData, isPlayer2, jd, false));
                 }
                 else
                 {
-                    goPking(bgjData, b, jd, gjP);
+                    goPking(bgjData, isPlayer2, jd, gjP);
                 }
 
             }
@@ -722,7 +722,7 @@ public class PKControl : MonoBehaviour
                 int mofa = int.Parse(du["mofa"].ToString());
                 string zdzh = du["sh"].ToString();
                 int isZhaoHuan = JHJsonUtils.optionInt(du, "isZhaoHuan");
-                Image id;
+                Image mosImg;
                 Slider blood;
                 Slider power;
                 bool isRi = false;
@@ -730,21 +730,21 @@ public class PKControl : MonoBehaviour
                 {
                     blood = MC.leftXueTiaos[pi - 1];
                     power = MC.leftMoTiaos[pi - 1];
-                    id = MC.lefts[pi - 1];
+                    mosImg = MC.lefts[pi - 1];
                 }
                 else
                 {
                     isRi = true;
                     blood = MC.rightXueTiaos[pi - 1];
                     power = MC.rightMoTiaos[pi - 1];
-                    id = MC.rights[pi - 1];
+                    mosImg = MC.rights[pi - 1];
                 }
                 power.value = mofa;
-                MC.showShanghai(isRi, zdzh, id.rectTransform, blood, shengming, false, true, i * 0.2f, false);
+                MC.showShanghai(isRi, zdzh, mosImg.rectTransform, blood, shengming, false, true, i * 0.2f, false);
                 // A poisoned monster at 0 or below is shown dying half a second later.
                 if (shengming < 1)
                 {
-                    MC.setDeath(blood, power, id,isZhaoHuan, 0.5f);
+                    MC.setDeath(blood, power, mosImg,isZhaoHuan, 0.5f);
                 }
             }
         }

@@ -20,7 +20,7 @@ public class PKMonsterDescript : MonoBehaviour
     //默认的技能图标
     public Sprite defaultSkIcon;
     //技能下拉描述组件
-    private PKCanMoInfoDown[] pkDwons = new PKCanMoInfoDown[10];
+    private PKCanMoInfoDown[] pkDowns = new PKCanMoInfoDown[10];
     //技能子组件l
     private Image[] skViews = new Image[10];
 
@@ -32,7 +32,7 @@ public class PKMonsterDescript : MonoBehaviour
             // Expects at least 10 children under sksParent, each with an Image on its first child
             // and a PKCanMoInfoDown.
             skViews[i] = sksParent.GetChild(i).GetChild(0).GetComponent<Image>();
-            pkDwons[i] = sksParent.GetChild(i).GetComponent<PKCanMoInfoDown>();
+            pkDowns[i] = sksParent.GetChild(i).GetComponent<PKCanMoInfoDown>();
         }
     }
 
@@ -77,7 +77,7 @@ public class PKMonsterDescript : MonoBehaviour
         for (int i = 0; i < 10; i++)
         {
             skViews[i].overrideSprite = defaultSkIcon;
-            pkDwons[i].skid = null;
+            pkDowns[i].skid = null;
         }
         if (skis.Length > 1)
         {
@@ -87,7 +87,7 @@ public class PKMonsterDescript : MonoBehaviour
                 if (i < 11)//最多10个技能
                 {
                     skViews[i - 1].overrideSprite = JhUtils.getSkillIcon(skis[i]);
-                    pkDwons[i - 1].skid = skis[i];
+                    pkDowns[i - 1].skid = skis[i];
                 }
 
             }

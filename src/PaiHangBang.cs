@@ -28,7 +28,7 @@ public class PaiHangBang : MonoBehaviour
         // children.
         for (int i = 0; i < 20; i++)
         {
-            GameObject g = (GameObject)Instantiate(item);
+            GameObject g = Instantiate(item);
             g.transform.SetParent(itemParent, false);
             ItemRankTexts.Add(g.transform.FindChild("mingci").GetComponent<Text>());
             ItemRankImages.Add(g.transform.FindChild("mingciIcon").GetComponent<Image>());
@@ -96,7 +96,7 @@ public class PaiHangBang : MonoBehaviour
         HtppUtil hu = new HtppUtil();
         WWWForm form = new WWWForm();
         form.AddField("type", JHCodeUtil.Encrypt(type, AppGlobal.MMKey));
-        hu.resultHandler += new HtppUtil.ResultEvent(pkDwon_resultHandler);
+        hu.resultHandler += new HtppUtil.ResultEvent(getPaiHangData_resultHandler);
         hu.post(AppGlobal.SERVER_IP + ServerAction.getPaiHangData, form);
     }
 
@@ -104,7 +104,7 @@ public class PaiHangBang : MonoBehaviour
     /// Hides every row first so a shorter list leaves no stale rows, then sets the column headers
     /// per type.
     /// </summary>
-    void pkDwon_resultHandler(WWW www, JsonData jd)
+    void getPaiHangData_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)
@@ -185,15 +185,14 @@ public class PaiHangBang : MonoBehaviour
                     // Tier index is pk / 5 and division is pk % 5 + 1, e.g. pk 12 is 黄金3; above 29
                     // the tier stays 王者 and the number keeps rising, e.g. pk 31 is 王者7.
                     int pk = int.Parse(jt[i]["val1"].ToString());
-                    int a1 = pk / 5;
-                    int b1 = pk % 5 + 1;
-                    if (a1 > 5)
+                    int tierIndex = pk / 5;
+                    int division = pk % 5 + 1;
+                    if (tierIndex > 5)
                     {
-                        a1 = 5;
-                        b1 = pk - 24;
+                        tierIndex = 5;
+                        division = pk - 24;
                     }
-                    string st = PaiWei.DUAN_WEIS[a1] + b1;
-                    t_v1.text = st;
+                    t_v1.text = PaiWei.DUAN_WEIS[tierIndex] + division;
 
                 }
                 else

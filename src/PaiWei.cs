@@ -33,11 +33,11 @@ public class PaiWei : MonoBehaviour
     {
         HtppUtil hu = new HtppUtil();
         WWWForm form = new WWWForm();
-        hu.resultHandler += new HtppUtil.ResultEvent(qiangDuoHuSong_resultHandler);
+        hu.resultHandler += new HtppUtil.ResultEvent(getPaiWeiUpInfo_resultHandler);
         hu.post(AppGlobal.SERVER_IP + ServerAction.getPaiWeiUpInfo, form);
     }
 
-    private void qiangDuoHuSong_resultHandler(WWW www, JsonData jd)
+    private void getPaiWeiUpInfo_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)
@@ -58,15 +58,14 @@ public class PaiWei : MonoBehaviour
 
         // Same tier formula as the leaderboard: pk 12 gives 黄金3, pk 31 gives 王者7.
         int pk = int.Parse(jd["duanwei"].ToString());
-        int a =  pk / 5;
-        int b = pk % 5 + 1;
-        if(a>5)
+        int tierIndex =  pk / 5;
+        int division = pk % 5 + 1;
+        if(tierIndex>5)
         {
-            a = 5;
-            b = pk - 24;
+            tierIndex = 5;
+            division = pk - 24;
         }
-        string st = DUAN_WEIS[a]+b;
-        duanWeiTxt.text = "当前段位:" + st;
+        duanWeiTxt.text = "当前段位:" + DUAN_WEIS[tierIndex]+division;
 
         initP(jd["p1"].ToString(), pa1);
         initP(jd["p2"].ToString(), pa2);
@@ -112,7 +111,7 @@ public class PaiWei : MonoBehaviour
         // starts fresh.
         foreach (Monsters m in UserInfoJH.userMonsters.Values)
         {
-            PaiWeiModel pmm = (PaiWeiModel)Instantiate(seleItem);
+            PaiWeiModel pmm = Instantiate(seleItem);
             pmm.transform.SetParent(seleParent, false);
             pmm.modelButtn.image.overrideSprite = JhUtils.getMonseterIcon(m.mid);
             pmm.moName.text = m.name;

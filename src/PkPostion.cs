@@ -89,14 +89,14 @@ public class PkPostion : MonoBehaviour {
 		// The reply handler clears the slot stored here.
 		currentIndex = index;
 		UM.loding.showLoding();
-		HtppUtil couponHu = new HtppUtil();
+		HtppUtil hu = new HtppUtil();
 		
 		WWWForm frm = new WWWForm ();
 		frm.AddField("usGuaiWuId",JHCodeUtil.Encrypt(monsterIdList[index],AppGlobal.MMKey));
-		couponHu.resultHandler+=pkDwon_resultHandler;
-		couponHu.post(AppGlobal.SERVER_IP+ServerAction.removePkPostion, frm);
+		hu.resultHandler+=pkDown_resultHandler;
+		hu.post(AppGlobal.SERVER_IP+ServerAction.removePkPostion, frm);
 	}
-	private void pkDwon_resultHandler(WWW www,JsonData jd){
+	private void pkDown_resultHandler(WWW www,JsonData jd){
 		UM.loding.closeLoding();
 		if (www.error !=null) {
 			UM.messageRect.showMessage("服务器连接失败,请检查网络");

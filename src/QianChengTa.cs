@@ -68,11 +68,11 @@ public class QianChengTa : MonoBehaviour
     /// UserInfoJH.userMonsters, only the sprite is reset to the default icon, and the name and
     /// level text keep their old values.
     /// </summary>
-    private void initP(string mid,PaiWeiModel pai)
+    private void initP(string userMid,PaiWeiModel pai)
     {
-        if (UserInfoJH.userMonsters.ContainsKey(mid))
+        if (UserInfoJH.userMonsters.ContainsKey(userMid))
         {
-            Monsters mos = UserInfoJH.userMonsters[mid];
+            Monsters mos = UserInfoJH.userMonsters[userMid];
             pai.moName.text = mos.name;
             pai.model.overrideSprite = JhUtils.getMonseterModel(mos.mid);
             pai.model.SetNativeSize();

@@ -56,8 +56,7 @@ public class TongLing : MonoBehaviour {
 		if (jd ["state"].ToString () == "1") {
 			// Title shows stage and difficulty, e.g. lv 2 and nandu 3 give "当前第2关(噩梦)".
 			roomTitle.text="当前第"+jd["lv"]+"关("+nandus[int.Parse(jd["nandu"].ToString())-1]+")";
-			JsonData jdd = jd ["monArrs"];
-			initMons(jdd);
+			initMons(jd ["monArrs"]);
 			currentRoomId = jd ["roomId"].ToString ();
 			// A new room starts with the final chest and its highlight border hidden; both are
 			// shown again only after clearing or opening it.
@@ -180,8 +179,7 @@ public class TongLing : MonoBehaviour {
 			}
 		}else if (jd ["state"].ToString () == "1") {
 			roomTitle.text="当前第"+jd["lv"]+"关("+nandus[int.Parse(jd["nandu"].ToString())-1]+")";
-			JsonData jdd = jd ["monArrs"];
-			initMons(jdd);
+			initMons(jd ["monArrs"]);
 			UM.messageRect.showMessage (jd ["msg"].ToString ());
 			closeSelectRoom();
 			baoxiang.gameObject.SetActive(false);
@@ -259,8 +257,7 @@ public class TongLing : MonoBehaviour {
 		// on both success and failure.
 		UM.messageRect.showMessage (jd ["msg"].ToString ());
 		closeSelectMons();
-		JsonData jddd = jd ["monArrs"];
-		initMons(jddd);
+		initMons(jd ["monArrs"]);
 	}
 	/// <summary>
 	/// First resets every slot to empty, then fills the occupied ones, so slots the server leaves
@@ -274,21 +271,21 @@ public class TongLing : MonoBehaviour {
 			selectRoomParent.GetChild(i).FindChild("model").GetComponent<Image>().material=null;
 		}
 		for(int i=0;i<monArrs.Count;i++){
-			int td = int.Parse(monArrs[i]["pkPostion"].ToString()); 
+			int pkPosition = int.Parse(monArrs[i]["pkPostion"].ToString()); 
 			// pkPostion is 1-based: position 1 is child 0. A position above the child count
 			// throws.
-			Transform t = selectRoomParent.GetChild(td-1);
+			Transform t = selectRoomParent.GetChild(pkPosition-1);
 			t.transform.FindChild("title").gameObject.SetActive(false);
-			Image ii = t.FindChild ("model").GetComponent<Image> ();
-			ii.overrideSprite = JhUtils.getMonseterModel (monArrs [i] ["sourceMid"].ToString ());
-			ii.SetNativeSize ();
+			Image modelImg = t.FindChild ("model").GetComponent<Image> ();
+			modelImg.overrideSprite = JhUtils.getMonseterModel (monArrs [i] ["sourceMid"].ToString ());
+			modelImg.SetNativeSize ();
 			// Scales the sprite's native size to 70%, e.g. 200x300 becomes 140x210.
-			ii.rectTransform.sizeDelta=new Vector2(ii.rectTransform.sizeDelta.x*0.7f,ii.rectTransform.sizeDelta.y*0.7f);
+			modelImg.rectTransform.sizeDelta=new Vector2(modelImg.rectTransform.sizeDelta.x*0.7f,modelImg.rectTransform.sizeDelta.y*0.7f);
 			if (monArrs [i] ["isBY"].ToString () == "1") {
-				JhDataInfo.setByColor (monArrs [i] ["byColor"].ToString (), ii);
+				JhDataInfo.setByColor (monArrs [i] ["byColor"].ToString (), modelImg);
 			} else {
 				// Clears any tint material left from a previous occupant of this slot.
-				ii.material=null;
+				modelImg.material=null;
 			}
 			t.transform.FindChild("name").GetComponent<Text>().text="<"+monArrs[i]["lv"]+">"+monArrs[i]["nickName"];
 		}
@@ -320,8 +317,7 @@ public class TongLing : MonoBehaviour {
 			return;
 		}
 		if (jd ["state"].ToString () == "1") {
-			JsonData jdd = jd ["monArrs"];
-			initMons(jdd);
+			initMons(jd ["monArrs"]);
 		} else {
 			UM.messageRect.showMessage (jd ["msg"].ToString ());
 		}
@@ -346,13 +342,13 @@ public class TongLing : MonoBehaviour {
 		}
 		if (jd ["state"].ToString () == "1") {
 			// Read now because the callback runs only after the fight animation finishes.
-			int curenLv = int.Parse(jd["lv"].ToString());
-			string[] titesss = {"【通灵挑战者】","通灵神殿-"+jd["showlv"]};
+			int currentLv = int.Parse(jd["lv"].ToString());
+			string[] titles = {"【通灵挑战者】","通灵神殿-"+jd["showlv"]};
 			// -1 marks this fight as not an adventure stage for PKControl.
 			PC.currentMaoXianLv=-1;
 			string nd=nandus[int.Parse(jd["nandu"].ToString())-1];
-			PC.startPK(jd,titesss,()=>{
-				waitShowInfo(curenLv,nd,jd["shengli"].ToString(),jd["isJiangLi"].ToString());
+			PC.startPK(jd,titles,()=>{
+				waitShowInfo(currentLv,nd,jd["shengli"].ToString(),jd["isJiangLi"].ToString());
 			},2);
 			if(jd["shengli"].ToString()=="1"){
 				PC.JL.gameObject.SetActive(true);
