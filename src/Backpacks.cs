@@ -249,11 +249,11 @@ public class Backpacks : MonoBehaviour
 		zbType = wpData.type;
 		currentWpId = wpData.wpId;
 		string shuxin = JHDataTools.getZhuangBeiShuXing (wpData);
-		string ss = string.Empty;
+		string equippedSuffix = string.Empty;
 		if (wpData.guaiWuId != "0") {
-			ss = "(已装备)";
+			equippedSuffix = "(已装备)";
 		}
-		desName.text = wpData.name + ss;
+		desName.text = wpData.name + equippedSuffix;
 
 		if (wpData.gouMaiGod == 0) {
 			desGod.text = "购价:-";
@@ -369,8 +369,7 @@ public class Backpacks : MonoBehaviour
 			} else {
 				StartCoroutine (initBackPacks ());
 			}
-			string jinBi = jd ["jinbi"].ToString ();
-			UM.jinBi.text = jinBi;
+			UM.jinBi.text = jd ["jinbi"].ToString ();
 		}
 	}
 }

@@ -93,14 +93,14 @@ public class BaoXiang : MonoBehaviour {
 		
 		// ewWps gives the icons for the two chests not picked, in chest order. index stops after
 		// two.
-		JsonData e3W = jd ["ewWps"];
+		JsonData ewWps = jd ["ewWps"];
 		
 		for (int i=0; i<3; i++) {
 			if(currentBaoXiangindex!=i){
 
 				baoxiangs[i].transform.FindChild("border").gameObject.SetActive(true);
 
-				baoxiangs[i].overrideSprite=JhUtils.getWuPiIcon(e3W[index].ToString());
+				baoxiangs[i].overrideSprite=JhUtils.getWuPiIcon(ewWps[index].ToString());
 				
 				index++;
 				if(index>1){

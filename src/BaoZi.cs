@@ -34,11 +34,11 @@ public class BaoZi : MonoBehaviour
         gameObject.SetActive(true);
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
-        testFrom.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId,AppGlobal.MMKey));
+        form.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId,AppGlobal.MMKey));
         ht.resultHandler += getMonBaoZi_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.getMonBaoZi, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.getMonBaoZi, form);
     }
 
     void getMonBaoZi_resultHandler(WWW www, JsonData jd)
@@ -66,15 +66,15 @@ public class BaoZi : MonoBehaviour
         {
             baoIdList[i] = null;
         }
-        JsonData jd1 = jd["data"];
+        JsonData data = jd["data"];
         for (int i = 0; i < baoziImgArr.Length; i++)
         {
-            JsonData jd2 = jd1["p" + (i + 1)];
+            JsonData slot = data["p" + (i + 1)];
            
-            if (jd2 != null)
+            if (slot != null)
             {
                 // Slot value is "itemId|level", e.g. "3002|4" shows item 3002 at Lv4.
-                string[] strs = jd2.ToString().Split('|');
+                string[] strs = slot.ToString().Split('|');
                 baoIdList[i] = strs[0];
                 baoziImgArr[i].overrideSprite = JhUtils.getWuPiIcon(strs[0]);
                 Text lvTxt = baoziImgArr[i].transform.parent.GetChild(1).GetComponent<Text>();
@@ -97,15 +97,15 @@ public class BaoZi : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
-        testFrom.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId, AppGlobal.MMKey));
+        form.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId, AppGlobal.MMKey));
         // currentBaoZiId here is whatever was last selected or -1; upgrade relies on the server
         // using baoIndex to find the slot.
-        testFrom.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId + "", AppGlobal.MMKey));
-        testFrom.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex + "", AppGlobal.MMKey));
+        form.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId + "", AppGlobal.MMKey));
+        form.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex + "", AppGlobal.MMKey));
         ht.resultHandler += upBaoZi_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.upBaoZi, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.upBaoZi, form);
     }
 
     void upBaoZi_resultHandler(WWW www, JsonData jd)
@@ -154,13 +154,13 @@ public class BaoZi : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
-        testFrom.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId, AppGlobal.MMKey));
-        testFrom.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId + "", AppGlobal.MMKey));
-        testFrom.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex + "", AppGlobal.MMKey));
+        form.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId, AppGlobal.MMKey));
+        form.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId + "", AppGlobal.MMKey));
+        form.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex + "", AppGlobal.MMKey));
         ht.resultHandler += deleteBaoZi_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.deleteBaoZi, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.deleteBaoZi, form);
     }
     void deleteBaoZi_resultHandler(WWW www, JsonData jd)
     {
@@ -217,14 +217,14 @@ public class BaoZi : MonoBehaviour
         }
         foreach (WupinData tempWp in UserInfoJH.userWupinList.Values)
         {
-            int temp = int.Parse(tempWp.wpId);
+            int wpId = int.Parse(tempWp.wpId);
             // Only items 3000 to 3007 are spores; each maps to the child at id minus 3000.
-            if (temp >= 3000 && temp < 3008)
+            if (wpId >= 3000 && wpId < 3008)
             {
                
                 // The first two characters of the item name are used as the type label; names
                 // shorter than two characters throw.
-                selectBaoZiParent.GetChild(temp - 3000).GetChild(0).GetComponent<Text>().text = tempWp.name.Substring(0, 2) + "×" + tempWp.count;
+                selectBaoZiParent.GetChild(wpId - 3000).GetChild(0).GetComponent<Text>().text = tempWp.name.Substring(0, 2) + "×" + tempWp.count;
             }
         }
       
@@ -249,13 +249,13 @@ public class BaoZi : MonoBehaviour
         }
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
-        testFrom.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId,AppGlobal.MMKey));
-        testFrom.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId.ToString(), AppGlobal.MMKey));
-        testFrom.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex.ToString(), AppGlobal.MMKey));
+        form.AddField("userMid", JHCodeUtil.Encrypt(MonsterSelect.currentUserMosId,AppGlobal.MMKey));
+        form.AddField("baoId", JHCodeUtil.Encrypt(currentBaoZiId.ToString(), AppGlobal.MMKey));
+        form.AddField("baoIndex", JHCodeUtil.Encrypt(baoIndex.ToString(), AppGlobal.MMKey));
         ht.resultHandler += addBaoZi_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.addBaoZi, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.addBaoZi, form);
         // The picker closes at once, before the server answers.
         closeSelectBaoZi();
     }

@@ -22,12 +22,12 @@ public class BuZhuo : MonoBehaviour
     {
         UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
-        WWWForm w = new WWWForm();
-        hu.resultHandler += new HtppUtil.ResultEvent(maichu_resultHandler);
-        hu.post(AppGlobal.SERVER_IP + ServerAction.buZhuaMons, w);
+        WWWForm form = new WWWForm();
+        hu.resultHandler += new HtppUtil.ResultEvent(buZhuaMons_resultHandler);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.buZhuaMons, form);
     }
 
-    void maichu_resultHandler(WWW www, JsonData jd)
+    void buZhuaMons_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)

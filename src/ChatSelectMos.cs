@@ -118,7 +118,7 @@ public class ChatSelectMos : MonoBehaviour
         this.speed.text = ("速度:" + mos.speed.ToString());
         // Skills split on '|' with index 0 skipped, for example "|a|b" fills slots 0 and 1 with
         // skills a and b.
-        string[] skun = mos.Skills.Split('|');
+        string[] skillIds = mos.Skills.Split('|');
         this.nameJh.text = (mos.name);
         this.pinzhi.text = JhDataInfo.getPingJia(mos.pingJia);
         if (mos.isBY == "1")
@@ -129,14 +129,14 @@ public class ChatSelectMos : MonoBehaviour
         {
             nameJh.transform.GetChild(0).gameObject.SetActive(false);
         }
-        if (skun.Length > 1)
+        if (skillIds.Length > 1)
         {
-            for (int i = 1; i < skun.Length; i++)
+            for (int i = 1; i < skillIds.Length; i++)
             {
                 // At most 10 skills are drawn; skils must have at least 10 entries or this
                 // indexing throws.
                 if (i > 10) break;
-                skils[i - 1].overrideSprite = JhUtils.getSkillIcon(UserInfoJH.Skills[skun[i]].id);
+                skils[i - 1].overrideSprite = JhUtils.getSkillIcon(UserInfoJH.Skills[skillIds[i]].id);
             }
         }
     }

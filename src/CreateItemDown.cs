@@ -64,11 +64,11 @@ public class CreateItemDown : MonoBehaviour , IPointerDownHandler , IPointerUpHa
 		
 	}
 	
-	private IEnumerator opend(int num){
+	private IEnumerator opend(int token){
 		
 		// The press must be held for 0.6s before the description shows.
 		yield return new WaitForSeconds (0.6f);
-		if (clickCount == num&&isOpen) {
+		if (clickCount == token&&isOpen) {
 			
 			dialog.rectTransform.localPosition=new Vector2(cm.sourceImgs[index].rectTransform.localPosition.x,cm.sourceImgs[index].rectTransform.localPosition.y+230);
 			

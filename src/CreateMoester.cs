@@ -142,8 +142,7 @@ public class CreateMoester : MonoBehaviour {
 		if (tempjd ["state"].ToString () == "1") {
 
 
-			JsonData mos = tempjd["mos"];
-			Monsters m = JHDataTools.getMonster(mos);
+			Monsters m = JHDataTools.getMonster(tempjd["mos"]);
 			
 			// Add throws if this userMoId is already present.
 			UserInfoJH.userMonsters.Add(m.userMoId,m);

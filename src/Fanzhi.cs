@@ -253,9 +253,7 @@ public class FanZhi : MonoBehaviour {
 		if (tempjd ["state"].ToString () == "1") {
 			
 			
-			JsonData mosj = tempjd ["mos"][0];
-			
-			Monsters m = JHDataTools.getMonster (mosj);
+			Monsters m = JHDataTools.getMonster (tempjd ["mos"][0]);
 			// One parent is consumed by the server. It is dropped locally along with every item it
 			// carried.
 			string removeId=tempjd["needRemoveId"].ToString();

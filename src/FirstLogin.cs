@@ -46,9 +46,9 @@ public class FirstLogin : MonoBehaviour
 			UM.messageRect.showMessage ("勇士，你的名字应该大于2个字符小于6位");
 			return;
 		}
-		string hs = JhUtils.checkZString (nickNameTxt.text);
-		if (hs != null) {
-			UM.messageRect.showMessage (hs);
+		string errorMsg = JhUtils.checkZString (nickNameTxt.text);
+		if (errorMsg != null) {
+			UM.messageRect.showMessage (errorMsg);
 			return;
 		}
 		UM.loding.showLoding ();
@@ -76,8 +76,7 @@ public class FirstLogin : MonoBehaviour
 		}
 		UM.messageRect.showMessage (jd ["msg"].ToString ());
 		if (jd ["state"].ToString () == "1") {
-			LitJson.JsonData backData = jd ["mos"];
-			JHDataTools.initAllMonsters (backData);
+			JHDataTools.initAllMonsters (jd ["mos"]);
 			UM.nickName.text = nickNameTxt.text;
 			UM.HeadId = jd ["headGid"].ToString ();
 			//进欢迎界面

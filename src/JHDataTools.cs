@@ -55,7 +55,7 @@ public class JHDataTools
         jhd.moli = (int) (jhd.moli + jhd.level*jhd.moliAdd);
         jhd.minjie = (int) (jhd.minjie + jhd.level*jhd.minjieAdd);
         //策划案放在这了，以后需要修改直接在这里就行（按照策划案）
-        jhd.shengming = jhd.shengming + (int) (jhd.liliang*5);
+        jhd.shengming = jhd.shengming + jhd.liliang*5;
         jhd.sHujia = jhd.sHujia + (int) (jhd.liliang*0.4f);
         jhd.mofa = jhd.mofa + (int) (jhd.moli*0.1f);
         jhd.sFakang = jhd.sFakang + (int) (jhd.moli*1.2f);
@@ -150,7 +150,7 @@ public class JHDataTools
     //获取物品Obj
     public static WupinData getWuPinObj(JsonData jd)
     {
-        WupinData jhd = new WupinData
+        return new WupinData
         {
             wpId = jd["wupinId"].ToString(),
             iconId = jd["iconId"].ToString(),
@@ -178,8 +178,6 @@ public class JHDataTools
             lingQi = int.Parse(jd["lingQi"].ToString()),
             baojish = float.Parse(jd["baojish"].ToString())
         };
-
-        return jhd;
     }
 
 

@@ -18,9 +18,8 @@ public class JhGmData : MonoBehaviour
     //实例化自己的gm对象并设置父节点
     public void instenceGm(GameObject gm)
     {
-        GameObject obj =(GameObject) Instantiate(gm);
         
-        obj.transform.SetParent(this.parentGg,false);
+        Instantiate(gm).transform.SetParent(this.parentGg,false);
     }
 
     //关闭并销毁gmObj

@@ -12,28 +12,23 @@ public class JhUtils
             return null;
         }
         string guaiId = UserInfoJH.AllWuPinIconIds[wpId];
-        Sprite sp = AssetManager.instance.LoadAssetImg("wupinicon" + guaiId,guaiId);
-
-        return sp;
+        return AssetManager.instance.LoadAssetImg("wupinicon" + guaiId,guaiId);
     }
     //根据技能id获得技能icon
     public static Sprite getSkillIcon(string id)
     {
-        Sprite sp = AssetManager.instance.LoadAssetImg("skillicon" + id, id);
-        return sp;
+        return AssetManager.instance.LoadAssetImg("skillicon" + id, id);
     }
 
     //根据怪物id返回icon
     public static Sprite getMonseterIcon(string id)
     {
-        Sprite sp = AssetManager.instance.LoadAssetImg("monsterhead" + id, id);
-        return sp;
+        return AssetManager.instance.LoadAssetImg("monsterhead" + id, id);
     }
     //根据怪物id返回模型
     public static Sprite getMonseterModel(string id)
     {
-        Sprite sp= AssetManager.instance.LoadAssetImg("monstermodel"+id, id);
-        return sp;
+        return AssetManager.instance.LoadAssetImg("monstermodel"+id, id);
     }
 
    //昵称限制检测返回null表示通过检查

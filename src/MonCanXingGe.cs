@@ -28,8 +28,8 @@ public class MonCanXingGe : MonoBehaviour,IPointerDownHandler, IPointerUpHandler
     public void skillClick()
     {
         // Throws if the id is not a key in XingGes.
-        Dictionary<string, string> quanZhongData = UserInfoJH.XingGes[xinggeId];
-        descriptionGm.text = "【" + quanZhongData["xname"] + "】\n"+quanZhongData["des"];
+        Dictionary<string, string> xinggeData = UserInfoJH.XingGes[xinggeId];
+        descriptionGm.text = "【" + xinggeData["xname"] + "】\n"+xinggeData["des"];
     }
 
 }

@@ -167,10 +167,9 @@ public class MonsterSelect : MonoBehaviour
         Button button = Instantiate(this.monsterItem).GetComponent<Button>();
         // The id is copied into a local so each button's listener keeps its own creature, not
         // whatever m refers to later.
-        string tempM = m.userMoId;
+        string userMid = m.userMoId;
         MonsterItemScript monsterItem = button.gameObject.GetComponent<MonsterItemScript>();
-        Sprite temSprite = JhUtils.getMonseterIcon(m.mid);
-        monsterItem.headImg.overrideSprite = temSprite;
+        monsterItem.headImg.overrideSprite = JhUtils.getMonseterIcon(m.mid);
         monsterItem.nameTxt.text = m.name;
         Text ntxt = monsterItem.nameTxt;
         monsterItem.levelTxt.text = "等级:" + m.level;
@@ -186,13 +185,13 @@ public class MonsterSelect : MonoBehaviour
             currentLevelTxt = crLevelTxt;
             // The first creature is selected as it is added, so the detail panel and the static
             // currentUserMosId always point at a creature that is in the list.
-            this.moSelect(tempM);
+            this.moSelect(userMid);
         }
         button.onClick.AddListener(() =>
         {
             currentNameTxt = ntxt;
             currentLevelTxt = crLevelTxt;
-            this.moSelect(tempM);
+            this.moSelect(userMid);
         });
 
     }
@@ -223,16 +222,15 @@ public class MonsterSelect : MonoBehaviour
         MGM.showGaiMing(  currentUserMosId, this);
     }
 
-    public void moSelect(string usermMid)
+    public void moSelect(string userMid)
     {
         // The creature must be in UserInfoJH.userMonsters; an unknown id throws here.
-        Monsters mos = UserInfoJH.userMonsters[usermMid];
+        Monsters mos = UserInfoJH.userMonsters[userMid];
         SkillDescription.gameObject.SetActive(false);
 
         wpSelect.selectMonsterToZBChange(mos.userMoId);
 
-        Sprite mosModle = JhUtils.getMonseterModel(mos.mid);
-        head.sprite = mosModle;
+        head.sprite = JhUtils.getMonseterModel(mos.mid);
         head.SetNativeSize();
         // isBY "1" turns on the first child of nameJh and colours the model. Otherwise the
         // material is cleared so no colour from the previous creature remains.
@@ -355,14 +353,14 @@ public class MonsterSelect : MonoBehaviour
             return;
         }
         string[] arr2 = hgHuiGen.text.Split(new char[] { ':' });
-        int langa = int.Parse(arr2[1]);
-        if (langa < 1)
+        int huiGenLeft = int.Parse(arr2[1]);
+        if (huiGenLeft < 1)
         {
             Debug.Log("----回去了");
             return;
         }
-        langa--;
-        hgHuiGen.text = "当前慧根:" + langa;
+        huiGenLeft--;
+        hgHuiGen.text = "当前慧根:" + huiGenLeft;
         att++;
         tt.text = arr[0] + ":" + att;
 
@@ -381,9 +379,9 @@ public class MonsterSelect : MonoBehaviour
             return;
         }
         string[] arr2 = hgHuiGen.text.Split(new char[] { ':' });
-        int langa = int.Parse(arr2[1]);
-        langa++;
-        hgHuiGen.text = "当前慧根:" + langa;
+        int huiGenLeft = int.Parse(arr2[1]);
+        huiGenLeft++;
+        hgHuiGen.text = "当前慧根:" + huiGenLeft;
         att--;
         tt.text = arr[0] + ":" + att;
 

@@ -75,8 +75,7 @@ public class ShopChuShouMon : MonoBehaviour {
     {
         Button bu = Instantiate(monItem).GetComponent<Button>();
         MonsterItemScript msItem = bu.gameObject.GetComponent<MonsterItemScript>();
-        Sprite sp = JhUtils.getMonseterIcon(m.mid);
-        msItem.headImg.overrideSprite = sp;
+        msItem.headImg.overrideSprite = JhUtils.getMonseterIcon(m.mid);
         msItem.nameTxt.text = m.name;
         msItem.levelTxt.text = "等级:"+m.level; 
         if(m.pkPostion>0)
@@ -146,17 +145,17 @@ public class ShopChuShouMon : MonoBehaviour {
             return;
         }
         // Text that is not a number (or too long for one) counts as 0, below the lowest price.
-        long pricea;
-        long.TryParse(priceValueTxt.text.Trim(), out pricea);
+        long price;
+        long.TryParse(priceValueTxt.text.Trim(), out price);
         // Out-of-range prices are rejected, and the field is set to the nearest bound (10 or
         // 900000).
-        if(pricea<10)
+        if(price<10)
         {
             UM.messageRect.showMessage("价格至少为10钻石");
             priceValueTxt.text = "10";
             return;
         }
-        else if(pricea>900000)
+        else if(price>900000)
         {
             UM.messageRect.showMessage("价格最多为900000钻石");
             priceValueTxt.text = "900000";
@@ -171,14 +170,14 @@ public class ShopChuShouMon : MonoBehaviour {
         HtppUtil http = new HtppUtil();
         WWWForm wf = new WWWForm();
         wf.AddField("userMid", JHCodeUtil.Encrypt(currentUserMosId,AppGlobal.MMKey)); 
-        wf.AddField("pic", JHCodeUtil.Encrypt(pricea.ToString(),AppGlobal.MMKey));
-        http.resultHandler += peiPeiClick_resultHandler;
+        wf.AddField("pic", JHCodeUtil.Encrypt(price.ToString(),AppGlobal.MMKey));
+        http.resultHandler += chuShouMons_resultHandler;
         http.post(AppGlobal.SERVER_IP + ServerAction.chuShouMons, wf);
     }
 
 
 
-    private void peiPeiClick_resultHandler(WWW www, JsonData jd)
+    private void chuShouMons_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)

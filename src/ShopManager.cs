@@ -8,7 +8,7 @@ public class ShopManager : MonoBehaviour
     public UIUtilManager UM;
     private bool isZuanshi = false;//true是钻石 false是金币钱
     private int currentPage = 0;
-    private int lostMoItemCount = 0;
+    private int lastMoItemCount = 0;
     public Text moInfoZuanshiTxt;
     public SelectMonsterInfo SMI;
     public string currentUserMid;
@@ -74,7 +74,7 @@ public class ShopManager : MonoBehaviour
         // Advances only when the last page held at least 20 creatures, otherwise wraps to page 0.
         // For example, a page of 20 leads to page 1, and a page of 7 leads back to page 0.
         currentPage++;
-        if (lostMoItemCount < 20)
+        if (lastMoItemCount < 20)
         {
             currentPage = 0;
         }
@@ -97,10 +97,10 @@ public class ShopManager : MonoBehaviour
         UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
 
-        WWWForm from = new WWWForm();
-        from.AddField("page", JHCodeUtil.Encrypt(currentPage+"",AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("page", JHCodeUtil.Encrypt(currentPage+"",AppGlobal.MMKey));
         hu.resultHandler += huMo_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.getShopMonList, from);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getShopMonList, form);
     }
 
     private void huMo_resultHandler(WWW www, JsonData jd)
@@ -126,27 +126,27 @@ public class ShopManager : MonoBehaviour
         }
 
         JsonData datas = jd["data"];
-        ShopItemData tiem = null;
+        ShopItemData itemPrefab = null;
         // The list is hidden while it is rebuilt and shown again through setActiveForAnim at the
         // end, so the new rows appear together with the open animation.
         itemContent.gameObject.SetActive(false);
         // Stored so nextPage can tell whether this page came back full; fewer than 20 rows sends
         // the next request back to page 0.
-        lostMoItemCount = datas.Count;
+        lastMoItemCount = datas.Count;
         for (int i = 0; i < datas.Count; i++)
         {
             JsonData da = datas[i];
             // Alternates between the two row prefabs: the first row uses shopItem2, the second
             // shopItem, and so on in turn.
-            if (tiem == shopItem2)
+            if (itemPrefab == shopItem2)
             {
-                tiem = shopItem;
+                itemPrefab = shopItem;
             }
             else
             {
-                tiem = shopItem2;
+                itemPrefab = shopItem2;
             }
-            ShopItemData item = GameObject.Instantiate(tiem);
+            ShopItemData item = GameObject.Instantiate(itemPrefab);
             item.transform.SetParent(itemContent, false);
 
             Text name = item.nameTxt;
@@ -205,10 +205,10 @@ public class ShopManager : MonoBehaviour
         UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
 
-        WWWForm from = new WWWForm();
-        from.AddField("type", JHCodeUtil.Encrypt(type, AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("type", JHCodeUtil.Encrypt(type, AppGlobal.MMKey));
         hu.resultHandler += hu_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.getShopList, from);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getShopList, form);
     }
 
 
@@ -233,20 +233,20 @@ public class ShopManager : MonoBehaviour
         }
 
         JsonData datas = jd["data"];
-        ShopItemData tiem = null;
+        ShopItemData itemPrefab = null;
         itemContent.gameObject.SetActive(false);
         for (int i = 0; i < datas.Count; i++)
         {
             JsonData da = datas[i];
-            if (tiem == shopItem2)
+            if (itemPrefab == shopItem2)
             {
-                tiem = shopItem;
+                itemPrefab = shopItem;
             }
             else
             {
-                tiem = shopItem2;
+                itemPrefab = shopItem2;
             }
-            ShopItemData item = GameObject.Instantiate(tiem);
+            ShopItemData item = GameObject.Instantiate(itemPrefab);
             item.transform.SetParent(itemContent, false);
 
             Text name = item.nameTxt;
@@ -293,8 +293,8 @@ public class ShopManager : MonoBehaviour
                 {
                     // For "gushu" items the skill key is the second '|' field of skils. The key
                     // must exist in UserInfoJH.Skills, or the click handler throws.
-                    string statrGameSkill = skils.Split(new char[] { '|' })[1];
-                    itDesc.text += "\n【" + UserInfoJH.Skills[statrGameSkill].race + "】<color=#00AAFFFF>" + UserInfoJH.Skills[statrGameSkill].description + "</color>";
+                    string skillId = skils.Split(new char[] { '|' })[1];
+                    itDesc.text += "\n【" + UserInfoJH.Skills[skillId].race + "】<color=#00AAFFFF>" + UserInfoJH.Skills[skillId].description + "</color>";
                 }
                 if (wddType == "jiyin")
                 {
@@ -356,11 +356,11 @@ public class ShopManager : MonoBehaviour
         }
         UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
-        WWWForm from = new WWWForm();
-        from.AddField("id", JHCodeUtil.Encrypt(currentId, AppGlobal.MMKey));
-        from.AddField("gmCount", JHCodeUtil.Encrypt(cou.ToString(), AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("id", JHCodeUtil.Encrypt(currentId, AppGlobal.MMKey));
+        form.AddField("gmCount", JHCodeUtil.Encrypt(cou.ToString(), AppGlobal.MMKey));
         hu.resultHandler += goumai_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + method, from);
+        hu.post(AppGlobal.SERVER_IP + method, form);
     }
 
     private void goumai_resultHandler(WWW www, JsonData jd)
@@ -425,10 +425,10 @@ public class ShopManager : MonoBehaviour
 
         UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
-        WWWForm from = new WWWForm();
-        from.AddField("userMid", JHCodeUtil.Encrypt(currentUserMid, AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("userMid", JHCodeUtil.Encrypt(currentUserMid, AppGlobal.MMKey));
         hu.resultHandler += goumaiMonster_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.gouMaiMons, from);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.gouMaiMons, form);
     }
 
     private void goumaiMonster_resultHandler(WWW www, JsonData jd)

@@ -27,9 +27,9 @@ public class TalentSystem : MonoBehaviour
         AppGlobal.UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
 
-        WWWForm from = new WWWForm();
+        WWWForm form = new WWWForm();
         hu.resultHandler += hu_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.getTianFuInfo, from);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getTianFuInfo, form);
     }
 
     private void hu_resultHandler(WWW www, JsonData jd)
@@ -56,8 +56,7 @@ public class TalentSystem : MonoBehaviour
             return;
         }
 
-        JsonData date = jd["data"];
-        initItem(date);
+        initItem(jd["data"]);
     }
     /// <summary>
     /// 提升
@@ -68,10 +67,10 @@ public class TalentSystem : MonoBehaviour
         AppGlobal.UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
 
-        WWWForm from = new WWWForm();
-        from.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
         hu.resultHandler += upTianFu_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.upTianFu, from);
+        hu.post(AppGlobal.SERVER_IP + ServerAction.upTianFu, form);
     }
 
     private void upTianFu_resultHandler(WWW www, JsonData jd)
@@ -94,8 +93,7 @@ public class TalentSystem : MonoBehaviour
             return;
         }
         AppGlobal.UM.jinBi.text = jd["jinbi"].ToString();
-        JsonData date = jd["data"];
-        initItem(date);
+        initItem(jd["data"]);
         AppGlobal.UM.playAudio(AppGlobal.UM.audioManager.b_ding);
     }
     /// <summary>
@@ -110,13 +108,13 @@ public class TalentSystem : MonoBehaviour
             ItemModel item = itemParent.GetChild(i).GetComponent<ItemModel>();
             // Each child's itemFd is the key used both for its level in data and for its per-level
             // bonus in data["tianfu"].
-            int basehp = JHJsonUtils.optionInt(data, item.itemFd);
-            item.lvTxt.text = "Lv" + basehp;
-            int v = basehp * int.Parse(tf[item.itemFd].ToString());
-            item.desTxt.text = item.itemName + "+" + v;
+            int level = JHJsonUtils.optionInt(data, item.itemFd);
+            item.lvTxt.text = "Lv" + level;
+            int bonus = level * int.Parse(tf[item.itemFd].ToString());
+            item.desTxt.text = item.itemName + "+" + bonus;
             // Cost is (1000 + 3·lv)·(lv−1)/2 + 1000, truncated. For example, Lv1 gives 1000, and
             // Lv3 gives (1009·2·0.5)+1000 = 2009.
-            int consumeBaseNum = (int)((1000 + basehp * 3) * (basehp - 1) * 0.5 + 1000);
+            int consumeBaseNum = (int)((1000 + level * 3) * (level - 1) * 0.5 + 1000);
             item.expText.text = "所需元宝:" + consumeBaseNum;
 
         }

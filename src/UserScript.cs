@@ -38,12 +38,12 @@ public class UserScript : MonoBehaviour
     {
         for (int i = 0; i < shulianParent.childCount; i++)
         {
-            Transform juY = shulianParent.GetChild(i);
+            Transform row = shulianParent.GetChild(i);
             // needLv indexes shulianLevels, so a row reads value/threshold: a value of 120 with a
             // threshold of 300 shows "120/300".
-            int needLv = JhDataInfo.getShuLianLevel(int.Parse(UserInfoJH.ShuLianDus[juY.name].ToString()));
-            shulianduLits[juY.name].text = UserInfoJH.ShuLianDus[juY.name].ToString() + "/" + JhDataInfo.shulianLevels[needLv];
-            levelLits[juY.name].text = "Lv" + needLv;
+            int needLv = JhDataInfo.getShuLianLevel(int.Parse(UserInfoJH.ShuLianDus[row.name].ToString()));
+            shulianduLits[row.name].text = UserInfoJH.ShuLianDus[row.name].ToString() + "/" + JhDataInfo.shulianLevels[needLv];
+            levelLits[row.name].text = "Lv" + needLv;
         }
 
         // These fields are copied from the main UI's current text, not reloaded from the server.
@@ -71,9 +71,9 @@ public class UserScript : MonoBehaviour
     {
         for (int i = 0; i < shulianParent.childCount; i++)
         {
-            Transform juY = shulianParent.GetChild(i);
-            shulianduLits.Add(juY.name, juY.FindChild("exp").GetComponent<Text>());
-            levelLits.Add(juY.name, juY.FindChild("lv").GetComponent<Text>());
+            Transform row = shulianParent.GetChild(i);
+            shulianduLits.Add(row.name, row.FindChild("exp").GetComponent<Text>());
+            levelLits.Add(row.name, row.FindChild("lv").GetComponent<Text>());
         }
     }
 

@@ -30,7 +30,7 @@ public class WupinSelect : MonoBehaviour
     private int currentListId;
     private int allPage = 1;
     private int currentPage = 1;
-    private List<Button> mosList = new List<Button>();
+    private List<Button> wupinButtons = new List<Button>();
     /// <summary>
     /// Holds the uWpId of each of the eight slots on the current page; string.Empty marks an empty
     /// slot.
@@ -40,10 +40,10 @@ public class WupinSelect : MonoBehaviour
     void Awake()
     {
         // One entry per child of wupinParent; paging assumes at least eight children, or
-        // mosList[i] fails.
+        // wupinButtons[i] fails.
         for (int i = 0; i < wupinParent.childCount; i++)
         {
-            mosList.Add(wupinParent.GetChild(i).GetComponent<Button>());
+            wupinButtons.Add(wupinParent.GetChild(i).GetComponent<Button>());
         }
     }
 
@@ -153,13 +153,13 @@ public class WupinSelect : MonoBehaviour
         int i = 0;
         for (int j = startId; j < startId + 8; i++, j++)
         {
-            mosList[i].image.sprite = defaultWupinSp;
+            wupinButtons[i].image.sprite = defaultWupinSp;
             wupinIds[i] = string.Empty;
             if (j < zhuangbeiList.Count)
             {
                 wupinIds[i] = zhuangbeiList[j].uWpId;
                 Sprite sp = JhUtils.getWuPiIcon(zhuangbeiList[j].wpId);
-                mosList[i].image.sprite = sp;
+                wupinButtons[i].image.sprite = sp;
             }
         }
     }
@@ -216,7 +216,7 @@ public class WupinSelect : MonoBehaviour
         currentListId = startId + index;
         WupinData wp = zhuangbeiList[currentListId];
         currentWuPinId = wp.uWpId;
-        Sprite icon = mosList[index].image.sprite;
+        Sprite icon = wupinButtons[index].image.sprite;
         // Type 3 opens the dialog as "learn" and is used only for 盘古石 items; other stored items
         // open as "equip".
         if (wp.type == "盘古石")
@@ -254,8 +254,7 @@ public class WupinSelect : MonoBehaviour
         zbPinZhiTxt.text = JhDataInfo.getZhuangBeiPinJi(wdd.wpLevel);
         zbDes.text = wdd.description;
         Zbicon.sprite = sp;
-        string shuxingr = JHDataTools.getZhuangBeiShuXing(wdd);
-        zbShuxing.text = shuxingr;
+        zbShuxing.text = JHDataTools.getZhuangBeiShuXing(wdd);
         if(wdd.type == "盘古石")
         {
             // Expects skils to hold at least two '|'-separated parts, the second being a key of

@@ -66,8 +66,8 @@ public class ZhuZao : MonoBehaviour {
 		}
 		AppGlobal.UM.messageRect.showMessage (jd ["msg"].ToString ());
 		if (jd ["state"].ToString () == "1") {
-			foreach(string a in submitDic.Values){
-				JHDataTools.removeUserWuPin(a,1);
+			foreach(string uWpId in submitDic.Values){
+				JHDataTools.removeUserWuPin(uWpId,1);
 			}
 			// Clears the slots before the new item is shown, so the result image set below is not
 			// reset.
