@@ -29,8 +29,8 @@ public class Adventure : MonoBehaviour {
         // Converts the 1-based map number to a list index.
         level--;
         // Each map holds 10 levels, so progress 25 unlocks maps with index 0 to 2.
-        int lva = AppGlobal.UM.maoxianLevel / 10;
-        if (lva < level)
+        int unlockedMapIndex = AppGlobal.UM.maoxianLevel / 10;
+        if (unlockedMapIndex < level)
         {
 
             // The message names the previous map, the one that must be cleared first. This branch

@@ -174,38 +174,38 @@ public class ChatGetMessage : MonoBehaviour
         {
             charItem = chatItemMe;
         }
-        CharItem obj = GameObject.Instantiate(charItem);
-        obj.transform.SetParent(content, false);
-        obj.transform.SetAsFirstSibling();
+        CharItem item = GameObject.Instantiate(charItem);
+        item.transform.SetParent(content, false);
+        item.transform.SetAsFirstSibling();
         if (vip != "0")
         {
-            obj.vipTxt.text = ("VIP" + vip);
-            obj.vipTxt.gameObject.SetActive(true);
+            item.vipTxt.text = ("VIP" + vip);
+            item.vipTxt.gameObject.SetActive(true);
         }
-        obj.nickName.text = (nickName + ":");
-        obj.level.text = ("食物链:" + level);
-        obj.head.overrideSprite = JhUtils.getMonseterIcon(headGid);
+        item.nickName.text = (nickName + ":");
+        item.level.text = ("食物链:" + level);
+        item.head.overrideSprite = JhUtils.getMonseterIcon(headGid);
         // Copied into a local so the click handler keeps this message's user id.
         string suid = uid;
-        obj.head.GetComponent<Button>().onClick.AddListener(() => {
+        item.head.GetComponent<Button>().onClick.AddListener(() => {
             SUI.showUsInfo(suid);
         });
         // A creature share looks like an empty first part, the creature id, then an optional name.
         // Plain text never contains the separator because sendMessageJH replaced it.
-        string[] temp = contentTxt.Split('¤');
-        if (temp.Length > 1)
+        string[] parts = contentTxt.Split('¤');
+        if (parts.Length > 1)
         {
-            string monsterName = temp.Length > 2 ? temp[2] : string.Empty;
-            obj.content.text = ("<color=#2800FFFF>" + monsterName + "</color>");
-            string mid = temp[1];
-            obj.btn.onClick.AddListener(() => {
+            string monsterName = parts.Length > 2 ? parts[2] : string.Empty;
+            item.content.text = ("<color=#2800FFFF>" + monsterName + "</color>");
+            string mid = parts[1];
+            item.btn.onClick.AddListener(() => {
                 SMI.getMonsterInfo(mid);
             });
         }
         else
         {
-            obj.content.text = (contentTxt);
+            item.content.text = (contentTxt);
         }
-        itemList.Add(obj.gameObject);
+        itemList.Add(item.gameObject);
     }
 }

@@ -60,7 +60,7 @@ public class ChengJiu : MonoBehaviour
         JsonData data = jd["data"];
         for (int i = 0; i < data.Count; i++)
         {
-            Transform its = Instantiate(item) as Transform;
+            Transform its = Instantiate(item);
 
             its.SetParent(itemParent, false);
             its.FindChild("name").GetComponent<Text>().text = data[i]["name"].ToString();

@@ -26,10 +26,10 @@ public class DaTi : MonoBehaviour {
 	
 	private void getTiMu(){
 		UM.loding.showLoding ();
-		HtppUtil couponHu = new HtppUtil ();
+		HtppUtil hu = new HtppUtil ();
 		WWWForm frm = new WWWForm ();
-		couponHu.post(AppGlobal.SERVER_IP + ServerAction.getToDayTiMus,frm);
-		couponHu.resultHandler += sendHu_resultHandler;
+		hu.post(AppGlobal.SERVER_IP + ServerAction.getToDayTiMus,frm);
+		hu.resultHandler += sendHu_resultHandler;
 	}
 	
 	private void sendHu_resultHandler (WWW www, JsonData jd)
@@ -81,12 +81,12 @@ public class DaTi : MonoBehaviour {
 			return;
 		}
 		UM.loding.showLoding ();
-		HtppUtil couponHu = new HtppUtil ();
+		HtppUtil hu = new HtppUtil ();
 		WWWForm frm = new WWWForm ();
 			frm.AddField("tid",JHCodeUtil.Encrypt(currentTid,AppGlobal.MMKey));
 			frm.AddField("daan",JHCodeUtil.Encrypt(selectItem,AppGlobal.MMKey));
-		couponHu.post(AppGlobal.SERVER_IP + ServerAction.daTiMu,frm);
-		couponHu.resultHandler += dati_resultHandler;
+		hu.post(AppGlobal.SERVER_IP + ServerAction.daTiMu,frm);
+		hu.resultHandler += dati_resultHandler;
 		
 	}
 	

@@ -423,8 +423,8 @@ public class HuoDongCtrl : MonoBehaviour
 					htppUtil.post (AppGlobal.SERVER_IP + ServerAction.getExchangeUrl, form);
 				});
 				string childTitle = itemStr + "/title";
-				Text titleStr = objParent.transform.FindChild (childTitle).GetComponent<Text> ();
-				titleStr.text = txt;
+				Text titleText = objParent.transform.FindChild (childTitle).GetComponent<Text> ();
+				titleText.text = txt;
 				string childDiamondTag = itemStr + "/diamond";
 				Image imgTag = objParent.transform.FindChild (childDiamondTag).GetComponent<Image> ();
 				// Only "price" switches the currency icon to gold; other values keep the prefab
@@ -458,21 +458,19 @@ public class HuoDongCtrl : MonoBehaviour
 		}
 		// Only canEat == 1 arms the claim button; any other value marks it claimed and stops here.
 		int canEat = JHJsonUtils.optionInt (jd, "canEat");//=1可以点击 其他不能够点击
-		GameObject chlid = rightLunchUI.gameObject;
-		Transform wndTf = chlid.transform.Find ("food").GetComponent<Transform> ();
+		GameObject child = rightLunchUI.gameObject;
+		Transform wndTf = child.transform.Find ("food").GetComponent<Transform> ();
 		// A looping vertical squash on the food image with a random half-period of 0.3–0.8 s; a
 		// reload stops the one before.
 		if (lunchSeq != null) lunchSeq.Kill ();
 		Sequence seq = lunchSeq = DOTween.Sequence ();
 		float time = Random.Range (0.3f, 0.8f);
-		Tweener tweener1 = wndTf.DOScaleY (0.98f, time);
-		seq.Append (tweener1);
-		Tweener tweener2 = wndTf.DOScaleY (1f, time);
-		seq.Append (tweener2);
+		seq.Append (wndTf.DOScaleY (0.98f, time));
+		seq.Append (wndTf.DOScaleY (1f, time));
 		seq.SetLoops (-1);
 		seq.Insert (1, null);
 
-		Button btn = chlid.transform.Find ("GetLunch").GetComponent<Button> ();
+		Button btn = child.transform.Find ("GetLunch").GetComponent<Button> ();
 		// Clearing first keeps repeated loads from sending several claim requests per tap, and a
 		// claimed button from claiming again.
 		btn.onClick.RemoveAllListeners();
@@ -519,16 +517,16 @@ public class HuoDongCtrl : MonoBehaviour
 			return;
 		}
 		//将RightWish父物体设置为Mask的子物体,解决父面板不同时的BUG
-		GameObject chlid = rightWishUI.gameObject;
+		GameObject child = rightWishUI.gameObject;
 		// Moved under the mask so the wish view shares the other views' parent.
-		chlid.transform.SetParent (rightMask, false);
+		child.transform.SetParent (rightMask, false);
 		// UI references are cached before the state check because DoWish, getWishPrizeResult and
 		// showTime use them later.
-		diamondNumText = chlid.transform.FindChild("GetWishUI/info").GetComponent<Text>();
-		wishImage1 = chlid.transform.FindChild ("GetWishUI/WishImage1").GetComponent<Image> ();
-		wishImage2 = chlid.transform.FindChild ("GetWishUI/WishImage2").GetComponent<Image> ();
-		leftTimeText = chlid.transform.FindChild ("GetWishUI/OutTime").GetComponent<Text> ();
-		Button WishButton = chlid.transform.FindChild ("GetWishUI/WishButton").GetComponent<Button> ();
+		diamondNumText = child.transform.FindChild("GetWishUI/info").GetComponent<Text>();
+		wishImage1 = child.transform.FindChild ("GetWishUI/WishImage1").GetComponent<Image> ();
+		wishImage2 = child.transform.FindChild ("GetWishUI/WishImage2").GetComponent<Image> ();
+		leftTimeText = child.transform.FindChild ("GetWishUI/OutTime").GetComponent<Text> ();
+		Button WishButton = child.transform.FindChild ("GetWishUI/WishButton").GetComponent<Button> ();
 		WishButtonText = WishButton.GetComponentInChildren<Text> ();
 		if (jd ["state"].ToString () == "0") {
 			AppGlobal.UM.messageRect.showMessage (jd ["msg"].ToString ());
@@ -577,7 +575,7 @@ public class HuoDongCtrl : MonoBehaviour
 				AppGlobal.UM.dialogisOK.openDialog ("正在许愿中,刷新许愿需要10钻石!", "刷新愿望", "取消", refreshWish);
 			}
 		});
-		Button WishGetButton = chlid.transform.FindChild ("GetWishUI/GetWishButton").GetComponent<Button> ();
+		Button WishGetButton = child.transform.FindChild ("GetWishUI/GetWishButton").GetComponent<Button> ();
 		WishGetButton.onClick.RemoveAllListeners();
 		WishGetButton.onClick.AddListener (() => {
 			WWWForm form = new WWWForm ();
@@ -660,8 +658,8 @@ public class HuoDongCtrl : MonoBehaviour
 
 	void deleLeftPanels ()
 	{
-		foreach (Transform obj in leftParent) {
-			Destroy (obj.gameObject);
+		foreach (Transform child in leftParent) {
+			Destroy (child.gameObject);
 		}		
 	}
 

@@ -43,12 +43,12 @@ public class HuoYue : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
         // A new HtppUtil per request, so this handler is attached once per call and never piles up
         // on a shared object.
         ht.resultHandler += hu_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.getHuoYueList, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.getHuoYueList, form);
     }
     void hu_resultHandler(WWW www, JsonData jd)
     {
@@ -73,25 +73,25 @@ public class HuoYue : MonoBehaviour
             AppGlobal.UM.messageRect.showMessage(jd["msg"].ToString());
             return;
         }
-        JsonData jd1 = jd["data"];
+        JsonData tasks = jd["data"];
         int currentHuoYue = 0;
         
-        for (int i = 0; i < jd1.Count; i++)
+        for (int i = 0; i < tasks.Count; i++)
         {
             Transform tf = Instantiate(item).transform;
             tf.SetParent(itemParent, false);
-            tf.FindChild("title").GetComponent<Text>().text = jd1[i]["des"].ToString();
+            tf.FindChild("title").GetComponent<Text>().text = tasks[i]["des"].ToString();
             
             // ct is read with optionInt, so a missing count becomes the helper's default, while
             // maxCt below is parsed directly and throws if absent.
-            int ct = JHJsonUtils.optionInt(jd1[i], "ct");
+            int ct = JHJsonUtils.optionInt(tasks[i], "ct");
             
-            int maxCt = int.Parse(jd1[i]["maxCt"].ToString());
+            int maxCt = int.Parse(tasks[i]["maxCt"].ToString());
             // Activity is count times points per task, e.g. 3 done at 10 points each adds 30.
-            currentHuoYue += ct* JHJsonUtils.optionInt(jd1[i],"addHuoYue");
-            tf.FindChild("jindu").GetComponent<Text>().text = jd1[i]["ct"] + "/" + jd1[i]["maxCt"];
-            tf.FindChild("addHuoYue").GetComponent<Text>().text = jd1[i]["addHuoYue"].ToString();
-            string type = jd1[i]["evtName"].ToString();
+            currentHuoYue += ct* JHJsonUtils.optionInt(tasks[i],"addHuoYue");
+            tf.FindChild("jindu").GetComponent<Text>().text = tasks[i]["ct"] + "/" + tasks[i]["maxCt"];
+            tf.FindChild("addHuoYue").GetComponent<Text>().text = tasks[i]["addHuoYue"].ToString();
+            string type = tasks[i]["evtName"].ToString();
             // Unfinished tasks get a jump button and move to the top; finished ones keep their
             // order below.
             if (ct < maxCt)
@@ -189,10 +189,10 @@ public class HuoYue : MonoBehaviour
 
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
         ht.resultHandler += getHuoYueBaoXiang_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.getHuoYueBaoXiang, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.getHuoYueBaoXiang, form);
     }
 
     void getHuoYueBaoXiang_resultHandler(WWW www, JsonData jd)

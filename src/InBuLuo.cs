@@ -381,7 +381,7 @@ public class InBuLuo : MonoBehaviour
             JsonData json = jd["data"];
             for (int i = 0; i < json.Count; i++)
             {
-                GameObject go = Instantiate(item) as GameObject;
+                GameObject go = Instantiate(item);
                 go.transform.SetParent(itemParent, false);
                 Text mingciTxt = go.transform.FindChild("mingci").GetComponent<Text>();
                 mingciTxt.text = json[i]["level"].ToString();
@@ -575,7 +575,7 @@ public class InBuLuo : MonoBehaviour
             JsonData json = jd["data"];
             for (int i = 0; i < json.Count; i++)
             {
-                GameObject go = Instantiate(shenQingItem) as GameObject;
+                GameObject go = Instantiate(shenQingItem);
                 go.transform.SetParent(addItemParent, false);
                 Text mingciTxt = go.transform.FindChild("mingci").GetComponent<Text>();
                 mingciTxt.text = json[i]["level"].ToString();
@@ -583,10 +583,10 @@ public class InBuLuo : MonoBehaviour
                 string ncName = json[i]["nickName"].ToString();
                 ncTxt.text = ncName;
                 string viplv = json[i]["vipLevel"].ToString();
-                Text zhiTxt = go.transform.FindChild("val2").GetComponent<Text>();
-                zhiTxt.text = viplv;
-                Text gongxianTxt = go.transform.FindChild("val3").GetComponent<Text>();
-                gongxianTxt.text = json[i]["mingWang"].ToString();
+                Text vipTxt = go.transform.FindChild("val2").GetComponent<Text>();
+                vipTxt.text = viplv;
+                Text mingWangTxt = go.transform.FindChild("val3").GetComponent<Text>();
+                mingWangTxt.text = json[i]["mingWang"].ToString();
                 string uid = json[i]["uid"].ToString();
                 // The applicant's tribe id comes from the row itself, not from UM.blId, and it is
                 // sent back with the decision.
@@ -897,15 +897,15 @@ public class InBuLuo : MonoBehaviour
             JsonData json = jd["data"];
             for (int i = 0; i < json.Count; i++)
             {
-                GameObject go = Instantiate(qiangduoItem) as GameObject;
+                GameObject go = Instantiate(qiangduoItem);
                 go.transform.SetParent(qiangduoItemParent, false);
                 Text ncTxt = go.transform.FindChild("nickName").GetComponent<Text>();
 
                 ncTxt.text = json[i]["nickName"].ToString();
-                Text zhiTxt = go.transform.FindChild("val1").GetComponent<Text>();
-                zhiTxt.text = json[i]["blName"].ToString();
-                Text gongxianTxt = go.transform.FindChild("val2").GetComponent<Text>();
-                gongxianTxt.text = json[i]["level"].ToString();
+                Text buLuoNameTxt = go.transform.FindChild("val1").GetComponent<Text>();
+                buLuoNameTxt.text = json[i]["blName"].ToString();
+                Text levelTxt = go.transform.FindChild("val2").GetComponent<Text>();
+                levelTxt.text = json[i]["level"].ToString();
                 Button toBtn = go.transform.FindChild("val3").GetComponent<Button>();
 
                 // The raid target is the row's "id" field, captured in a local for each row's

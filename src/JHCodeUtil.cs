@@ -26,10 +26,10 @@ public class JHCodeUtil
     {
         byte[] keyByte = Encoding.UTF8.GetBytes(key);
         byte[] ivByte = Encoding.UTF8.GetBytes(iv);
-        byte[] toEncryptArray = Convert.FromBase64String(toDecrypt);
+        byte[] toDecryptArray = Convert.FromBase64String(toDecrypt);
         RijndaelManaged rDel = new RijndaelManaged {Key = keyByte, IV = ivByte, Mode = CipherMode.CBC,Padding = PaddingMode.Zeros};
         ICryptoTransform cTransform = rDel.CreateDecryptor();  
-        byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);  
+        byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);  
 
         // the zero padding is cut off
         return Encoding.UTF8.GetString(resultArray).TrimEnd('\0'); 

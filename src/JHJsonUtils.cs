@@ -10,9 +10,7 @@ public class JHJsonUtils
         try
         {
             str = str.Replace('\0',' ');
-            JsonData jd = JsonMapper.ToObject(str);
-
-            return jd;
+            return JsonMapper.ToObject(str);
         }
         catch
         {

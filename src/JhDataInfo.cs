@@ -39,8 +39,7 @@ public class JhDataInfo
         {
             return 0;
         }
-        VipLvInfo vi = UserInfoJH.vipLvInfos[vipLv + 1];
-        return vi.needRmb - rmb;
+        return UserInfoJH.vipLvInfos[vipLv + 1].needRmb - rmb;
 
     }
 

@@ -17,13 +17,13 @@ public class LingDi : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
 
         // The slot index is sent as given; the list handler treats server indices as 1-based.
-        testFrom.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
+        form.AddField("index", JHCodeUtil.Encrypt(index.ToString(), AppGlobal.MMKey));
         ht.resultHandler += hu_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.occupyLingDi, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.occupyLingDi, form);
     }
     void hu_resultHandler(WWW www, JsonData jd)
     {
@@ -83,10 +83,10 @@ public class LingDi : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
        
         ht.resultHandler += getLingDiList_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.getLingDiList, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.getLingDiList, form);
     }
 
     void getLingDiList_resultHandler(WWW www, JsonData jd)
@@ -117,29 +117,29 @@ public class LingDi : MonoBehaviour
             parentTf.GetChild(i).GetComponentInChildren<Text>().text = "【点击占领】";
             parentTf.GetChild(i).GetChild(1).GetComponent<Image>().gameObject.SetActive(false);
         }
-        JsonData jd1 = jd["data"];
-        for (int i = 0; i < jd1.Count; i++)
+        JsonData data = jd["data"];
+        for (int i = 0; i < data.Count; i++)
         {
-            JsonData temp = jd1[i];
+            JsonData itemJd = data[i];
             // Server index is 1-based; slot 1 is child 0. An index beyond the child count throws.
-            int index = int.Parse(temp["index"].ToString()) - 1;
-            parentTf.GetChild(index).GetComponentInChildren<Text>().text ="<"+temp["level"]+">" + temp["nickName"];
+            int index = int.Parse(itemJd["index"].ToString()) - 1;
+            parentTf.GetChild(index).GetComponentInChildren<Text>().text ="<"+itemJd["level"]+">" + itemJd["nickName"];
 
             Image headImg = parentTf.GetChild(index).GetChild(1).GetComponent<Image>();
             headImg.gameObject.SetActive(true);
-            headImg.overrideSprite = JhUtils.getMonseterIcon(temp["headGid"].ToString());
+            headImg.overrideSprite = JhUtils.getMonseterIcon(itemJd["headGid"].ToString());
         }
-        string string1="";
+        string occupyInfo="";
         // "-1" means the player holds no territory; otherwise t is minutes held.
         if (jd["t"].ToString() != "-1")
         {
-            string1 = "\n已经占领:" + jd["t"]+"分钟";
+            occupyInfo = "\n已经占领:" + jd["t"]+"分钟";
         }
         else
         {
-            string1 = "\n你还未占领领地";
+            occupyInfo = "\n你还未占领领地";
         }
-        infoTxt.text = "区域:" + jd["zcLv"] + "区\n今日剩余占领次数：" + jd["lindiCount"] +string1;
+        infoTxt.text = "区域:" + jd["zcLv"] + "区\n今日剩余占领次数：" + jd["lindiCount"] +occupyInfo;
     }
    
     public void getRewardClick()
@@ -152,9 +152,9 @@ public class LingDi : MonoBehaviour
     {
         AppGlobal.UM.loding.showLoding();
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
+        WWWForm form = new WWWForm();
         ht.resultHandler += getLingDiReword_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.getLingDiReword, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.getLingDiReword, form);
     }
 
     void getLingDiReword_resultHandler(WWW www, JsonData jd)

@@ -90,11 +90,10 @@ public class Login : MonoBehaviour
 		UM.playBtClickAudio ("hint");
 		Destroy (bgLizi);
 		AppGlobal.USER_ID = id + "";
-		string str = www.responseHeaders ["SET-COOKIE"].Split (';') [0];
-		AppGlobal.COOKIE = str;
-		AppGlobal.MMKey = str.Substring (str.Length - 16, 16);
-		string tokenKey = JHCodeUtil.Encrypt (AppGlobal.USER_ID, AppGlobal.MMKey);
-		AppGlobal.TokenKey = tokenKey;
+		string cookie = www.responseHeaders ["SET-COOKIE"].Split (';') [0];
+		AppGlobal.COOKIE = cookie;
+		AppGlobal.MMKey = cookie.Substring (cookie.Length - 16, 16);
+		AppGlobal.TokenKey = JHCodeUtil.Encrypt (AppGlobal.USER_ID, AppGlobal.MMKey);
 		UM.jinBi.text = jd ["jinbi"].ToString ();
 		UM.zuanShi.text = jd ["zuanshi"].ToString ();
 		UM.HeadId = jd ["headGid"].ToString ();

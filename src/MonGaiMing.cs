@@ -42,11 +42,11 @@ public class MonGaiMing : MonoBehaviour {
         UM.loding.showLoding();
         //修改昵称
         HtppUtil ht = new HtppUtil();
-        WWWForm testFrom = new WWWForm();
-        testFrom.AddField("nickName", JHCodeUtil.Encrypt(newNickName.text,AppGlobal.MMKey));
-        testFrom.AddField("userMid",  JHCodeUtil.Encrypt(cUserMid,AppGlobal.MMKey));
+        WWWForm form = new WWWForm();
+        form.AddField("nickName", JHCodeUtil.Encrypt(newNickName.text,AppGlobal.MMKey));
+        form.AddField("userMid",  JHCodeUtil.Encrypt(cUserMid,AppGlobal.MMKey));
         ht.resultHandler += hu_resultHandler;
-        ht.post(AppGlobal.SERVER_IP + ServerAction.changeMonName, testFrom);
+        ht.post(AppGlobal.SERVER_IP + ServerAction.changeMonName, form);
     }
 
     void hu_resultHandler(WWW www, JsonData jd)

@@ -689,7 +689,7 @@ public class NewPlayerGuide : MonoBehaviour
                     break;
                 case 4:
                     //开启生物属性界面
-                    openMonsterAddQIanLi();
+                    openMonsterAddQianLi();
                     break;
                 case 5:
                     // Opened by hierarchy path. GameObject.Find returns null for inactive objects,
@@ -774,13 +774,13 @@ public class NewPlayerGuide : MonoBehaviour
     /// <summary>
     /// 开始进行生物属性界面
     /// </summary>
-    private void openMonsterAddQIanLi()
+    private void openMonsterAddQianLi()
     {
 
         monsterGms[0].gameObject.SetActive(true);
 
         tempButton = monsterGms[0].transform.FindChild("bg/infoPage/infoData/huigen").GetComponent<Button>();
-        addEvent(tempButton, openMonsterAddQIanLiClick);
+        addEvent(tempButton, openMonsterAddQianLiClick);
 
         // This overrides the position addEvent just gave selectTf, so the order of these two lines
         // matters.
@@ -788,9 +788,9 @@ public class NewPlayerGuide : MonoBehaviour
 
     }
 
-    private void openMonsterAddQIanLiClick()
+    private void openMonsterAddQianLiClick()
     {
-        clearClick(openMonsterAddQIanLiClick);
+        clearClick(openMonsterAddQianLiClick);
 
     }
 

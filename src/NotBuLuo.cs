@@ -74,11 +74,11 @@ public class NotBuluo : MonoBehaviour
         HtppUtil ht = new HtppUtil();
         WWWForm wf = new WWWForm();
         // Loads the list of all tribes every time this screen is enabled.
-        ht.resultHandler += pkDwon_resultHandler;
+        ht.resultHandler += buLuoList_resultHandler;
         ht.post(AppGlobal.SERVER_IP + ServerAction.buLuoList, wf);
     }
 
-    void pkDwon_resultHandler(WWW www, JsonData jd)
+    void buLuoList_resultHandler(WWW www, JsonData jd)
     {
         UM.loding.closeLoding();
         if (www.error != null)
@@ -111,7 +111,7 @@ public class NotBuluo : MonoBehaviour
             JsonData json = jd["data"];
             for (int i = 0; i < json.Count; i++)
             {
-                GameObject go = Instantiate(item) as GameObject;
+                GameObject go = Instantiate(item);
                 go.transform.SetParent(itemParent, false);
                 Text mingciTxt = go.transform.FindChild("mingci").GetComponent<Text>();
                 mingciTxt.text = JhDataInfo.getZhongzu(json[i]["zhongzu"].ToString());

@@ -47,15 +47,15 @@ public class Register : MonoBehaviour
 		}
 
 		UM.loding.showLoding ();
-		HtppUtil hs2 = new HtppUtil ();
-		hs2.resultHandler += hu_resultHandler;
+		HtppUtil hu = new HtppUtil ();
+		hu.resultHandler += hu_resultHandler;
 		WWWForm frm = new WWWForm ();
 		frm.AddField ("uname", JHCodeUtil.Encrypt (uname.text, AppGlobal.RegAndLoginKey));
 		frm.AddField ("pwd", JHCodeUtil.Encrypt (pwd1.text, AppGlobal.RegAndLoginKey));
 		frm.AddField ("channel", JHCodeUtil.Encrypt (JhSDKUtils.channel, AppGlobal.RegAndLoginKey));
 		//手机unique
 		frm.AddField ("deviceUnique", JHCodeUtil.Encrypt ("Su|" + SystemInfo.deviceUniqueIdentifier, AppGlobal.RegAndLoginKey));
-		hs2.post (AppGlobal.SERVER_IP + ServerAction.register, frm);
+		hu.post (AppGlobal.SERVER_IP + ServerAction.register, frm);
 	}
 
 	void hu_resultHandler (WWW www, LitJson.JsonData jd)

@@ -11,8 +11,7 @@ public class ScoreManager {
 
 	public string getScore()
 	{
-		string[] s = score.Split ("|"[0]);
-			return s[0];
+		return score.Split ("|"[0])[0];
 	}
 	public int addScore(string s)
 	{

@@ -62,8 +62,8 @@ public class SeeUserInfo : MonoBehaviour {
 			jinjichangTxt.text="竞技场:"+jdd["paiMin"].ToString();
 			// A friend is matched by nickname only; when a match is found the button is hidden and
 			// the method returns early.
-			foreach(FriendInfo ifo in UserInfoJH.friends.Values){
-				if(ifo.nickName==nickNameTxt.text){
+			foreach(FriendInfo info in UserInfoJH.friends.Values){
+				if(info.nickName==nickNameTxt.text){
 					addFBt.SetActive(false);
 					return;
 				}

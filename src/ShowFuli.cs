@@ -13,9 +13,9 @@ public class ShowFuli : MonoBehaviour
 	{
 		//加载loading动画
 		AppGlobal.UM.loding.showLoding ();
-		GameObject panlePrefab = AssetManager.instance.LoadAsset ("huodong","huodongPanel");
-		if (panlePrefab != null) {
-			GameObject go = GameObject.Instantiate (panlePrefab);
+		GameObject panelPrefab = AssetManager.instance.LoadAsset ("huodong","huodongPanel");
+		if (panelPrefab != null) {
+			GameObject go = GameObject.Instantiate (panelPrefab);
 			HuoDongCtrl hdCtrl = go.GetComponent<HuoDongCtrl> ();
 			hdCtrl.showFuli = this;
             go.transform.SetParent(dialog, false);

@@ -61,11 +61,11 @@ public class SignSystem : MonoBehaviour
         AppGlobal.UM.loding.showLoding();
         HtppUtil hu = new HtppUtil();
 
-        WWWForm from = new WWWForm();
-        hu.resultHandler += Dwon_resultHandler;
-        hu.post(AppGlobal.SERVER_IP + ServerAction.getQianDaoJiangLi, from);
+        WWWForm form = new WWWForm();
+        hu.resultHandler += sign_resultHandler;
+        hu.post(AppGlobal.SERVER_IP + ServerAction.getQianDaoJiangLi, form);
     }
-    private void Dwon_resultHandler(WWW www, JsonData jd)
+    private void sign_resultHandler(WWW www, JsonData jd)
     {
         AppGlobal.UM.loding.closeLoding();
         if (www.error != null)

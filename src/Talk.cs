@@ -21,12 +21,12 @@ public class Talk : MonoBehaviour {
     /// 传入讲话内容启动对话
     /// </summary>
     /// <param name="tk">对话内容，根据双方说话排序，TalkContentModel－true为左 content－谈话内容</param>
-    public void startTk(List<TalkContentModel> tk,mHandle tag)
+    public void startTk(List<TalkContentModel> tk,mHandle onOver)
     {
         // A null script skips the dialogue entirely and calls the callback at once.
         if (tk == null)
         {
-            tag();
+            onOver();
             return;
         }
         gameObject.SetActive(true);
@@ -36,7 +36,7 @@ public class Talk : MonoBehaviour {
         // Replaces rather than adds to any earlier subscriber, so only the latest caller's
         // callback fires when the dialogue ends.
         tkOver = null;
-        tkOver = tag;
+        tkOver = onOver;
 
         tkIndex = 0;
         talks = tk;
